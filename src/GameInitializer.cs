@@ -1,0 +1,38 @@
+using UnityEngine;
+
+public class GameInitializer : MonoBehaviour
+{        
+    [SerializeField] private UIManager                  m_uiManager;
+    [SerializeField] private UIMonoAnimatorManager      m_monoAnimatorManager;
+    [SerializeField] private AssetBundleManager         m_assetBundleManager;
+    [SerializeField] private AudioManager               m_audioManager;
+
+    private void Awake()
+    {
+        // The context is made current before UIManager.Init and the first page, which both use it.
+        QualityController.Instance.Init();
+
+        NotificationsManager notificationsManager = new NotificationsManager();
+        ApplicationContext appContext = new ApplicationContext(
+                m_uiManager,  m_monoAnimatorManager, m_assetBundleManager, m_audioManager, 
+                notificationsManager);
+
+        ApplicationContext.SetCurrent(appContext);
+
+        m_uiManager.Init(appContext);
+
+        m_uiManager.PushNewPageFromPrefab("InitContent", ApplicationContext.current, false);
+    }
+
+    private void OnDestroy()
+    {
+        ApplicationContext appContext = ApplicationContext.current;
+
+        // The session end timestamp is saved only for a non-tutorial server session.
+        if (appContext != null && appContext.serverPlayFab != null && !appContext.serverPlayFab.isTutorial)
+        {
+            int endTs = appContext.serverPlayFab.ServerTimeStamp;
+            PlayerPrefs.SetInt("end_session_ts", endTs);
+        }
+    }
+}

@@ -1,0 +1,3 @@
+// For using the library outside of the OneSignal namespace.
+public enum OSNotificationPermission
+{ NotDetermined, Denied, Authorized };

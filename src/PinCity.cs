@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds nothing to PinBase. The separate type lets city pins be told apart.
+/// </summary>
+public class PinCity : PinBase
+{
+}

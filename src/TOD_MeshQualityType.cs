@@ -1,0 +1,9 @@
+/// <summary>
+/// Values rise with quality: Low 0, Medium 1, High 2.
+/// </summary>
+public enum TOD_MeshQualityType
+{
+	Low,
+	Medium,
+	High
+}
