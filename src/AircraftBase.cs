@@ -396,7 +396,7 @@ public class AircraftBase : ReplayObject
     // In RUNNING, the horizontal axis deflects the ailerons by ±30 degrees, in opposite
     // directions. In every other state the ailerons centre and the same axis drives the rudder
     // instead, replacing the RudderValue angle.
-    if (Stato == eAereoState.RUNNING)
+    if (Stato == eAereoState.INVOLO)
     {
       aileronLeftAngle = -AsseH * 30f;
       aileronRightAngle = AsseH * 30f;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using InControl;
 using UnityEngine;
 
 using System.Linq;

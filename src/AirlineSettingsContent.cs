@@ -188,7 +188,7 @@ public class AirlineSettingsContent : UIContent
         {
             RAnalytics.DesignEvents("PROFILE", "Change", GAEvents.PlayerLevel);
             // Sent to the server, and the local player data is updated to the same object.
-            appContext.serverPlayFab.playerUtilsAPI.UpdateUserAirline(m_userAirlineData);
+            appContext.serverPlayFab.playerUtilsAPI.UpdateUserAirline(m_userAirlineData, null);
             ApplicationContext.current.serverPlayFab.playerData.userAirlineData = m_userAirlineData;
         }
 

@@ -90,12 +90,12 @@ public class AirlineToggleView : MonoBehaviour
 		if(grindNeeded == HintsManager.GrindNeeded.FP)
 		{
 			// Stopped before started so a repeated call begins the animation again.
-			m_otherFpIconAnimation.StopAnimation();
+			m_otherFpIconAnimation.StopAnimation(true);
 			m_otherFpIconAnimation.StartAnimation();
 		}
 		else if(grindNeeded == HintsManager.GrindNeeded.SOFT || grindNeeded == HintsManager.GrindNeeded.ALL)
 		{
-			m_otherSoftIconAnimation.StopAnimation();
+			m_otherSoftIconAnimation.StopAnimation(true);
 			m_otherSoftIconAnimation.StartAnimation();
 		}
 	}

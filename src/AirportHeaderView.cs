@@ -4,7 +4,6 @@ using UnityEngine.U2D;
 using EnhancedUI.EnhancedScroller;
 using System;
 using UnityEngine.Events;
-using Stores;
 
 /// <summary>
 /// Header for one airport. It shows either the unlocked or the locked layout, never both, and

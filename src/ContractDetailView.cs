@@ -1,10 +1,10 @@
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.U2D;
 using UnityEngine.Events;
 using EnhancedUI.EnhancedScroller;
 using System;
-using Stores;
 using System.Collections.Generic;
 
 /// <summary>

@@ -92,7 +92,7 @@ public class DamagesManager {
 	/// </summary>
 	public void DamagePool() {
 		// Random failures happen only while the aircraft is IN_POSIZIONE.
-		if (Level.ActiveLevel.ActiveAircraft.Stato != eAereoState.IN_POSIZIONE) {
+		if (Level.ActiveLevel.ActiveAircraft.Stato != eAereoState.INVOLO) {
 			return;
 		}
 		// prob is a percentage set against a 0..100 roll. The first failure has a 0.01% chance per

@@ -9,7 +9,7 @@ public class FlightActivity_Simple
 		{
 			// An activity counts as a challenge only when ChallengeType's enum value is greater
 			// than NONE.
-			return this.ChallengeType > RW_ChallengeType.NONE;
+			return this.ChallengeType > RW_ChallengeType.INVALID;
 		}
 	}
 

@@ -540,7 +540,7 @@ public class FlightsContent : UIContent, IEnhancedScrollerDelegate {
             // points are all spent, and the quoted premium is deducted locally before the server
             // accepts.
             PurchasingUtils.StatusInfo status = PurchasingUtils.CheckPilotPointsCurrency(contract.Cost);
-            if(status.status == PurchasingUtils.StatusInfo.Status.ENOUGH) {
+            if(status.status == PurchasingUtils.Status.OK) {
                 appContext.serverPlayFab.playerData.userCurrency.AddPilotPointCurrency(-contract.Cost);
                 uiManager.ShowFullScreenActivityIndicator();
                 appContext.serverPlayFab.flightActivityAPI.AcceptContract(contract, () => {
@@ -715,7 +715,7 @@ public class FlightsContent : UIContent, IEnhancedScrollerDelegate {
 
         appContext.serverPlayFab.flightActivityAPI.RemoveContract(contract, () => {
             RefreshActivitiesData();
-            HintsManager.instance.CheckWorldmapContractsStateChangedHints(showStarReward: false, hintAirplaneID: RW_Main.FlightlistAirplane.AirplaneID);
+            HintsManager.instance.CheckWorldmapContractsStateChangedHints(false, RW_Main.FlightlistAirplane.AirplaneID);
         });
     }
 
@@ -885,7 +885,7 @@ public class FlightsContent : UIContent, IEnhancedScrollerDelegate {
 
     public void RefreshView()
     {
-        if (currentTargetState == TargetState.SHOWN){
+        if (currentTargetState == TargetState.VISIBLE){
             m_airportHeader.Refresh();
             LoadSelectedAirportActivities();
             ReloadCellViewsSafe();
@@ -1277,7 +1277,7 @@ public class FlightsContent : UIContent, IEnhancedScrollerDelegate {
     private void RefreshCellViews() {
         RefreshActivities();
 
-        if (currentTargetState == TargetState.SHOWN){
+        if (currentTargetState == TargetState.VISIBLE){
             m_scroller.RefreshActiveCellViews();
         }
     }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Rewired;
 
 /// <summary>
 /// Two-tank fuel model. Each tank holds at most half of FuelCapacity, and the quantities set the

@@ -24,7 +24,7 @@ public class GUI_Defuel : MonoBehaviour {
     }
 
     void OnSwitch(bool value) {
-        if(defuelTarget==FuelManager.TankPosition.LEFT)
+        if(defuelTarget==FuelManager.TankPosition.Left)
             InputManager.ActiveInputManager.setDefuelLeft(value);
         else
             InputManager.ActiveInputManager.setDefuelRight(value);

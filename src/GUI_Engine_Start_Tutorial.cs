@@ -10,7 +10,7 @@ public class GUI_Engine_Start_Tutorial : GUI_Engine_Display {
 		/// limit; with defaults, 3 s gives 0.3.
 		/// </summary>
 		public override float getTargetValue() {
-				if (transform.parent.GetComponent<Animation> () ["engine_tutorial"]) {
+				if (transform.parent.GetComponent<Animation> () ["engine_tutorial"] != null) {
 						float tempTime = (transform.parent.GetComponent<Animation> () ["engine_tutorial"].time%transform.parent.GetComponent<Animation> () ["engine_tutorial"].length);
 		
 						return Mathf.Clamp01((tempTime - startTime) / Duration) * limit;

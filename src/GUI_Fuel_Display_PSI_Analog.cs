@@ -4,7 +4,7 @@ public class GUI_Fuel_Display_PSI_Analog : GUI_Fuel_Display_Analog
 		protected override float getTargetValue ()
 		{
 			Aircraft ac = Level.ActiveLevel.ActiveAircraft;
-			if (this.tankTarget == FuelManager.TankPosition.LEFT) {
+			if (this.tankTarget == FuelManager.TankPosition.Left) {
 				// Both sides are divided by the same constant before being mapped to the needle
 				// angle.
 				return ac.fuelManager.leftPSI / 0.57375f;

@@ -6,7 +6,7 @@ public class GUI_Fuel_Label_PSI : GUI_Fuel_Label
 		{
 			Aircraft ac = Level.ActiveLevel.ActiveAircraft;
 			// Any tank position other than LEFT falls back to the right-side pressure.
-			if (this.targetTank == FuelManager.TankPosition.LEFT) {
+			if (this.targetTank == FuelManager.TankPosition.Left) {
 				return ac.fuelManager.leftPSI;
 			} else {
 				return ac.fuelManager.rightPSI;

@@ -19,7 +19,7 @@ public class GUI_CurrentUTCTime_Label : GUI_UpdateEvery_Label
     }
 }
 
-public class GUI_CurrentWeather_Sprite : GUI_UpdateEvery
+public class GUI_CurrentWeather_Sprite : UpdateEveryBase
 {
     protected UISprite sprite;
 

@@ -13,7 +13,7 @@ public class GUI_Refuel_Label : GUI_UpdateEvery_Label
 
         // Text changes only while not paused or replaying and inside a refuel zone; otherwise the
         // previous text stays.
-        if (!Master.Paused && !Master.Replay && currentState != FuelManager.RefuelStateEnum.NotInZone) {         
+        if (!Master.Paused && !Master.Replay && currentState != FuelManager.RefuelStateEnum.NonInZone) {         
 
             if (currentState == FuelManager.RefuelStateEnum.InZoneStarting)
                 currentText = string.Format(Localization.Get("REFUEL_START"), Level.ActiveLevel.ActiveAircraft.fuelManager.RefuelTimeLeftToStart);
@@ -38,7 +38,7 @@ public class GUI_Refuel_Label : GUI_UpdateEvery_Label
 
         // Hidden outside the zone and 2 s after completion. Shown in every other in-zone state,
         // including while paused.
-        if ((currentState == FuelManager.RefuelStateEnum.InZoneRefuelComplete && timeRefuelCompleted < Time.time) || currentState == FuelManager.RefuelStateEnum.NotInZone) {
+        if ((currentState == FuelManager.RefuelStateEnum.InZoneRefuelComplete && timeRefuelCompleted < Time.time) || currentState == FuelManager.RefuelStateEnum.NonInZone) {
             if (!hider.isHide)
                 hider.isHide = true;
         }

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 // Script that is meant to be used to regular update GUIs instead of every frame. This would be more efficient
-public class GUI_UpdateEvery : MonoBehaviour
+public class UpdateEveryBase : MonoBehaviour
 {
     public float updateEvery = 0.5f;
 

@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 public class GUI_Wind_Heading : UpdateEveryBase
 	{

@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using SELDANIA;
+using CJM;
 using UnityEngine;
 
 [RequireComponent(typeof(Camera))]

@@ -1,7 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using I2.Loc;
-using CalreraLib;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SocialPlatforms;

@@ -2,7 +2,7 @@ using UnityEngine;
 using PlayFab;
 using UTNotifications;
 using System.Collections.Generic;
-using SELDANIA.CommonJobs;
+using static CJM.CommonJobs;
 
 /// <summary>
 /// Inicializa todo lo necesario para el juego y una vez hemos ido al Main Menu no hay vuelta atras en el juego

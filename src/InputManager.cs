@@ -786,7 +786,7 @@ public class InputManager : MonoBehaviour
 				   Level.ActiveLevel.ActiveAircraft.Stato == eAereoState.ATTERRATO ||
 				   Level.ActiveLevel.ActiveAircraft.Stato == eAereoState.ATTERRATOFERMO ||
 				   Level.ActiveLevel.ActiveAircraft.Stato == eAereoState.ATTERRATOGATE ||
-				   Level.ActiveLevel.ActiveAircraft.Stato == eAereoState.DECOLLATO) {
+				   Level.ActiveLevel.ActiveAircraft.Stato == eAereoState.DECOLLO) {
 					// The switch is allowed below 120 or when already vertical, so leaving
 					// vertical works at any speed.
 					if (Level.ActiveLevel.ActiveAircraft.Velocita < 120F || Level.ActiveLevel.ActiveAircraft.Vertical) {

@@ -227,22 +227,22 @@ public class KeyBinder : MonoBehaviour
                         // Gear moves only in flight with no broken wheel. Lowering needs either no
                         // advanced landing tutorial or speed under VLO; raising from DOWN has no
                         // speed limit.
-                        if (InputManager.ActiveInputManager.StatoAereo == eAereoState.IN_VOLO &&
-                       ((InputManager.ActiveInputManager.StatoLandingGear == eGearState.NO_MOVEMENT && ((!TutorialConfigs.CheckActivityTutorial(RW_Main.Activity, TutorialConfigs.Tutorial.LANDING_ADVANCED) && !TutorialConfigs.CheckTutorial(TutorialConfigs.Tutorial.LANDING_ADVANCED)) || StateManager.ActiveStateManager.Speed < Level.ActiveLevel.AircraftModel.VLO))
+                        if (InputManager.ActiveInputManager.StatoAereo == eAereoState.INVOLO &&
+                       ((InputManager.ActiveInputManager.StatoLandingGear == eGearState.UP && ((!TutorialConfigs.CheckActivityTutorial(RW_Main.Activity, TutorialConfigs.Tutorial.LANDING_ADVANCED) && !TutorialConfigs.CheckTutorial(TutorialConfigs.Tutorial.LANDING_ADVANCED)) || StateManager.ActiveStateManager.Speed < Level.ActiveLevel.AircraftModel.VLO))
                        || InputManager.ActiveInputManager.StatoLandingGear == eGearState.DOWN)
                             && !BrokenGear)
                         {
 
                             // NO_MOVEMENT is the state the gear is lowered from; any other state
                             // reaching here is DOWN.
-                            if (InputManager.ActiveInputManager.StatoLandingGear == eGearState.NO_MOVEMENT)
+                            if (InputManager.ActiveInputManager.StatoLandingGear == eGearState.UP)
                                 InputManager.ActiveInputManager.AnimLandingGearDown();
                             else
                                 InputManager.ActiveInputManager.AnimLandingGearUp();
 
                         }
-                        else if (InputManager.ActiveInputManager.StatoAereo == eAereoState.IN_VOLO &&
-                                 InputManager.ActiveInputManager.StatoLandingGear == eGearState.NO_MOVEMENT &&
+                        else if (InputManager.ActiveInputManager.StatoAereo == eAereoState.INVOLO &&
+                                 InputManager.ActiveInputManager.StatoLandingGear == eGearState.UP &&
                                  StateManager.ActiveStateManager.Speed >= Level.ActiveLevel.AircraftModel.VLO)
                         {
 

@@ -1,6 +1,6 @@
 using System;
 using PlayFab.ClientModels;
-using StaticConf;
+using static StaticConf;
 using UnityEngine;
 using UnityEngine.Events;
 

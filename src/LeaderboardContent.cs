@@ -1,5 +1,4 @@
 using PlayFab.ClientModels;
-using RCJSON;
 using UnityEngine;
 
 public class LeaderboardContent : UIContent

@@ -1,5 +1,5 @@
 using PlayFab.ClientModels;
-using StaticConf;
+using static StaticConf;
 using UnityEngine;
 using UnityEngine.U2D;
 

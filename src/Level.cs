@@ -342,7 +342,7 @@ public class Level : MonoBehaviour {
     }
     protected virtual void LoadWeatherSet()
     {
-        RW_Weather weather = RW_Main.GetNearestWeather(StartLongitude, StartLatitude);
+        RW_Weather weather = RW_Main.GetNearestWeather(StartLatitude, StartLongitude);
         RW_WeatherSet.instance.LoadWeather(weather, 0f);
     }
 

@@ -11,7 +11,7 @@ public class LevelComfort : MonoBehaviour {
 	
 	void FixedUpdate() {
 		
-		if (Level.ActiveLevel != null && Level.ActiveLevel.ActiveAircraft != null && Level.ActiveLevel.ActiveAircraft.Stato == eAereoState.DECOLLATO && Master.GameState == eGameState.PLAYING && !Master.Paused) {
+		if (Level.ActiveLevel != null && Level.ActiveLevel.ActiveAircraft != null && Level.ActiveLevel.ActiveAircraft.Stato == eAereoState.DECOLLO && Master.GameState == eGameState.PLAYING && !Master.Paused) {
 			
 			if (RW_Main.Activity.isChallenge == false && StateManager.ActiveStateManager.Comfort < 0.7f) {
 				

@@ -23,7 +23,7 @@ public class LevelStep_LiveTakeoff : LevelStep
 	{
         // Needs TERRA state, Velocita above 50 and altitude above minAltitude, which defaults to
         // 200.
-        if (activeAircraft.Stato == eAereoState.TERRA && activeAircraft.Velocita > 50f && StateManager.ActiveStateManager.Altitude > minAltitude)
+        if (activeAircraft.Stato == eAereoState.INVOLO && activeAircraft.Velocita > 50f && StateManager.ActiveStateManager.Altitude > minAltitude)
         {
             // Only a Level_LiveBase shows the ribbon and clears the locked gate. Other levels just
             // get the tower message.

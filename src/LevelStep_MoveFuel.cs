@@ -17,7 +17,7 @@ public class LevelStep_MoveFuel : LevelStep
 		this.targetLevel = level;
 		tutorialControlName = "4_MoveFuel";
 		// Wings hints "down", and any other tank hints "up".
-		tutorialVerb = _tankPosition == FuelManager.TankPosition.Wings ? "down" : "up";
+		tutorialVerb = _tankPosition == FuelManager.TankPosition.Left ? "down" : "up";
 	}
 	
 	public override void Init()

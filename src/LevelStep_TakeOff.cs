@@ -48,7 +48,7 @@ public class LevelStep_TakeOff : LevelStep
     {
         // All four must hold: state ATERRA, Velocita above 10, altitude above minAltitude (200
         // with the first constructor), and distance since Init above Distance.
-        if (Level.ActiveLevel.ActiveAircraft.Stato == eAereoState.ATTERRA && Level.ActiveLevel.ActiveAircraft.Velocita > 10 && StateManager.ActiveStateManager.Altitude > minAltitude && StateManager.ActiveStateManager.distanceFlied > Distance)
+        if (Level.ActiveLevel.ActiveAircraft.Stato == eAereoState.INVOLO && Level.ActiveLevel.ActiveAircraft.Velocita > 10 && StateManager.ActiveStateManager.Altitude > minAltitude && StateManager.ActiveStateManager.distanceFlied > Distance)
         {
             // Clears the speed label once takeoff is done.
             RW_NavigationManager.instance.NavigationState.CSpeedLabel = string.Empty;

@@ -1,3 +1,4 @@
+using System.Linq;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -280,7 +281,7 @@ public class Level_Live : Level_LiveBase {
 				break;
 			case "microburst":
 				weather = RW_WeatherSet.instance.currentWeather.Clone();
-				weather.WeatherType = ((UnityEngine.Random.value <= 0.5f) ? RW_WeatherType.Rain : RW_WeatherType.LightRain);
+				weather.WeatherType = ((UnityEngine.Random.value <= 0.5f) ? RW_WeatherType.Rain : RW_WeatherType.Rain);
 				weather.CloudType = RW_CloudType.Overcast;
 				// Cloud base is 100 to 299 above the aircraft's current altitude.
 				weather.CloudsBase = this.ActiveAircraft.Altitude + (float)UnityEngine.Random.Range(100, 300);

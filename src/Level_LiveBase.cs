@@ -1,13 +1,7 @@
 using System.Collections.Generic;
 using System;
 using System.Linq;
-using Rewired;
-using com.ootii.Cameras;
-using Kube;
-using Kube.Networking;
 using UnityEngine;
-using Gpm.Ui;
-using Kube.Projections;
 
 
 
@@ -720,7 +714,7 @@ public class Level_LiveBase : Level_Replay
     {
         if (!RW_Main.Activity.isExam && !RW_Main.Activity.isChallenge)
         {
-            if (Level.ActiveLevel.ActiveAircraft.Stato == eAereoState.VOLO && Level.ActiveLevel.ActiveAircraft.Velocita > 40.0f)
+            if (Level.ActiveLevel.ActiveAircraft.Stato == eAereoState.INVOLO && Level.ActiveLevel.ActiveAircraft.Velocita > 40.0f)
             {
                 TextMessageEntity nextTargetTM = null;
                 // The last flight point gets a landing clearance instead of a waypoint message,
@@ -1053,9 +1047,9 @@ public class Level_LiveBase : Level_Replay
             }
         }
 
-        if (Level.ActiveLevel.ActiveAircraft.Stato == eAereoState.VOLO)
+        if (Level.ActiveLevel.ActiveAircraft.Stato == eAereoState.INVOLO)
         {
-            if (Level.ActiveLevel.ActiveAircraft.LandingGearState == eLandingGear.CARRELLO_CHIUSO)
+            if (Level.ActiveLevel.ActiveAircraft.LandingGearState == eGearState.UP)
             {
                 // The target speed readout shows VLO in flight with gear state CARRELLO_CHIUSO and
                 // VREF in flight otherwise. On the ground it shows VR in takeoff activities and
@@ -1090,7 +1084,7 @@ public class Level_LiveBase : Level_Replay
 
         if (!RW_Main.Activity.isChallenge)
         {
-            if (ActiveAircraft.Stato == eAereoState.VOLO)
+            if (ActiveAircraft.Stato == eAereoState.INVOLO)
             {
                 CheckStallPredictionMessage();
             }
@@ -1146,7 +1140,7 @@ public class Level_LiveBase : Level_Replay
                             // state CARRELLO_CHIUSO. gearAlertVerbEnabled blocks repeats until the
                             // gear state changes. It is cleared only in the landing cases of the
                             // switch below.
-                            if (InputManager.ActiveInputManager.StatoLandingGear == eLandingGear.CARRELLO_CHIUSO &&
+                            if (InputManager.ActiveInputManager.StatoLandingGear == eGearState.UP &&
                                 flightPathRibbon.onPath && flightPathRibbon.currentRun > flightPathRibbon.totalRun - 2000 &&
                                 !gearAlertVerbEnabled)
                             {
@@ -1219,7 +1213,7 @@ public class Level_LiveBase : Level_Replay
             switch (RW_Main.Activity.Type)
             {
                 case RW_FlightActivityType.LANDING:
-                    if (gearAlertVerbEnabled && InputManager.ActiveInputManager.StatoLandingGear != eLandingGear.CARRELLO_CHIUSO)
+                    if (gearAlertVerbEnabled && InputManager.ActiveInputManager.StatoLandingGear != eGearState.UP)
                     {
                         gearAlertVerbEnabled = false;
                         SingleControlManager control = Manager.instance.getControl("0_Gear_And_AirBrakeBR");
@@ -1242,7 +1236,7 @@ public class Level_LiveBase : Level_Replay
                 case RW_FlightActivityType.FLIGHT_COMPLETE:
                 case RW_FlightActivityType.LANDING_COMPLETE:
 
-                    if (gearAlertVerbEnabled && InputManager.ActiveInputManager.StatoLandingGear != eLandingGear.CARRELLO_CHIUSO)
+                    if (gearAlertVerbEnabled && InputManager.ActiveInputManager.StatoLandingGear != eGearState.UP)
                     {
                         gearAlertVerbEnabled = false;
                         SingleControlManager control = Manager.instance.getControl("0_Gear_And_AirBrakeBR");
@@ -1272,7 +1266,7 @@ public class Level_LiveBase : Level_Replay
 
                 case RW_FlightActivityType.TAKEOFF:
                 case RW_FlightActivityType.TAKEOFF_COMPLETE:
-                    if (ActiveAircraft.Stato == eAereoState.VOLO)
+                    if (ActiveAircraft.Stato == eAereoState.INVOLO)
                     {
                         // The takeoff check ends as soon as the aircraft is airborne.
                         if (takeoffAndLandingCheck != null && takeoffAndLandingCheck.enabled)

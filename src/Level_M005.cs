@@ -1,5 +1,4 @@
 using UnityEngine;
-using RealisticEyeMovements;
 
 /// <summary>
 /// Takeoff lesson: the player sets flaps and full thrust, rotates at VR, then raises gear and

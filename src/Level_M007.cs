@@ -1,5 +1,4 @@
 using UnityEngine;
-using RealisticEyeMovements;
 using System.Collections.Generic;
 
 /// <summary>

@@ -134,7 +134,7 @@ public class Level_M027 : Level_Mission
 
         // Runs once. gearDown only records that the speed cue was hidden, which happens on the
         // first frame the gear is not LOWERED.
-        if (!gearDown && ActiveAircraft.LandingGearState != GO_GearPhysic.eGearState.LOWERED)
+        if (!gearDown && ActiveAircraft.LandingGearState != eGearState.DOWN)
         {
             RW_NavigationManager.instance.NavigationState.CSpeedLabel = string.Empty;
 

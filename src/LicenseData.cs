@@ -253,7 +253,7 @@ public class LicenseData
 		} else if(IsLicenseUnlocked()) {
 			licenseStatus = LicenseData.LicenseStatus.AVAILABLE;
 			if(userLicenseData != null) {
-				if(userLicenseData.TimeStatus != UserLicenseData.LicenseTimeStatus.NotCompleted) {
+				if(userLicenseData.TimeStatus != 0) {
 					licenseStatus = LicenseData.LicenseStatus.IN_PROGRESS;
 				} else if (userLicenseData.ExamStatus == UserLicenseData.LicenseExamStatus.NotCompleted) {
 					licenseStatus = LicenseData.LicenseStatus.EXAM;

@@ -253,7 +253,7 @@ public class LicensesContent : UIContent
 		if (m_licenseInProgress != null)
 		{
 			UserLicenseData userLicenseData = appContext.serverPlayFab.playerData.GetUserLicenseData(m_licenseInProgress.LicenseID);
-			if (userLicenseData.TimeStatus != UserLicenseData.Status.FINISHED)
+			if (userLicenseData.TimeStatus != 0)
 			{
 				int remainingTime = appContext.serverPlayFab.playerData.GetRemainingTime(m_licenseInProgress);
 				// A negative remaining time means the timer ran out while the player was away, so
@@ -715,22 +715,22 @@ public class LicensesContent : UIContent
 		if (m_licenseInProgress != null)
 		{
 			UserLicenseData userLicenseData = appContext.serverPlayFab.playerData.GetUserLicenseData(m_licenseInProgress.LicenseID);
-			if (userLicenseData.TimeStatus != UserLicenseData.Status.FINISHED)
+			if (userLicenseData.TimeStatus != 0)
 			{
 				m_gaLicenses.Add(m_licenseInProgress);
 				// Added twice on purpose: the callback below runs both OnInstantUnlockSuccess and
 				// OnInstantExamSuccess, and each of them takes one entry from m_gaLicenses.
 				m_gaLicenses.Add(m_licenseInProgress);
-				appContext.serverPlayFab.licenseAPI.FinishUnlockLicense(m_licenseInProgress.LicenseID, isInstant: true, payPremium: true, delegate(ExecuteCloudScriptResult result)
+				appContext.serverPlayFab.licenseAPI.FinishUnlockLicense(m_licenseInProgress.LicenseID, true, true, delegate(ExecuteCloudScriptResult result)
 				{
 					OnInstantUnlockSuccess(result);
 					OnInstantExamSuccess(result);
 				});
 			}
-			else if (userLicenseData.ExamStatus == UserLicenseData.Status.FINISHED)
+			else if (userLicenseData.ExamStatus == UserLicenseData.LicenseExamStatus.Completed)
 			{
 				m_gaLicenses.Add(m_licenseInProgress);
-				appContext.serverPlayFab.licenseAPI.EnableLicense(m_licenseInProgress.LicenseID, isInstant: true, OnInstantExamSuccess);
+				appContext.serverPlayFab.licenseAPI.EnableLicense(m_licenseInProgress.LicenseID, true, OnInstantExamSuccess);
 			}
 			m_licenseInProgress = null;
 			m_forceAircraftInMapOnDisappear = true;
@@ -751,7 +751,7 @@ public class LicensesContent : UIContent
 		// already owned.
 		bool flag = m_aircraftBuyStatus.GetLicenseStatus() == LicenseData.LicenseStatus.COMPLETED;
 		m_gaLicenses.Add(m_selectedLicense);
-		appContext.serverPlayFab.licenseAPI.FinishUnlockLicense(m_selectedLicense.LicenseID, isInstant: true, payPremium: true, OnInstantUnlockSuccess);
+		appContext.serverPlayFab.licenseAPI.FinishUnlockLicense(m_selectedLicense.LicenseID, true, true, OnInstantUnlockSuccess);
 		m_forceAircraftInMapOnDisappear = true;
 		// The animation copy is filled before the buy page is switched off. UnlockLicenseAnimation
 		// needs m_selectedLicenseView, which HandleInstantUnlock sets.
@@ -765,7 +765,7 @@ public class LicensesContent : UIContent
 
 	private void HandleLicenseFinished()
 	{
-		appContext.serverPlayFab.licenseAPI.FinishUnlockLicense(m_licenseInProgress.LicenseID, isInstant: false, payPremium: false);
+		appContext.serverPlayFab.licenseAPI.FinishUnlockLicense(m_licenseInProgress.LicenseID, false, false, null);
 		m_forceAircraftInMapOnDisappear = true;
 	}
 
@@ -854,7 +854,7 @@ public class LicensesContent : UIContent
 		// Stored before the request. OnInstantFinishWaitSuccess reports this value and does not
 		// read the cost again.
 		m_gaPremiumData = appContext.serverPlayFab.playerData.GetFinishLicenseInstantCost(m_selectedLicense);
-		appContext.serverPlayFab.licenseAPI.FinishUnlockLicense(m_selectedLicense.LicenseID, isInstant: true, payPremium: false, OnInstantFinishWaitSuccess);
+		appContext.serverPlayFab.licenseAPI.FinishUnlockLicense(m_selectedLicense.LicenseID, true, false, OnInstantFinishWaitSuccess);
 		m_forceAircraftInMapOnDisappear = true;
 		Refresh();
 	}
@@ -894,7 +894,7 @@ public class LicensesContent : UIContent
 	{
 		bool flag = m_aircraftBuyStatus.GetLicenseStatus() == LicenseData.LicenseStatus.COMPLETED;
 		m_gaLicenses.Add(m_selectedLicense);
-		appContext.serverPlayFab.licenseAPI.EnableLicense(m_selectedLicense.LicenseID, isInstant: true, OnInstantExamSuccess);
+		appContext.serverPlayFab.licenseAPI.EnableLicense(m_selectedLicense.LicenseID, true, OnInstantExamSuccess);
 		m_forceAircraftInMapOnDisappear = true;
 		SetBuyAircraftPage(enableBuyPage: false);
 		if (flag)

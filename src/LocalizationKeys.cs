@@ -195,7 +195,7 @@ public class LocalizationKeys  {
 		/// For PLAYABLE entries, the label says what to do next, chosen by type. For any other
 		/// state, the label names the state itself.
 		/// </summary>
-		public static string GetKeyFromState(RW_FlightActivityState state, RW_FlightActivityType type, bool shortVersion)
+		public static string GetKeyFromState(RW_FlightActivityState state, RW_FlightActivityType type, bool shortVersion = false)
 		{
 			string key = string.Empty;
 			// When playable show what to do for flying

@@ -95,7 +95,7 @@ public class Manager : MonoBehaviour
                 RW_Main.Flight = RW_Main.Activity.Flight;
                 // Relies on enum order: every type from EXTREMELANDING_UNKNOWNPOS onward gets this
                 // check.
-                if (RW_Main.Activity.Type >= RW_FlightActivityEnum.eTYPE.EXTREMELANDING_UNKNOWNPOS)
+                if (RW_Main.Activity.Type >= RW_FlightActivityType.LANDING)
                 {
                     if (RW_Main.Flight == null)
                     {

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using Common;
 
 /// <summary>
 /// Keeps a 2x2 block of airspace meshes for the map section under the view, and clears all four

@@ -1,7 +1,7 @@
+using System.Linq;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Extensions;
 
 public class MapManager : MonoBehaviour {
 	public Transform PinsHolder;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Swordfish;
 
 public class MapPin : RW_Coordinate {
 	public static readonly string CITY_ID_PREFIX = "CITY__";

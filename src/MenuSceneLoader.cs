@@ -21,7 +21,7 @@ public class MenuSceneLoader : MonoBehaviour
 
 		UIManager ui = ApplicationContext.current.ui;
 		ui.HideAndUnloadAllContents();
-		ui.LoadContentForCurrentPageFromPrefab<HomeContent>("HomeContent", ApplicationContext.current, queue: false);
+		ui.LoadContentForCurrentPageFromPrefab<HomeContent>("HomeContent", ApplicationContext.current, false);
 		ui.HideFullScreenActivityIndicator();
 
 		// isTutorialInProgress keeps a second scene start from opening the tutorial again.

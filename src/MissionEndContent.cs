@@ -210,7 +210,7 @@ public class MissionEndContent : UIContent
 		}
 
 		// move debriefing under animation
-		var debriefingTransform = uiManager.GetTransformForLayer(isMain: true, orderInLayer: orderInLayer + 1);
+		var debriefingTransform = uiManager.GetTransformForLayer(scaled: true, orderInLayer: orderInLayer + 1);
 		m_topMenuContent.transform.SetParent(debriefingTransform, false);
 		m_topMenuContent.Show(QueuePushMode.DEFAULT);
 
@@ -540,7 +540,7 @@ public class MissionEndContent : UIContent
 		UserLicenseData userLicenseData = appContext.serverPlayFab.playerData.GetUserLicenseData(m_flightActivity.ExamLicense.LicenseID);
 		// Any status past EXAM_LOCKED counts as already passed, which decides the unlock
 		// animation, the server call and whether analytics are sent.
-		bool alreadyPassed = userLicenseData != null && userLicenseData.ExamStatus > UserLicenseData.UserLicenseStatus.EXAM_LOCKED;
+		bool alreadyPassed = userLicenseData != null && userLicenseData.ExamStatus > UserLicenseData.LicenseExamStatus.NotCompleted;
 
 		// license unlocked
 		Color passTextColor = default(Color);
@@ -622,7 +622,7 @@ public class MissionEndContent : UIContent
 		{
 			// The license is enabled on the server on a first pass, and again while its status is
 			// still at or below FIRST_ENABLED.
-			if (!alreadyPassed || userLicenseData.ExamStatus <= UserLicenseData.UserLicenseStatus.FIRST_ENABLED)
+			if (!alreadyPassed || userLicenseData.ExamStatus <= UserLicenseData.LicenseExamStatus.Payed)
 			{
 				appContext.serverPlayFab.licenseAPI.EnableLicense(
 					m_flightActivity.ExamLicense.LicenseID,

@@ -1,10 +1,7 @@
+using System.Linq;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using President.Threading;
-using RWF.Global;
-using RWF.GameServices;
-using RWF.GameServices.PlayFabData;
 using PlayFab;
 using PlayFab.ClientModels;
 
@@ -464,7 +461,7 @@ public class PlayerData
         string airportID = activity.Flight.arrivalAirportFsCode;
         // Local and sightseeing flights are credited to the departure airport. All other flights
         // are credited to the arrival airport.
-        if (activity.Type == RW_FlightActivityType.LOCAL || activity.Type == RW_FlightActivityType.SIGHTSEEING)
+        if (RW_FlightActivityEnum.IsTakeoff(activity.Type))
         {
            airportID = activity.Flight.departureAirportFsCode;
         }
@@ -585,7 +582,7 @@ public class PlayerData
             UserLicenseData.LicenseExamStatus prevExamStatus = license.ExamStatus;
             // The exam status records how the license was completed: Free when no premium currency
             // was spent, Payed otherwise.
-            license.ExamStatus = VCPUsed == 0 ? UserLicenseData.LicenseExamStatus.Free : UserLicenseData.LicenseExamStatus.Payed;
+            license.ExamStatus = VCPUsed == 0 ? UserLicenseData.LicenseExamStatus.Completed : UserLicenseData.LicenseExamStatus.Payed;
             license.TimeCompleted = ApplicationContext.current.serverPlayFab.ServerTimeStamp;
             // Route cap, hints, flight-list airplane and contract refresh run only when the exam
             // goes from NotCompleted to done. Re-enabling a completed license only rewrites its
@@ -1045,7 +1042,7 @@ public class PlayerData
 
         // Unlocked airports start as grind-available. An active contract for the aircraft
         // overrides the state below.
-        state = m_userAirports.Contains(targetAirport) ? AirportForAircraftData.AirportState.AVAILABLE_GRIND : AirportForAircraftData.AirportState.NOT_AVAILABLE;
+        state = m_userAirports.Contains(targetAirport) ? AirportForAircraftData.AirportState.AVAILABLE : AirportForAircraftData.AirportState.NOT_AVAILABLE;
 
         if (RW_Main.FlightlistOnlyShowGrinds)
         {

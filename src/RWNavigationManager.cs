@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using RealFlight;
 
 /// <summary>
 /// Singleton navigation component. Each UpdateEvery tick it rebuilds NavigationState from the

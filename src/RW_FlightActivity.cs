@@ -210,7 +210,7 @@ public class RW_FlightActivity : IComparable<RW_FlightActivity>
 
     public bool isOnTwoHub => this.Flight != null && this.Flight.arrivalAirport.IsManaged && this.Flight.departureAirport.IsManaged; 
 
-    public bool isChallenge => ChallengeType > RW_ChallengeType.EMPTY;
+    public bool isChallenge => ChallengeType > RW_ChallengeType.INVALID;
 
     public UserSlotData UserSlot
     {

@@ -1,22 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Different Types of activities , only  takeoff and approach are available for the players
-/// </summary>
-public enum RW_FlightActivityType
-{
-    /// <summary>
-    /// Declaration order matters. IsLanding, IsTakeoff and ActivtyAirport compare values, so
-    /// inserting a member shifts those ranges.
-    /// </summary>
-    UNSET = 0,
-    TAKEOFF = 1,
-    TAKEOFF_COMPLETE = 2,
-    LANDING = 3,
-    LANDING_COMPLETE = 4,
-    FLIGHT_COMPLETE = 5,
-}
-
 public static class RW_FlightActivityEnum
 {
     static readonly RW_FlightActivityType[] standardActvitiesType = {
@@ -39,7 +22,7 @@ public static class RW_FlightActivityEnum
     /// </summary>
     public static bool IsLanding(this RW_FlightActivityType type)
     {
-        return type > RW_FlightActivityType.TAKEOFF_COMPLETE && type < RW_FlightActivityType.FLIGHT_COMPLETE;
+        return type == RW_FlightActivityType.LANDING || type == RW_FlightActivityType.LANDING_COMPLETE;
     }
 
     public static bool HasLanding(this RW_FlightActivityType type)
@@ -50,7 +33,7 @@ public static class RW_FlightActivityEnum
     public static bool IsTakeoff(this RW_FlightActivityType type)
     {
         // Also true for UNSET, which lies below LANDING.
-        return type<RW_FlightActivityType.LANDING;
+        return type<=RW_FlightActivityType.TAKEOFF_COMPLETE;
     }
 
     public static bool IsSimple(this RW_FlightActivityType type)

@@ -5,6 +5,7 @@
 /// </summary>
 public enum RW_FlightActivityType
 {
+	UNSET = -1,
 	/// <summary>
 	/// UNKNOWN is last, so an unset field reads TAKEOFF, not UNKNOWN.
 	/// </summary>

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using System.IO;
 using UnityEngine;
-using StringExtentions;
 using Random = System.Random;
 
 public partial class RW_Main

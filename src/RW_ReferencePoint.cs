@@ -3,7 +3,6 @@ using System;
 using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
-using RealFlight;
 
 /// <summary>
 /// A child of Airs that tracks either an ILS by ID plus fixed offsets, or a world coordinate. With

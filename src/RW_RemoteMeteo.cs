@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using RealFlight;
 
 /// <summary>
 /// Downloads the airport METAR text at most once per CheckHoursInterval hours and stores it in

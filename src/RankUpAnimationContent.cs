@@ -25,7 +25,7 @@ public class RankUpAnimationContent : UIContent
 		// Rank is 1-based while airplanesByRank is indexed from 0, so rank 1 reads entry 0.
 		List<AirplaneData> airplanesInRank = ApplicationContext.current.serverPlayFab.datasets.airplanesByRank[rank - 1];
 		m_rankUpView.InitWith(rank, true, base.atlas, Localization.Get(LocalizationKeys.Ranking.GetRankTitleKey(rank)), Localization.Get(LocalizationKeys.Ranking.GetRankDescKey(rank)), null, null, m_airplaneViewPrefab, airplanesInRank);
-		m_rankUpView.Refresh(playAnim: true);
+		m_rankUpView.Refresh(true);
 		// Removing before adding keeps a single handler when AnimateForRank runs more than once.
 		m_showAnimation.OnAnimatorSchedulerEndedOneShotEvent -= OnShowAnimationCompleted;
 		m_showAnimation.OnAnimatorSchedulerEndedOneShotEvent += OnShowAnimationCompleted;
@@ -53,6 +53,6 @@ public class RankUpAnimationContent : UIContent
 	private void OnShowAnimationCompleted()
 	{
 		// Once the show ends, redraw without animation so the view settles in its final state.
-		m_rankUpView.Refresh(playAnim: false);
+		m_rankUpView.Refresh(false);
 	}
 }

@@ -11,6 +11,7 @@ using PlayFab.Json;
 public class SkillData
 {
     public enum SkillClass{
+        None,
         Control,
         Failure,
         Communications,

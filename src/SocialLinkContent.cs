@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using UnityEngine.Assertions;
 using UnityEngine.UI;
 
 /// <summary>

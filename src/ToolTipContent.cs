@@ -120,7 +120,7 @@ public class ToolTipContent : UIContent {
 		m_targetLeftDownLimit = worldCorners[0];
 		m_targetRightUpLimit = worldCorners[2];
 
-		var vpPos = CameraUtils.Instance.GetUIViewPortPosition(targetRect.position);
+		var vpPos = MenuCameraUtils.Instance.GetUIViewPortPosition(targetRect.position);
 
 		m_arrowSide = (vpPos.y > mk_screenVerticalLimit)? ArrowSide.UP: ArrowSide.DOWN;
 
@@ -136,7 +136,7 @@ public class ToolTipContent : UIContent {
 			break;
 		}
 
-		vpPos = CameraUtils.Instance.GetUIViewPortPosition(sidePos);
+		vpPos = MenuCameraUtils.Instance.GetUIViewPortPosition(sidePos);
 
 		var diff = m_rightUpLimitWS - m_leftDownLimitWS;
 

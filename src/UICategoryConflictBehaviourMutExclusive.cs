@@ -33,7 +33,7 @@ public class UICategoryConflictBehaviourMutExclusive : UICategoryConflictBehavio
     {
         //Got conflict with other content which shares the same category, hide this one if it is being shown
         if (otherContent.category == myContent.category
-            && myContent.transitionState != UIContent.IState.NONE
+            && myContent.transitionState != UIContent.TransitionState.HIDDEN
             && otherContent.conflictBehaviour is UICategoryConflictBehaviourMutExclusive)
                 myContent.Hide();
     }

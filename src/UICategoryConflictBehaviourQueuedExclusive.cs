@@ -18,7 +18,7 @@ public class UICategoryConflictBehaviourQueuedExclusive : UICategoryConflictBeha
     /// </summary>
     public void OnShowRequest(UIContent content, UIContent.QueuePushMode queuePushMode)
     {
-        if (queuePushMode == UIContent.QueuePushMode.BACK)
+        if (queuePushMode == UIContent.QueuePushMode.DEFAULT)
         {
             //Queue it at the back of the queue until the other content of the same category is hidden
             content.uiManager.EnqueueShow(content, OnConflictResolved, queuePushMode);

@@ -1,4 +1,4 @@
-using ConfPropertyDataTypes;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using System;

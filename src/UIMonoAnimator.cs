@@ -1,5 +1,5 @@
-using SELDANIA;
-using SELDANIA.CommonJobs;
+using CJM;
+using static CJM.CommonJobs;
 using System;
 using UnityEngine;
 

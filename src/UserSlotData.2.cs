@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using PlayFab.Json;
 
 [Serializable]
-public class UserSlotData
+public partial class UserSlotData
 {
     #region Public properties
     public bool isContractSlot { get { return !String.IsNullOrEmpty(ContractID); } }
@@ -24,14 +24,14 @@ public class UserSlotData
         }
     }
     // This depends on the Activity, since we can RTB a departing flight that are arriving at our initial oirigin.
-    public string DepartureAirport => (ActivityType == RW_FlightActivityType.TAKE_OFF || ActivityType == RW_FlightActivityType.FIRST_FLIGHT_TAKEOFF ? AirportID : OtherAirportID);
-    public string ArrivalAirport => (ActivityType == RW_FlightActivityType.TAKE_OFF || ActivityType == RW_FlightActivityType.FIRST_FLIGHT_TAKEOFF ? OtherAirportID : AirportID);
+    public string DepartureAirport => (!RW_FlightActivityEnum.IsLanding(ActivityType) ? AirportID : OtherAirportID);
+    public string ArrivalAirport => (!RW_FlightActivityEnum.IsLanding(ActivityType) ? OtherAirportID : AirportID);
 
     /// <summary>
     /// Time-zone offsets follow the same takeoff/arrival swap as the airport properties above.
     /// </summary>
-    public int DepartureAirportTZOffset => (ActivityType == RW_FlightActivityType.TAKE_OFF || ActivityType == RW_FlightActivityType.FIRST_FLIGHT_TAKEOFF ? AirportTZOffset : OtherAirportTZOffset);
-    public int ArrivalAirportTZOffset => (ActivityType == RW_FlightActivityType.TAKE_OFF || ActivityType == RW_FlightActivityType.FIRST_FLIGHT_TAKEOFF ? OtherAirportTZOffset : AirportTZOffset);
+    public int DepartureAirportTZOffset => (!RW_FlightActivityEnum.IsLanding(ActivityType) ? AirportTZOffset : OtherAirportTZOffset);
+    public int ArrivalAirportTZOffset => (!RW_FlightActivityEnum.IsLanding(ActivityType) ? OtherAirportTZOffset : AirportTZOffset);
     #endregion
         
     #region Fields

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using PlayFab.Json;
 
 /// <summary>
@@ -349,20 +350,8 @@ public class SlotData
 /// One flight slot. Contract flights are built in UserContractData with FlightType FAKE and a
 /// negative SlotID.
 /// </summary>
-[Serializable]
-public class UserSlotData
+public partial class UserSlotData
 {
-
-    public enum eFlightType
-    {
-        FAKE, STORY, QUIZ, BONUS, EVENT
-    }
-
-    public RW_FlightActivityType ActivityType = 0;
-    public QuizQuestionTypes ChallengeType = QuizQuestionTypes.NONE;
-    public string AirplaneID = string.Empty;
-    public string CarrierID = string.Empty;
-    public string ContractID = string.Empty;
 
     public string DepartureWeatherCode = string.Empty;
     public string ArrivalWeatherCode = string.Empty;
@@ -376,27 +365,7 @@ public class UserSlotData
     public int SimulaLocalWeatherTS = int.MinValue;
     public int SimulaArrivalWeatherTS = int.MinValue;
 
-    public string DepartureAirport = string.Empty;
-    public string ArrivalAirport = string.Empty;
-    public eFlightType FlightType = eFlightType.STORY;
-    public string AirportID = string.Empty;
-    public int AirportTZOffset = 0;
-    public string OtherAirportID = string.Empty;
-    public int OtherAirportTZOffset = 0;
-    public string FlightNumber = string.Empty;
-    public string FlightID = string.Empty;
-    public int ExpireDate = 0;
     public bool isExpired = false;
-    public bool Completed = false;
-    /// <summary>
-    /// -1 means no runway was picked. The contract constructor only picks one when the airport has
-    /// AirportDetail.
-    /// </summary>
-    public int TakeOffRWIndex = -1;
-    public int LandingRWIndex = -1;
-    public int SlotID;
 
     public string TestRWContractID { get; set; }
-
-    public Action<UserSlotData> ActivityCompleted;
 }

@@ -1,6 +1,5 @@
-using SELDANIA;
-using SELDANIA.CommonJobs;
-using Database;
+using CJM;
+using static CJM.CommonJobs;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -46,7 +45,7 @@ public class WorldMapContent : UIContent {
   private UIMonoAnimator m_dailyRewardFullAnimator;
 
   [SerializeField]
-  private RankUpAnimation m_rankUpAnimation;
+  private RankUpAnimationContent m_rankUpAnimation;
 
   [SerializeField]
   private AirlineToggleView m_airlineToggleView;
@@ -173,7 +172,7 @@ public class WorldMapContent : UIContent {
   private void OnChallengeViewClick() {
     UserTournamentSubscriptionData subscription = appContext.serverPlayFab.playerData.userTournamentSubscriptionData;
 
-    if (subscription.state == UserTournamentSubscriptionData.State.NOT_PARTICIPATING) {
+    if (subscription.state == UserTournamentSubscriptionData.State.STARTABLE) {
       uiManager.ShowFullScreenActivityIndicatorImmediately();
       appContext.serverPlayFab.flightActivityAPI.ActivateChallenge(appContext.serverPlayFab.playerData.rank, appContext.serverPlayFab.playerData.userTournamentSubscriptionData.ChallengeID, OpenChallengeLeaderboard);
     } else if (subscription.state == UserTournamentSubscriptionData.State.STARTED) {
@@ -302,7 +301,7 @@ public class WorldMapContent : UIContent {
         content.ShowIfClassified();
       } else if (subscription.state == UserTournamentSubscriptionData.State.EXPIRED) {
         // An expired challenge is collected with zero amounts.
-        appContext.serverPlayFab.flightActivityAPI.CollectChallenge(0, 0, 0, true);
+        appContext.serverPlayFab.flightActivityAPI.CollectChallenge(0, 0, 0, true, null);
       }
     }
   }
@@ -381,7 +380,7 @@ public class WorldMapContent : UIContent {
   }
 
   public void StartNoRoutesAvailableAnimation() {
-    m_routeProgress.StartBlinkingRoutesAvailable();
+    m_routeProgress.StartBlinkingRoutesAvailable(null);
   }
 
   public void StopNoRoutesAvailableAnimation() {
@@ -751,7 +750,7 @@ public class WorldMapContent : UIContent {
 
     // A zero reward sends no server request.
     if (reward > 0) {
-      appContext.serverPlayFab.flightActivityAPI.CollectDailyReward(reward);
+      appContext.serverPlayFab.flightActivityAPI.CollectDailyReward(reward, null);
     }
 
     float collectability = (float)reward / (float)maxHourlyRewardPossible;

@@ -1,5 +1,5 @@
 /// <summary>
-/// UP is 0 and the default; UNLOCK is last, value 4.
+/// UP is 0 and the default; UNLOCK is 4; NULL, last, marks a state not known yet.
 /// </summary>
 public enum eGearState
 {
@@ -7,5 +7,6 @@ public enum eGearState
 	TODOWN,
 	DOWN,
 	TOUP,	
-	UNLOCK
+	UNLOCK,
+	NULL
 }

@@ -1,0 +1,149 @@
+// Stand-in for Unity's UnityEngine.Matrix4x4 (engine module): a 4x4 transform matrix (column vectors), real arithmetic.
+// It is a stand-in written from the game's calls, not the engine's code.
+using System;
+
+namespace UnityEngine
+{
+	[Serializable]
+	public struct Matrix4x4
+	{
+		// m<row><column>
+		public float m00, m01, m02, m03;
+		public float m10, m11, m12, m13;
+		public float m20, m21, m22, m23;
+		public float m30, m31, m32, m33;
+
+		public static Matrix4x4 identity
+		{
+			get
+			{
+				Matrix4x4 m = new Matrix4x4();
+				m.m00 = 1f; m.m11 = 1f; m.m22 = 1f; m.m33 = 1f;
+				return m;
+			}
+		}
+
+		public float this[int row, int column]
+		{
+			get { return this[row + column * 4]; }
+			set { this[row + column * 4] = value; }
+		}
+
+		// Column-major index, as Unity numbers the elements.
+		public float this[int index]
+		{
+			get
+			{
+				switch (index)
+				{
+					case 0: return m00; case 1: return m10; case 2: return m20; case 3: return m30;
+					case 4: return m01; case 5: return m11; case 6: return m21; case 7: return m31;
+					case 8: return m02; case 9: return m12; case 10: return m22; case 11: return m32;
+					case 12: return m03; case 13: return m13; case 14: return m23; case 15: return m33;
+					default: throw new IndexOutOfRangeException("Invalid matrix index!");
+				}
+			}
+			set
+			{
+				switch (index)
+				{
+					case 0: m00 = value; break; case 1: m10 = value; break; case 2: m20 = value; break; case 3: m30 = value; break;
+					case 4: m01 = value; break; case 5: m11 = value; break; case 6: m21 = value; break; case 7: m31 = value; break;
+					case 8: m02 = value; break; case 9: m12 = value; break; case 10: m22 = value; break; case 11: m32 = value; break;
+					case 12: m03 = value; break; case 13: m13 = value; break; case 14: m23 = value; break; case 15: m33 = value; break;
+					default: throw new IndexOutOfRangeException("Invalid matrix index!");
+				}
+			}
+		}
+
+		/// <summary>Translation, rotation and scale: points are scaled, then rotated, then moved.</summary>
+		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
+		{
+			Vector3 ax = q * new Vector3(s.x, 0f, 0f);
+			Vector3 ay = q * new Vector3(0f, s.y, 0f);
+			Vector3 az = q * new Vector3(0f, 0f, s.z);
+			Matrix4x4 m = new Matrix4x4();
+			m.m00 = ax.x; m.m10 = ax.y; m.m20 = ax.z;
+			m.m01 = ay.x; m.m11 = ay.y; m.m21 = ay.z;
+			m.m02 = az.x; m.m12 = az.y; m.m22 = az.z;
+			m.m03 = pos.x; m.m13 = pos.y; m.m23 = pos.z;
+			m.m33 = 1f;
+			return m;
+		}
+
+		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
+		{
+			Matrix4x4 r = new Matrix4x4();
+			for (int i = 0; i < 4; i++)
+				for (int j = 0; j < 4; j++)
+				{
+					float sum = 0f;
+					for (int k = 0; k < 4; k++) sum += a[i, k] * b[k, j];
+					r[i, j] = sum;
+				}
+			return r;
+		}
+
+		/// <summary>Transforms a point by the affine part (no projection).</summary>
+		public Vector3 MultiplyPoint3x4(Vector3 p)
+		{
+			return new Vector3(
+				m00 * p.x + m01 * p.y + m02 * p.z + m03,
+				m10 * p.x + m11 * p.y + m12 * p.z + m13,
+				m20 * p.x + m21 * p.y + m22 * p.z + m23);
+		}
+
+		/// <summary>Transforms a point with the full matrix, dividing by w.</summary>
+		public Vector3 MultiplyPoint(Vector3 p)
+		{
+			Vector3 r = MultiplyPoint3x4(p);
+			float w = m30 * p.x + m31 * p.y + m32 * p.z + m33;
+			if (w == 0f) return r;
+			return r / w;
+		}
+
+		public Vector3 MultiplyVector(Vector3 v)
+		{
+			return new Vector3(
+				m00 * v.x + m01 * v.y + m02 * v.z,
+				m10 * v.x + m11 * v.y + m12 * v.z,
+				m20 * v.x + m21 * v.y + m22 * v.z);
+		}
+
+		/// <summary>The inverse matrix (Gauss-Jordan); all zeros when the matrix is singular.</summary>
+		public Matrix4x4 inverse
+		{
+			get
+			{
+				float[,] a = new float[4, 8];
+				for (int i = 0; i < 4; i++)
+				{
+					for (int j = 0; j < 4; j++) a[i, j] = this[i, j];
+					a[i, i + 4] = 1f;
+				}
+				for (int c = 0; c < 4; c++)
+				{
+					int pivot = c;
+					for (int r = c + 1; r < 4; r++)
+						if (Math.Abs(a[r, c]) > Math.Abs(a[pivot, c])) pivot = r;
+					if (Math.Abs(a[pivot, c]) < 1E-12f) return new Matrix4x4();
+					if (pivot != c)
+						for (int j = 0; j < 8; j++) { float t = a[c, j]; a[c, j] = a[pivot, j]; a[pivot, j] = t; }
+					float d = a[c, c];
+					for (int j = 0; j < 8; j++) a[c, j] /= d;
+					for (int r = 0; r < 4; r++)
+					{
+						if (r == c) continue;
+						float f = a[r, c];
+						if (f == 0f) continue;
+						for (int j = 0; j < 8; j++) a[r, j] -= f * a[c, j];
+					}
+				}
+				Matrix4x4 m = new Matrix4x4();
+				for (int i = 0; i < 4; i++)
+					for (int j = 0; j < 4; j++) m[i, j] = a[i, j + 4];
+				return m;
+			}
+		}
+	}
+}

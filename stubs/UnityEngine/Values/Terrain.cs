@@ -1,0 +1,64 @@
+// Stand-in for Unity's UnityEngine.Terrain, TerrainData and TreeInstance (engine module): they keep their values
+// and draw nothing. It is a stand-in written from the game's calls, not the engine's code.
+using System;
+
+namespace UnityEngine
+{
+	public struct TreeInstance
+	{
+		public Vector3 position;
+		public float widthScale;
+		public float heightScale;
+		public float rotation;
+		public Color32 color;
+		public Color32 lightmapColor;
+		public int prototypeIndex;
+	}
+
+	public class TerrainData : Object
+	{
+		private TreeInstance[] m_TreeInstances = new TreeInstance[0];
+
+		public TreeInstance[] treeInstances
+		{
+			get { return (TreeInstance[])m_TreeInstances.Clone(); }
+			set { m_TreeInstances = value != null ? (TreeInstance[])value.Clone() : new TreeInstance[0]; }
+		}
+	}
+
+	public class Terrain : Behaviour
+	{
+		private TerrainData m_TerrainData;
+
+		public float treeDistance = 5000f;
+		public float treeBillboardDistance = 50f;
+
+		/// <summary>The terrain's data; a blank one when none was given (scenes are not loaded).</summary>
+		public TerrainData terrainData
+		{
+			get
+			{
+				if (m_TerrainData == null) m_TerrainData = new TerrainData();
+				return m_TerrainData;
+			}
+			set { m_TerrainData = value; }
+		}
+
+		public Terrain leftNeighbor { get; private set; }
+		public Terrain topNeighbor { get; private set; }
+		public Terrain rightNeighbor { get; private set; }
+		public Terrain bottomNeighbor { get; private set; }
+
+		/// <summary>Records the four neighbouring terrains (used by the engine to match their edges).</summary>
+		public void SetNeighbors(Terrain left, Terrain top, Terrain right, Terrain bottom)
+		{
+			leftNeighbor = left;
+			topNeighbor = top;
+			rightNeighbor = right;
+			bottomNeighbor = bottom;
+		}
+
+		// Drawing is not done: pushing changes to the renderer is accepted.
+		public void Flush() { }
+	}
+}
