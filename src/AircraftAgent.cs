@@ -166,10 +166,18 @@ public class AircraftAgent : MonoBehaviour
 
 		// Slower in turns.
 		float turnFactor = Mathf.Clamp01(Vector3.Dot(transform.forward, targetDir));
-		m_speed = Mathf.MoveTowards(m_speed, taxiSpeed * Mathf.Max(0.25f, turnFactor), 2f * dt);
+		m_speed = Approach(m_speed, taxiSpeed * Mathf.Max(0.25f, turnFactor), 2f * dt);
 		Vector3 forward = transform.forward;
 		forward.y = 0f;
 		transform.position += forward.normalized * m_speed * dt;
+	}
+
+	/// <summary>
+	/// Moves current toward target by at most maxDelta.
+	/// </summary>
+	private static float Approach(float current, float target, float maxDelta)
+	{
+		return current + Mathf.Clamp(target - current, -maxDelta, maxDelta);
 	}
 
 	private void Arrive()

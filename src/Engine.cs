@@ -234,7 +234,7 @@ public class Engine : ReplayObject
 				}
 				else
 				{
-					currentN1 = Mathf.MoveTowards(currentN1, 0f, spoolDownRate * dt);
+					currentN1 = Approach(currentN1, 0f, spoolDownRate * dt);
 				}
 				break;
 
@@ -250,7 +250,7 @@ public class Engine : ReplayObject
 				}
 				else if (StarterRunnig)
 				{
-					currentN1 = Mathf.MoveTowards(currentN1, starterMaxN1, starterRate * dt);
+					currentN1 = Approach(currentN1, starterMaxN1, starterRate * dt);
 					if (currentN1 > ignitionMaxN1)
 					{
 						LastEngineStartFailure = EngineStartFailure.ToLate;
@@ -287,19 +287,19 @@ public class Engine : ReplayObject
 				{
 					float target = Mathf.Lerp(idleN1, 1f, Mathf.Clamp01(requestPower));
 					float rate = target > currentN1 ? spoolUpRate : spoolDownRate;
-					currentN1 = Mathf.MoveTowards(currentN1, target, rate * dt);
+					currentN1 = Approach(currentN1, target, rate * dt);
 				}
 				break;
 
 			default:
 				// Fired or Broken: the engine winds down.
-				currentN1 = Mathf.MoveTowards(currentN1, 0f, spoolDownRate * dt);
+				currentN1 = Approach(currentN1, 0f, spoolDownRate * dt);
 				break;
 		}
 
 		// Pressure follows quickly, temperature slowly.
-		m_oil = Mathf.MoveTowards(m_oil, OilTarget(), 0.5f * dt);
-		m_temp = Mathf.MoveTowards(m_temp, TempTarget(), (m_state == EngineState.Fired ? 0.3f : 0.08f) * dt);
+		m_oil = Approach(m_oil, OilTarget(), 0.5f * dt);
+		m_temp = Approach(m_temp, TempTarget(), (m_state == EngineState.Fired ? 0.3f : 0.08f) * dt);
 
 		m_rotation = Mathf.Repeat(m_rotation + currentN1 * maxFanSpeed * dt, 360f);
 		if (fan != null)
@@ -342,6 +342,14 @@ public class Engine : ReplayObject
 	private float PressureFactor()
 	{
 		return Efficency >= 1f ? 1f : Mathf.Clamp01(Efficency) * 0.6f;
+	}
+
+	/// <summary>
+	/// Moves current toward target by at most maxDelta.
+	/// </summary>
+	private static float Approach(float current, float target, float maxDelta)
+	{
+		return current + Mathf.Clamp(target - current, -maxDelta, maxDelta);
 	}
 
 	private void SetState(EngineState newState)

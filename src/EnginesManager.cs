@@ -16,7 +16,7 @@ public class EnginesManager : MonoBehaviour
 		public float powerRight;
 	}
 
-	public Engine[] engines = new Engine[0];
+	public Engine[] engines;
 
 	private AircraftBase m_aircraft;
 	private EnginePowerResult m_fuelFlow = new EnginePowerResult();
@@ -33,7 +33,7 @@ public class EnginesManager : MonoBehaviour
 	{
 		get
 		{
-			if (engines.Length == 0)
+			if (engines == null || engines.Length == 0)
 				return 0f;
 			float sum = 0f;
 			for (int i = 0; i < engines.Length; i++)
@@ -47,7 +47,7 @@ public class EnginesManager : MonoBehaviour
 	/// </summary>
 	public bool hasPower()
 	{
-		for (int i = 0; i < engines.Length; i++)
+		for (int i = 0; engines != null && i < engines.Length; i++)
 		{
 			if (engines[i].CurrentEngineState == Engine.EngineState.Started)
 				return true;
@@ -90,7 +90,7 @@ public class EnginesManager : MonoBehaviour
 
 	void Update()
 	{
-		if (Master.Replay || engines.Length == 0)
+		if (Master.Replay || engines == null || engines.Length == 0)
 			return;
 
 		FuelManager fuel = FindFuelManager();

@@ -569,7 +569,7 @@ public class FlightsContent : UIContent, IEnhancedScrollerDelegate {
             string[] todoText = { Localization.Get("hint_worldmap_noroutes_newcontractattempt") };
             uiManager.ShowDialogues(
                 todoText, 
-                onFinished: m_worldMapContent.SelectionButtonClicked,
+                charID: 0, side: DialoguesContent.CharacterSide.RIGHT, DialoguesEndCBK: m_worldMapContent.SelectionButtonClicked,
                 backgroundType: DialoguesContent.BackgroundType.DARK_SKIP
             );
         }
@@ -592,7 +592,7 @@ public class FlightsContent : UIContent, IEnhancedScrollerDelegate {
             string[] todoText = { Localization.Get("hint_worldmap_noroutes_newcontractattempt") };
             uiManager.ShowDialogues(
                 todoText, 
-                onFinished: m_worldMapContent.SelectionButtonClicked,
+                charID: 0, side: DialoguesContent.CharacterSide.RIGHT, DialoguesEndCBK: m_worldMapContent.SelectionButtonClicked,
                 backgroundType: DialoguesContent.BackgroundType.DARK_SKIP
             );
         }

@@ -5,10 +5,13 @@ public class LevelPhase : List<LevelStep> {
 	
 	private int levelPhaseID;
 
-	public LevelPhase(int _id)
+	public LevelPhase(int _id = 0)
 	{
 		levelPhaseID = _id;
 	}
+
+	// Missions may pass their own Phases enum value.
+	public LevelPhase(System.Enum _id) : this(System.Convert.ToInt32(_id)) { }
 
 	/// <summary>
 	/// Hides List.Insert and List.Add to stamp the phase id onto the step. Calls made through a

@@ -18,7 +18,7 @@ public class LevelStep_AlignNextFlightPoint : LevelStep {
 
 	public LevelStep_AlignNextFlightPoint(TextMessageEntity _message, string _tutorialControlName, string _tutorialVerb, TextMessagePool _solicit) : base(_message, _tutorialControlName, _tutorialVerb, _solicit) { }
 
-	public LevelStep_AlignNextFlightPoint(TextMessageEntity _message, float _tollerance, string _tutorialControlName, string _tutorialVerb, TextMessagePool _solicit) : base(_message, _tutorialControlName, _tutorialVerb, _solicit)
+	public LevelStep_AlignNextFlightPoint(TextMessageEntity _message, float _tollerance, string _tutorialControlName, string _tutorialVerb, TextMessagePool _solicit = null) : base(_message, _tutorialControlName, _tutorialVerb, _solicit)
 	{
 		tollerance = _tollerance;
 	}

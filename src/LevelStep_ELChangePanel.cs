@@ -16,7 +16,7 @@ public class LevelStep_ELChangePanel : LevelStep
     /// from navigating to a difference panel.
     /// </param>
 
-    public LevelStep_ELChangePanel(TextMessageEntity me, int _PanelIndexTarget, bool _lockPanelAfterChange)
+    public LevelStep_ELChangePanel(TextMessageEntity me, int _PanelIndexTarget, bool _lockPanelAfterChange = false)
 		:base(me) 
 	{
         PanelTarget = _PanelIndexTarget;

@@ -13,7 +13,7 @@ public class LevelStep_ELThrottleUp : LevelStep
     /// <param name="_tutorialControlName"> See <see cref="LevelStep.tutorialControlName"/></param>
     /// <param name="_tutorialVerb">See <see cref="LevelStep.tutorialVerb"/></param>
     /// <param name="_solicit">See <see cref="LevelStep.solicitMessagesPool"/></param>
-    public LevelStep_ELThrottleUp(TextMessageEntity me, float _PotenzaTarget, string _tutorialControlName, string _tutorialVerb, TextMessagePool _solicit)
+    public LevelStep_ELThrottleUp(TextMessageEntity me, float _PotenzaTarget, string _tutorialControlName, string _tutorialVerb = "up", TextMessagePool _solicit = null)
         : base(me, _tutorialControlName, _tutorialVerb, _solicit)
 	{
 		// Unlike LevelStep_ELThrottleDown, the highlighted control and verb come from the caller.

@@ -41,7 +41,7 @@ public class LevelStep_EngineOneStart : LevelStep
     /// </param>
     /// <param name="_tutorialControlName"> See <see cref="LevelStep.tutorialControlName"/></param>
     /// <param name="_tutorialVerb">See <see cref="LevelStep.tutorialVerb"/></param>
-    public LevelStep_EngineOneStart(TextMessageEntity _message, int _engineIndex, string _tutorialControlName, string _tutorialVerb)
+    public LevelStep_EngineOneStart(TextMessageEntity _message, int _engineIndex, string _tutorialControlName, string _tutorialVerb = null)
         : base(_message, _tutorialControlName, _tutorialVerb)
     {
         Initialize(_engineIndex);

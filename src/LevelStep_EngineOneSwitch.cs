@@ -21,7 +21,7 @@ public class LevelStep_EngineOneSwitch : LevelStep
     /// <param name="_tutorialControlName"> See <see cref="LevelStep.tutorialControlName"/></param>
     /// <param name="_tutorialVerb">See <see cref="LevelStep.tutorialVerb"/></param>
     /// <param name="_solicitMessagesPool">See <see cref="LevelStep.solicitMessagesPool"/></param>
-    public LevelStep_EngineOneSwitch(TextMessageEntity _message, int _engineIndex, bool _engineOn, string _tutorialControlName, string _tutorialVerb, TextMessagePool _solicitMessagesPool)
+    public LevelStep_EngineOneSwitch(TextMessageEntity _message, int _engineIndex, bool _engineOn, string _tutorialControlName, string _tutorialVerb, TextMessagePool _solicitMessagesPool = null)
 		:base(_message, _tutorialControlName, _tutorialVerb, _solicitMessagesPool) 
 	{
         engineIndex = _engineIndex;

@@ -15,7 +15,7 @@ public class LevelStep_EngineStartAll : LevelStep
     /// Initializes a new instance of the <see cref="LevelStep_EngineStartAll"/> class.
     /// </summary>
     /// <param name="_message">A key for the <see cref="LevelStep._message"/>.</param>
-    public LevelStep_EngineStartAll(TextMessageEntity _message)
+    public LevelStep_EngineStartAll(TextMessageEntity _message = null)
         :base(_message)
     {
         var chara = RW_Main.Activity.isExam ? TextMessageEntity.Character.BlackBox : TextMessageEntity.Character.CoPilot;

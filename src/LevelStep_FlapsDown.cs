@@ -18,7 +18,7 @@ public class LevelStep_FlapsDown : LevelStep
     /// <param name="_tutorialControlName"> See <see cref="LevelStep.tutorialControlName"/></param>
     /// <param name="_tutorialVerb">See <see cref="LevelStep.tutorialVerb"/></param>
     /// <param name="_solicitMessagesPool">See <see cref="LevelStep.solicitMessagesPool"/></param>
-    public LevelStep_FlapsDown(TextMessageEntity _message, float _minimumFlapAperture, bool _onlyForTakeOff, string _tutorialControlName, string _tutorialVerb, TextMessagePool _solicitMessagesPool)
+    public LevelStep_FlapsDown(TextMessageEntity _message, float _minimumFlapAperture, bool _onlyForTakeOff, string _tutorialControlName, string _tutorialVerb = "down", TextMessagePool _solicitMessagesPool = null)
 		:base(_message, _tutorialControlName, _tutorialVerb, _solicitMessagesPool) 
 	{
         onlyForTakeOff = _onlyForTakeOff;

@@ -18,7 +18,7 @@ public class LevelStep_GearDown : LevelStep
         }
     }
 
-    public LevelStep_GearDown(TextMessageEntity _message, string _tutorialControlName, string _tutorialVerb, bool _solicitMessages = true)
+    public LevelStep_GearDown(TextMessageEntity _message, string _tutorialControlName, string _tutorialVerb = "click0", bool _solicitMessages = true)
         : base(_message)
     {
         tutorialControlName = _tutorialControlName;

@@ -9,7 +9,7 @@ public class LevelStep_Inversor : LevelStep
 {
 	private float InversoriTarget;
 
-	public LevelStep_Inversor(TextMessageEntity me, float _inversoriTarget, TextMessagePool _solicit)
+	public LevelStep_Inversor(TextMessageEntity me, float _inversoriTarget, TextMessagePool _solicit = null)
 		: base(me, "0_Throttle", "down", _solicit)
 	{
 		this.InversoriTarget = _inversoriTarget;

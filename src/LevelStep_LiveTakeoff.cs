@@ -44,7 +44,7 @@ public class LevelStep_LiveTakeoff : LevelStep
             // Appends the SID name, or " Vector" when no SID is assigned.
             txt += (RW_Main.Flight.Sid != null ? " SID " + RW_Main.Flight.Sid.Name : " Vector");
 
-            TextMessageEntity message = TextMessageEntity.CreateLocalized(txt, TextMessageEntity.Character.Tower, TextMessageEntity.MessageUrgency.Moderate, 6f);
+            TextMessageEntity message = TextMessageEntity.CreateLocalized(txt, TextMessageEntity.Character.Tower, TextMessageEntity.MessageUrgency.Moderate, 6f, true);
             message.Show();
 
             return true;

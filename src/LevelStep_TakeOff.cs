@@ -5,7 +5,7 @@ public class LevelStep_TakeOff : LevelStep
     public float Distance;
     public float minAltitude;
 
-    public LevelStep_TakeOff(TextMessageEntity _message, float _distance)
+    public LevelStep_TakeOff(TextMessageEntity _message, float _distance = 0f)
     : base(_message, null, null)
     {
 

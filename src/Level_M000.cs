@@ -47,7 +47,7 @@ public class Level_M000 : Level_Mission
 		tutorialDirection = InstantiateTutorial("Tutorial_Direction");
 		base.AutoFlapsTakeOff = true;
 		base.AutoFlapsLanding = true;
-		Manager.instance.showPanelSelector(show: false);
+		Manager.instance.showPanelSelector(false, false);
 		// Hides every child of panel 0 that has neither a KeyBinder nor a JoyBinder, leaving only
 		// input-bound controls.
 		for (int i = 0; i < base.ControlPanels[0].transform.childCount; i++)
@@ -92,25 +92,25 @@ public class Level_M000 : Level_Mission
 		intro.Add(new LevelStep(TextMessageEntity.CreateLocalized("m000_msg_01")));
 
 		//////////////////////////////// SOTTOSISTEMI /////////////////////////////////
-		LevelStep step_ELChangePanel = new LevelStep_ELChangePanel(TextMessageEntity.CreateLocalized("m000_msg_02", keepMessageOnScreen: false), 4, true);
+		LevelStep step_ELChangePanel = new LevelStep_ELChangePanel(TextMessageEntity.CreateLocalized("m000_msg_02", _hideAtEnd: true), 4, true);
 		step_ELChangePanel.pauseWithDarkBGOnExecute = true;
 		sottosistemi.Add(step_ELChangePanel);
 		sottosistemi.Add(new LevelStep(TextMessageEntity.CreateLocalized("m000_msg_03a", 3f)));
 		///////// Chiudi i sottosistemi di tutti i motori e così evita il panel selector
 		chiudisist.Add(new LevelStep_Do((LevelStep_Do.StepAction)delegate
 		{
-			Manager.instance.showPanelSelector(false);
+			Manager.instance.showPanelSelector(false, false);
 			Level.ActiveLevel.CurrentPanelIndex = 0;	
 		}));
 		chiudisist.Add(new LevelStep_Wait(0.5f));
 		/////////// HUD Pannello Motori //////////////
-		LevelStep step_ELChangePanel_motori = new LevelStep_ELChangePanel(TextMessageEntity.CreateLocalized("m000_msg_04", keepMessageOnScreen: false), 1, true);
+		LevelStep step_ELChangePanel_motori = new LevelStep_ELChangePanel(TextMessageEntity.CreateLocalized("m000_msg_04", _hideAtEnd: true), 1, true);
 		step_ELChangePanel_motori.pauseWithDarkBGOnExecute = true;
 		motori.Add(step_ELChangePanel_motori);
 		//////////////////////////////// GUASTO /////////////////////////////////
 		guasto.Add(new LevelStep_Do((LevelStep_Do.StepAction)delegate
 		{
-			Manager.instance.showPanelSelector(false);
+			Manager.instance.showPanelSelector(false, false);
 		}));
 		guasto.Add(new LevelStep_DamageMotor(1, LevelStep_DamageMotor.DamageType.ExplodeDontDie, 0f)); // damage to engine 1 with explosoin
 		guasto.Add(new LevelStep_Wait(1.5f));
@@ -123,7 +123,7 @@ public class Level_M000 : Level_Mission
 		virata.Add(new LevelStep(TextMessageEntity.CreateLocalized("m000_msg_05")));
 		virata.Add(new LevelStep_Do(delegate
 		{
-			Manager.instance.showPanelSelector(false);
+			Manager.instance.showPanelSelector(false, false);
 			tutorialDirection.SetActive(true);
 			Level.ActiveLevel.CurrentPanelIndex = 0;
 			Level.ActiveLevel.ActiveAircraft.ControlsDisabled = false;

@@ -37,7 +37,7 @@ public class Level_M001 : Level_Mission
 		transform.transform.Find("Thumb").gameObject.SetActive(false);
 		transform.transform.Find("Background").GetChild(0).gameObject.SetActive(false);
 		transform.transform.Find("Checkmark").GetChild(0).gameObject.SetActive(false);
-		Manager.instance.showPanelSelector(false);
+		Manager.instance.showPanelSelector(false, false);
 		for (int i = 0; i < base.ControlPanels[0].transform.childCount; i++)
 		{
 			Transform child = base.ControlPanels[0].transform.GetChild(i);
@@ -100,7 +100,7 @@ public class Level_M001 : Level_Mission
 			str_rotate_help = "rotate_help";
 			Steps.Add(new LevelStep_Do(delegate
 			{
-				SetPaused(false, showBg: true);
+				SetPaused(false, true);
 				string[] messages = new string[1]{ Localization.Get("m001_msg_calibrate") };
 				ApplicationContext.current.ui.ShowDialogues(messages, 0, DialoguesContent.CharacterSide.RIGHT, DialoguesContent.BackgroundType.DARK_SKIP, OnCalibrateClick);
 			}));
@@ -109,7 +109,7 @@ public class Level_M001 : Level_Mission
 		Steps.Add(new LevelStep(TextMessageEntity.CreateLocalized("m001_msg_01")));
 		Steps.Add(new LevelStep(TextMessageEntity.CreateLocalized("m001_msg_02"), "0_Speed", "Value"));
 		Steps.Add(new LevelStep(TextMessageEntity.CreateLocalized("m001_msg_03"), "0_Altitude", "Value"));
-		Steps.Add(new LevelStep_ELThrottleUp(TextMessageEntity.CreateLocalized("m001_msg_04", keepMessageOnScreen: false), 0.999f, "0_Throttle", "up", new TextMessagePool(10f, new TextMessageEntity[2]
+		Steps.Add(new LevelStep_ELThrottleUp(TextMessageEntity.CreateLocalized("m001_msg_04", _hideAtEnd: true), 0.999f, "0_Throttle", "up", new TextMessagePool(10f, new TextMessageEntity[2]
 		{
 			TextMessageEntity.CreateLocalized("msg_mss_01_maxpower_sol_a"),
 			TextMessageEntity.CreateLocalized("msg_mss_01_maxpower_sol_b")
@@ -141,9 +141,9 @@ public class Level_M001 : Level_Mission
 			Invoke("DisableTutorial", 1.5f);
 		}));
 		// 91.44 m is 300 ft.
-		Steps.Add(new LevelStep_ReachAltitude(TextMessageEntity.CreateLocalized("m001_msg_07", keepMessageOnScreen: false), 91.44f, "0_Altitude", "pulse", new TextMessagePool(10f, TextMessageEntity.CreateLocalized("m001_msg_07"))));
+		Steps.Add(new LevelStep_ReachAltitude(TextMessageEntity.CreateLocalized("m001_msg_07", _hideAtEnd: true), 91.44f, "0_Altitude", "pulse", new TextMessagePool(10f, TextMessageEntity.CreateLocalized("m001_msg_07"))));
 		Steps.Add(new LevelStep_Wait(2f));
-		Steps.Add(new LevelStep_GearUp(TextMessageEntity.CreateLocalized("m001_msg_08", keepMessageOnScreen: false), "0_Gear_And_AirBrakeBR", "gear"));
+		Steps.Add(new LevelStep_GearUp(TextMessageEntity.CreateLocalized("m001_msg_08", _hideAtEnd: true), "0_Gear_And_AirBrakeBR", "gear"));
 		Steps.Add(new LevelStep_Wait(3f));
 		Steps.Add(new LevelStep(TextMessageEntity.CreateLocalized("m001_msg_09", 7f), "0_Radar", "Radar"));
 		if (flag)
@@ -158,7 +158,7 @@ public class Level_M001 : Level_Mission
 		{
 			"TARGET"
 		}), "0_Radar", "Radar"));
-		Steps.Add(new LevelStep_AlignNextFlightPoint(TextMessageEntity.CreateLocalized("m001_msg_11", keepMessageOnScreen: false), 2f, "0_Radar", "Radar"));
+		Steps.Add(new LevelStep_AlignNextFlightPoint(TextMessageEntity.CreateLocalized("m001_msg_11", _hideAtEnd: true), 2f, "0_Radar", "Radar"));
 		Steps.Add(new LevelStep_Wait(1f));
 		Steps.Add(new LevelStep_Do(DisableTutorial));
 		Steps.Add(new LevelStep_Wait(2f));

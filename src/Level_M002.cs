@@ -47,7 +47,7 @@ public class Level_M002 : Level_Mission
 		transform.transform.Find("Thumb").gameObject.SetActive(false);
 		transform.transform.Find("Background").GetChild(0).gameObject.SetActive(false);
 		transform.transform.Find("Checkmark").GetChild(0).gameObject.SetActive(false);
-		Manager.instance.showPanelSelector(false);
+		Manager.instance.showPanelSelector(false, false);
 		for (int i = 0; i < base.ControlPanels[0].transform.childCount; i++)
 		{
 			Transform child = base.ControlPanels[0].transform.GetChild(i);
@@ -78,12 +78,12 @@ public class Level_M002 : Level_Mission
 		//////////////// intro ///////////////////////
 		intro.Add(new LevelStep_Wait(2.5f));
 		intro.Add(new LevelStep(TextMessageEntity.CreateLocalized("m002_msg_01"), "0_Altitude", "Value"));
-		intro.Add(new LevelStep(TextMessageEntity.CreateLocalized("m002_msg_02", keepMessageOnScreen: false), "0_Altitude", "pulse"));
+		intro.Add(new LevelStep(TextMessageEntity.CreateLocalized("m002_msg_02", _hideAtEnd: true), "0_Altitude", "pulse"));
 		intro.Add(new LevelStep_Wait(5f));
 		intro.Add(new LevelStep(TextMessageEntity.CreateLocalized("m002_msg_03", 5f), "0_Radar", "Radar"));
 		intro.Add(new LevelStep_Wait(2f));
 		intro.Add(new LevelStep(TextMessageEntity.CreateLocalized("m002_msg_04"), "0_Speed", "Value"));
-		intro.Add(new LevelStep_ELThrottleDown(TextMessageEntity.CreateLocalized("m002_msg_05", keepMessageOnScreen: false), 0.6f, new TextMessagePool(14f, new TextMessageEntity[3]
+		intro.Add(new LevelStep_ELThrottleDown(TextMessageEntity.CreateLocalized("m002_msg_05", _hideAtEnd: true), 0.6f, new TextMessagePool(14f, new TextMessageEntity[3]
 		{
 			TextMessageEntity.CreateLocalized("msg_mss_00_powerdown_sol_a"),
 			TextMessageEntity.CreateLocalized("msg_mss_00_powerdown_sol_b"),
@@ -101,7 +101,7 @@ public class Level_M002 : Level_Mission
 		// VLO in knots with no decimals. For example, 92.6 m/s shows as "180".
 		string vLO = $"{base.ActiveAircraft.VLO / 0.514444f:N0}";
 		intro.Add(new LevelStep(TextMessageEntity.CreateLocalized("m002_msg_06", 2.5f, false, new string[1] { vLO })));
-		intro.Add(new LevelStep_GearDown(TextMessageEntity.CreateLocalized("m002_msg_06", keepMessageOnScreen: false, new string[1] { vLO }), "0_Gear_And_AirBrakeBR", "gear",false));
+		intro.Add(new LevelStep_GearDown(TextMessageEntity.CreateLocalized("m002_msg_06", _hideAtEnd: true, new string[1] { vLO }), "0_Gear_And_AirBrakeBR", "gear",false));
 		string vRef = $"{base.ActiveAircraft.VRef / 0.514444f:N0}";
 		intro.Add(new LevelStep(TextMessageEntity.CreateLocalized("m002_msg_07", new string[1] { vRef })));
 		// Waits until 300 from the runway, then lowers the held speed to VRef - 8 for the flare.
@@ -118,7 +118,7 @@ public class Level_M002 : Level_Mission
 			InputManager.ActiveInputManager.setAutoPilot_SPD_On(false);
 		}));
 
-		stopping.Add(new LevelStep_ELThrottleDown(TextMessageEntity.CreateLocalized("m002_msg_08", keepMessageOnScreen: false), 0.08f, new TextMessagePool(14f, new TextMessageEntity[2]
+		stopping.Add(new LevelStep_ELThrottleDown(TextMessageEntity.CreateLocalized("m002_msg_08", _hideAtEnd: true), 0.08f, new TextMessagePool(14f, new TextMessageEntity[2]
 		{
 			TextMessageEntity.CreateLocalized("msg_mss_00_poweroff_sol_a"),
 			TextMessageEntity.CreateLocalized("msg_mss_00_poweroff_sol_b")

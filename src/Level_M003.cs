@@ -195,7 +195,7 @@ public class Level_M003 : Level_Mission {
         taxi2.Add(new LevelStep_ReachTaxiPoint(null, -3, 70f));
         TextMessagePool missedGatePool = new TextMessagePool(15f, TextMessageEntity.CreateLocalized("msg_reach_point_sol_01"), TextMessageEntity.CreateLocalized("msg_reach_point_sol_02"));
         // A null-message step fed by a pool whose two hints rotate every 15 s.
-        taxi2.Add(new LevelStep(null, missedGatePool));
+        taxi2.Add(new LevelStep(null, null, null, missedGatePool));
         taxi2.Add(new LevelStep_ReachLastTaxiPoint((TextMessageEntity.CreateLocalized("m003_msg_13")), 32f));
 
         #endregion

@@ -653,7 +653,7 @@ public class LicensesContent : UIContent
 		{
 			statusInfo.LaunchGAEvent();
 			OnBuyAircraftSuccessVCS(result);
-		}, checkLicenseAvailable: false);
+		}, usePremiumCurrency: false);
 		m_forceAircraftInMapOnDisappear = true;
 		Refresh();
 	}
@@ -665,7 +665,7 @@ public class LicensesContent : UIContent
 		{
 			statusInfo.LaunchGAEvent();
 			OnBuyAircraftSuccessVCP(result);
-		}, checkLicenseAvailable: true);
+		}, usePremiumCurrency: true);
 		m_forceAircraftInMapOnDisappear = true;
 		Refresh();
 	}

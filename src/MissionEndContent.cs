@@ -690,7 +690,7 @@ public class MissionEndContent : UIContent
 
 			Debug.LogFormat("SCORE = {0}", finalScore);
 
-			appContext.serverPlayFab.flightActivityAPI.EndChallengeActivity(finalScore);
+			appContext.serverPlayFab.flightActivityAPI.EndChallengeActivity(finalScore, null);
 
 			GetLeaderboardAroundPlayerResult challengeLeaderboard = appContext.serverPlayFab.playerData.lastPlayerChallengeLeaderboard;
 			if (challengeLeaderboard != null && challengeLeaderboard.Leaderboard != null)
@@ -759,7 +759,7 @@ public class MissionEndContent : UIContent
         m_levelStats.Init(Level.ActiveLevel, m_flightActivity, !m_missionSuccess);
 		// Both achieved values are set above before this call; on failure CalculateMalus has set
 		// them to 0.
-		appContext.serverPlayFab.flightActivityAPI.EndFlightActivity(m_flightActivity, m_achievedFPReward, m_achievedSoftReward, !m_missionSuccess, rewardReduction, m_levelStats);
+		appContext.serverPlayFab.flightActivityAPI.EndFlightActivity(m_flightActivity, m_achievedFPReward, m_achievedSoftReward, !m_missionSuccess, rewardReduction, m_levelStats, null);
 	}
 
 	// main animation starter

@@ -560,6 +560,15 @@ public partial class RW_Main
     {
         return GetRandomReachableAirport(aircraft, mainAirport, null);
     }
+
+    /// <summary>
+    /// A random airport among those the aircraft can reach from mainAirport; the nearest one when none is in range.
+    /// </summary>
+    public static RW_Airport GetRandomReachableAirport(RW_Aircraft aircraft, RW_Airport mainAirport, Random randomizer)
+    {
+        List<RW_Airport> airports = GetReachableAirports(aircraft, mainAirport);
+        return airports.Count > 0 ? airports.GetRandom(randomizer) : GetNearestReachableAirport(aircraft, mainAirport);
+    }
     #endregion
 
     #region Waypoints

@@ -18,7 +18,7 @@ public class ReverseScript : MonoBehaviour
 	void FixedUpdate()
 	{
 		float dt = Time.deltaTime;
-		currentSpeed = Mathf.MoveTowards(currentSpeed, targetSpeed, acceleration * dt);
+		currentSpeed = Approach(currentSpeed, targetSpeed, acceleration * dt);
 		if (Mathf.Abs(currentSpeed) < 0.0001f)
 			return;
 
@@ -38,5 +38,13 @@ public class ReverseScript : MonoBehaviour
 		Vector3 forward = transform.forward;
 		forward.y = 0f;
 		transform.position += forward.normalized * currentSpeed * dt;
+	}
+
+	/// <summary>
+	/// Moves current toward target by at most maxDelta.
+	/// </summary>
+	private static float Approach(float current, float target, float maxDelta)
+	{
+		return current + Mathf.Clamp(target - current, -maxDelta, maxDelta);
 	}
 }

@@ -19,7 +19,12 @@ public class TextMessageEntity {
 		CoPilot=0,
 		Tower=1,
 		Crew=2,
-		License=3
+		License=3,
+		// Fire crew, heard about engine fires in exams.
+		Fireman=4,
+		// Names of the other script versions: the coach and the exam voice.
+		Pilot=CoPilot, Instructor=CoPilot,
+		Aux=License, BlackBox=License, Exam=License, Examiner=License, StandardsPilot=License, Suzy=License
 	}
 	
 	public MessageUrgency urgency;
@@ -35,7 +40,7 @@ public class TextMessageEntity {
 	public static string getSpriteNameFromCharacter(Character characterEnum)
 	{
 		// The order must match the Character values, since the enum is used as the index.
-		string[] characters = {"char_copilot","char_tower","char_crew","char_license"};
+		string[] characters = {"char_copilot","char_tower","char_crew","char_license","char_fireman"};
 		return characters[(int)characterEnum];
 	}
 

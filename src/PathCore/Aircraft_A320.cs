@@ -6,7 +6,7 @@ namespace PathCore
     /// Tilts spoilers toward the air-brake setting and moves each engine's reverser toward its
     /// commanded state, easing both per frame.
     /// </summary>
-    public class Aircraft_A320 : PathCore.Aircraft
+    public class Aircraft_A320 : global::Aircraft
     {
         /// <summary>
         /// 99999 marks that no spoiler angle has been applied yet, so the first call snaps instead

@@ -5,7 +5,7 @@ namespace PathCore
     /// <summary>
     /// Same easing as the other types, but spoilers open only 40 degrees at full air brake.
     /// </summary>
-    public class Aircraft_A340 : PathCore.Aircraft
+    public class Aircraft_A340 : global::Aircraft
     {
         /// <summary>
         /// 99999 marks that no spoiler angle has been applied yet, so the first call snaps instead

@@ -6,7 +6,7 @@ namespace PathCore
     /// Tilts spoilers up to 60 degrees and swings each engine's pair of reverser parts about Y,
     /// eased per frame.
     /// </summary>
-    public class Aircraft_A350 : PathCore.Aircraft
+    public class Aircraft_A350 : global::Aircraft
     {
         /// <summary>
         /// 99999 marks that no spoiler angle has been applied yet, so the first call snaps instead

@@ -5,7 +5,7 @@ namespace PathCore
     /// <summary>
     /// Reversers here slide backward along local Z instead of rotating; one transform per engine.
     /// </summary>
-    public class Aircraft_B747 : PathCore.Aircraft
+    public class Aircraft_B747 : global::Aircraft
     {
         /// <summary>
         /// 99999 marks that no spoiler angle has been applied yet, so the first call snaps instead

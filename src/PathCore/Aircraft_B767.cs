@@ -5,7 +5,7 @@ namespace PathCore
     /// <summary>
     /// Reversers slide along local Z, one transform per engine indexed by engine number.
     /// </summary>
-    public class Aircraft_B767 : PathCore.Aircraft
+    public class Aircraft_B767 : global::Aircraft
     {
         /// <summary>
         /// 99999 marks that no spoiler angle has been applied yet, so the first call snaps instead

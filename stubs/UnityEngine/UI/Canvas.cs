@@ -21,6 +21,8 @@ namespace UnityEngine
 
 		[SerializeField]
 		private RenderMode m_RenderMode = RenderMode.ScreenSpaceOverlay;
+
+		public float scaleFactor { get; set; } = 1f;
 		[SerializeField]
 		private bool m_OverrideSorting;
 		[SerializeField]

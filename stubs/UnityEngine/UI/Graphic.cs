@@ -3,6 +3,7 @@
 // mesh dirty only records that it would be rebuilt.
 namespace UnityEngine.UI
 {
+	[RequireComponent(typeof(RectTransform))]
 	public abstract class Graphic : EventSystems.UIBehaviour
 	{
 		private static Material s_DefaultGraphicMaterial;

@@ -25,6 +25,8 @@ namespace UnityEngine
 			set { m_Normals = value != null ? (Vector3[])value.Clone() : new Vector3[0]; }
 		}
 
+		public Color[] colors { get; set; } = new Color[0];
+
 		public Vector2[] uv
 		{
 			get { return (Vector2[])m_Uv.Clone(); }

@@ -18,6 +18,22 @@ namespace UnityEngine
 	public class TerrainData : Object
 	{
 		private TreeInstance[] m_TreeInstances = new TreeInstance[0];
+		private float[,] m_Heights = new float[0, 0];
+
+		public Vector3 size { get; set; }
+
+		/// <summary>Writes a block of normalized heights at (xBase, yBase), growing the height map as needed.</summary>
+		public void SetHeights(int xBase, int yBase, float[,] heights)
+		{
+			int h = Math.Max(m_Heights.GetLength(0), yBase + heights.GetLength(0));
+			int w = Math.Max(m_Heights.GetLength(1), xBase + heights.GetLength(1));
+			float[,] grown = new float[h, w];
+			for (int y = 0; y < m_Heights.GetLength(0); y++)
+				for (int x = 0; x < m_Heights.GetLength(1); x++) grown[y, x] = m_Heights[y, x];
+			for (int y = 0; y < heights.GetLength(0); y++)
+				for (int x = 0; x < heights.GetLength(1); x++) grown[yBase + y, xBase + x] = heights[y, x];
+			m_Heights = grown;
+		}
 
 		public TreeInstance[] treeInstances
 		{

@@ -96,6 +96,20 @@ namespace UnityEngine
 
 		public Color[] GetPixels() { return (Color[])m_Pixels.Clone(); }
 
+		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
+		{
+			Color[] block = new Color[blockWidth * blockHeight];
+			for (int j = 0; j < blockHeight; j++)
+				for (int i = 0; i < blockWidth; i++) block[j * blockWidth + i] = GetPixel(x + i, y + j);
+			return block;
+		}
+
+		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
+		{
+			for (int j = 0; j < blockHeight; j++)
+				for (int i = 0; i < blockWidth; i++) SetPixel(x + i, y + j, colors[j * blockWidth + i]);
+		}
+
 		public void SetPixels(Color[] colors)
 		{
 			if (colors == null) throw new ArgumentNullException("colors");
