@@ -85,6 +85,7 @@ public class ServerPlayFabGame : ServerPlayFab
             }
 
             playerData = BuildPlayerData(displayName, loginResult.PlayFabId, datasets, payload.UserVirtualCurrency, payload.PlayerStatistics, userData);
+            playerData.InitAchievements(GetValue(userData, KEY_ACHIEVEMENTS, string.Empty));
         }
         catch (Exception e)
         {
@@ -337,7 +338,7 @@ public class ServerPlayFabGame : ServerPlayFab
         playerData.InitFlightPlan(GetValue(userData, KEY_FLIGHT_PLAN, string.Empty));
         playerData.InitPatents(GetValue(userData, KEY_PATENTS, string.Empty));
         playerData.InitUserAirline(GetValue(userData, KEY_AIRLINE, "{}"));
-        playerData.InitAchievements(GetValue(userData, KEY_ACHIEVEMENTS, string.Empty));
+        // The achievements are read by the caller once playerData is set: their progress reads the finished player data.
         playerData.InitSlots(GetValue(userData, KEY_SLOTS, "[]"));
         playerData.InitContracts(GetValue(userData, KEY_CONTRACTS, "[]"));
         playerData.InitContractSituations(GetValue(userData, KEY_CONTRACT_SITUATIONS, string.Empty));

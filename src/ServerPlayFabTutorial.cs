@@ -48,6 +48,7 @@ public class ServerPlayFabTutorial : ServerPlayFab
                 datasets = new Datasets();
                 datasets.Init(result.Data ?? new Dictionary<string, string>());
                 playerData = ServerPlayFabGame.BuildPlayerData(TUTORIAL_DISPLAY_NAME, string.Empty, datasets, null, null, null);
+                playerData.InitAchievements(string.Empty);
             }
             catch (Exception e)
             {

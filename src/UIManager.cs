@@ -42,7 +42,7 @@ public class UIManager : MonoBehaviour
 	[SerializeField] private string m_activityIndicatorPrefabName;
 
 	// our popup content
-	[SerializeField] private string m_popupContentPrefabName = "UIPopup";
+	[SerializeField] private string m_popupContentPrefabName = "UIPopupContent";
 	[SerializeField] private string m_overlayMessagePrefabName = "UIOverlayMessage";
 	[SerializeField] private string m_toastMessageContentPrefabName = "ToastMessageContent";
 	[SerializeField] private string m_dialoguesPrefabName = "DialoguesContent";

@@ -151,7 +151,8 @@ namespace UnityEngine
 					return base.GetSerializableMembers(objectType);
 				List<MemberInfo> list = new List<MemberInfo>();
 				foreach (FieldInfo f in Serialization.Fields(objectType)) list.Add(f);
-				return list;
+				// A type that keeps its data in non-serialized fields (AnimationCurve's keys, Keyframe) is read through its public properties.
+				return list.Count > 0 ? list : base.GetSerializableMembers(objectType);
 			}
 
 			protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
