@@ -189,6 +189,8 @@ public class Engine : ReplayObject
 	{
 		m_fakeFire = false;
 		StarterRunnig = false;
+		// The switch matches the state, as InputManager.InitializeInputGUI records it.
+		EngineSwitch = newState == EngineState.Started;
 		LastEngineStartFailure = EngineStartFailure.None;
 		SetState(newState);
 		if (newState == EngineState.Started)

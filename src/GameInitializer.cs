@@ -4,11 +4,14 @@ public class GameInitializer : MonoBehaviour
 {        
     [SerializeField] private UIManager                  m_uiManager;
     [SerializeField] private UIMonoAnimatorManager      m_monoAnimatorManager;
-    [SerializeField] private AssetBundleManager         m_assetBundleManager;
+    [SerializeField] private App_AssetBundleManager     m_assetBundleManager;
     [SerializeField] private AudioManager               m_audioManager;
 
     private void Awake()
     {
+        // The managers live on across scene loads; each scene brings its own canvases (AppContextReferences).
+        DontDestroyOnLoad(gameObject);
+
         // The context is made current before UIManager.Init and the first page, which both use it.
         QualityController.Instance.Init();
 

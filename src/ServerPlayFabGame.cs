@@ -84,8 +84,8 @@ public class ServerPlayFabGame : ServerPlayFab
                 displayName = userLogin.GetGuestName();
             }
 
-            playerData = BuildPlayerData(displayName, loginResult.PlayFabId, datasets, payload.UserVirtualCurrency, payload.PlayerStatistics, userData);
-            playerData.InitAchievements(GetValue(userData, KEY_ACHIEVEMENTS, string.Empty));
+            playerData = new PlayerData(displayName, loginResult.PlayFabId ?? string.Empty, datasets);
+            InitPlayerData(playerData, payload.UserVirtualCurrency, payload.PlayerStatistics, userData);
         }
         catch (Exception e)
         {
@@ -310,10 +310,10 @@ public class ServerPlayFabGame : ServerPlayFab
 
     /// <summary>
     /// Fills a PlayerData from the player's stored values. Keys that were never written (a new
-    /// player) start empty. The datasets must already be loaded and set on the current server,
-    /// since the achievements read them from there.
+    /// player) start empty. The datasets and the PlayerData must already be set on the current server,
+    /// since the contracts and the achievements read them from there.
     /// </summary>
-    public static PlayerData BuildPlayerData(string displayName, string playFabId, Datasets datasets, Dictionary<string, int> virtualCurrency,
+    public static void InitPlayerData(PlayerData playerData, Dictionary<string, int> virtualCurrency,
                                              List<StatisticValue> statistics, Dictionary<string, UserDataRecord> userData)
     {
         if (userData == null)
@@ -324,8 +324,6 @@ public class ServerPlayFabGame : ServerPlayFab
         {
             statistics = new List<StatisticValue>();
         }
-
-        PlayerData playerData = new PlayerData(displayName ?? string.Empty, playFabId ?? string.Empty, datasets);
 
         Dictionary<string, int> currencies = new Dictionary<string, int>();
         int value;
@@ -338,7 +336,6 @@ public class ServerPlayFabGame : ServerPlayFab
         playerData.InitFlightPlan(GetValue(userData, KEY_FLIGHT_PLAN, string.Empty));
         playerData.InitPatents(GetValue(userData, KEY_PATENTS, string.Empty));
         playerData.InitUserAirline(GetValue(userData, KEY_AIRLINE, "{}"));
-        // The achievements are read by the caller once playerData is set: their progress reads the finished player data.
         playerData.InitSlots(GetValue(userData, KEY_SLOTS, "[]"));
         playerData.InitContracts(GetValue(userData, KEY_CONTRACTS, "[]"));
         playerData.InitContractSituations(GetValue(userData, KEY_CONTRACT_SITUATIONS, string.Empty));
@@ -357,6 +354,7 @@ public class ServerPlayFabGame : ServerPlayFab
         playerData.InitDisplayNameChanged(record);
 
         playerData.InitStats(statistics, userData);
-        return playerData;
+        // Last: the achievements' progress reads the statistics, airports and licences above.
+        playerData.InitAchievements(GetValue(userData, KEY_ACHIEVEMENTS, string.Empty));
     }
 }

@@ -47,8 +47,8 @@ public class ServerPlayFabTutorial : ServerPlayFab
             {
                 datasets = new Datasets();
                 datasets.Init(result.Data ?? new Dictionary<string, string>());
-                playerData = ServerPlayFabGame.BuildPlayerData(TUTORIAL_DISPLAY_NAME, string.Empty, datasets, null, null, null);
-                playerData.InitAchievements(string.Empty);
+                playerData = new PlayerData(TUTORIAL_DISPLAY_NAME, string.Empty, datasets);
+                ServerPlayFabGame.InitPlayerData(playerData, null, null, null);
             }
             catch (Exception e)
             {
