@@ -71,7 +71,7 @@ namespace Facebook.Unity
 
 		public static void Init(InitDelegate onInitComplete = null)
 		{
-			FacebookCallbackRunner.Enqueue(() =>
+			EngineHost.FinishLater(null, () =>
 			{
 				IsInitialized = true;
 				if (onInitComplete != null)
@@ -83,7 +83,7 @@ namespace Facebook.Unity
 
 		public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
 		{
-			FacebookCallbackRunner.Enqueue(() =>
+			EngineHost.FinishLater(null, () =>
 			{
 				if (callback != null)
 				{
@@ -98,52 +98,13 @@ namespace Facebook.Unity
 
 		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
 		{
-			FacebookCallbackRunner.Enqueue(() =>
+			EngineHost.FinishLater(null, () =>
 			{
 				if (callback != null)
 				{
 					callback(new FacebookResult("Not logged in to Facebook", false));
 				}
 			});
-		}
-	}
-
-	/// <summary>No vendor type: a hidden object kept across scenes that runs queued answers in its Update.</summary>
-	internal sealed class FacebookCallbackRunner : MonoBehaviour
-	{
-		private static FacebookCallbackRunner s_instance;
-		private static readonly List<Action> s_queue = new List<Action>();
-
-		public static void Enqueue(Action action)
-		{
-			if (s_instance == null)
-			{
-				GameObject runnerObject = new GameObject("FacebookStandIn");
-				DontDestroyOnLoad(runnerObject);
-				s_instance = runnerObject.AddComponent<FacebookCallbackRunner>();
-			}
-			s_queue.Add(action);
-		}
-
-		private void Update()
-		{
-			if (s_instance != this || s_queue.Count == 0)
-			{
-				return;
-			}
-			Action[] due = s_queue.ToArray();
-			s_queue.Clear();
-			for (int i = 0; i < due.Length; i++)
-			{
-				try
-				{
-					due[i]();
-				}
-				catch (Exception e)
-				{
-					Debug.LogError(e.ToString());
-				}
-			}
 		}
 	}
 }

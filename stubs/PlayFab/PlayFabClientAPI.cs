@@ -9,6 +9,7 @@ using PlayFab.ClientModels;
 using PlayFab.Internal;
 using PlayFab.Json;
 using PlayFab.SharedModels;
+using UnityEngine;
 
 namespace PlayFab
 {
@@ -240,7 +241,7 @@ namespace PlayFab
 		private static void Answer<TResult>(PlayFabRequestCommon request, Action<TResult> resultCallback, Action<PlayFabError> errorCallback, object customData, bool needsSession, Work<TResult> work)
 			where TResult : PlayFabResultCommon
 		{
-			PlayFabCallbackRunner.Enqueue(() =>
+			EngineHost.FinishLater(null, () =>
 			{
 				PlayFabError error = null;
 				TResult result = null;

@@ -18,6 +18,7 @@ namespace UnityEngine
 		internal Transform m_transform;
 		internal SceneData m_scene;            // meaningful on root objects only; null for templates
 		internal bool m_isTemplate;            // a prefab asset: in no scene, never awake
+		internal bool m_placeholder;           // made up for scene or prefab data that is not written (and its copies)
 		internal bool m_activeSelf = true;
 		internal bool m_activeCached;          // the active-in-hierarchy state the life cycle last saw
 		string m_tag = "Untagged";
@@ -177,6 +178,10 @@ namespace UnityEngine
 		{
 			foreach (Component c in m_components)
 				if (type.IsInstanceOfType(c) && !c.m_destroyed) return c;
+			// A placeholder stands for data that would have carried the component the code asks for.
+			if (m_placeholder && !m_destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract
+				&& !typeof(Transform).IsAssignableFrom(type) && !type.ContainsGenericParameters)
+				return AddComponent(type);
 			return null;
 		}
 

@@ -2,7 +2,10 @@
 // a MonoBehaviour is added, each field Unity would serialize that is still null and refers to a component
 // or GameObject gets a placeholder (an existing object of that type, else a new child GameObject named after
 // the field); [Serializable] class fields and UnityEvents get new instances; lists get one placeholder or
-// none. Also: the serialization rule itself, [RequireComponent], and the field copy used by Instantiate.
+// none; an engine asset field (sprite, atlas, material, ...) gets a blank asset, an asset list one. A
+// placeholder GameObject, and its copies, answers GetComponent with a new component of the asked type, as
+// the missing data would have.
+// Also: the serialization rule itself, [RequireComponent], and the field copy used by Instantiate.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -96,6 +99,13 @@ namespace UnityEngine
 
 		static bool IsSceneType(Type t) { return t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t); }
 
+		// An asset of the engine (sprite, atlas, material, texture, sound, ...): a blank one stands for the art.
+		static bool IsArt(Type t)
+		{
+			return typeof(Object).IsAssignableFrom(t) && t.Assembly == typeof(Object).Assembly && t != typeof(Object)
+				&& !IsSceneType(t) && !typeof(ScriptableObject).IsAssignableFrom(t) && t != typeof(TextAsset);
+		}
+
 		// Adds the components named by [RequireComponent] on the type and its bases.
 		internal static void AddRequired(GameObject go, Type type)
 		{
@@ -148,10 +158,12 @@ namespace UnityEngine
 							object one = Make(et, f.Name, owner, depth, chain);
 							f.SetValue(target, MakeCollection(ft, et, one));
 						}
+						else if (IsArt(et) && count <= 0) f.SetValue(target, MakeCollection(ft, et, Resources.Blank(et)));
 						else if (value == null) f.SetValue(target, MakeCollection(ft, et, null));
 						continue;
 					}
 					if (value != null || ft.IsAbstract) continue;
+					if (IsArt(ft)) { f.SetValue(target, Resources.Blank(ft)); continue; }
 					if (Serialization.IsUnityEvent(ft)) f.SetValue(target, Serialization.NewPlain(ft));
 					else if (Serialization.IsPlainSerializable(ft) && plainDepth < MaxDepth)
 					{
@@ -193,6 +205,7 @@ namespace UnityEngine
 				if (depth >= MaxDepth || chain.Contains(type)) return null;
 			}
 			GameObject child = new GameObject(fieldName, false);
+			child.m_placeholder = true;
 			child.transform.SetParentRaw(owner);
 			child.m_activeCached = false;
 			child.RefreshActivation();
@@ -217,6 +230,7 @@ namespace UnityEngine
 			dst.layer = src.layer;
 			dst.m_activeSelf = src.m_activeSelf;
 			dst.hideFlags = src.hideFlags;
+			dst.m_placeholder = src.m_placeholder;
 			if (src.transform is RectTransform) dst.ReplaceTransform(new RectTransform());
 			dst.transform.CopyLocalFrom(src.transform);
 			map[src] = dst;

@@ -195,6 +195,7 @@ namespace UnityEngine
 			string name = LastPart(path);
 			GameObject go = new GameObject(name, false);
 			go.m_isTemplate = true;
+			go.m_placeholder = true;
 			Type t = TypeFinder.Find(name, typeof(MonoBehaviour));
 			if (t != null && !t.IsAbstract && !t.ContainsGenericParameters) go.AddComponent(t);
 			s_cache[key + "|prefab"] = go;
