@@ -161,6 +161,8 @@ public class Localization
         {
             yield return null;
         }
+        if (!string.IsNullOrEmpty(www.error))
+            RConsole.Log("LoadWebTextCorutine " + path + " failed: " + www.error, DebugTags.DEBUG_PLAYFAB);
 			
         // Stays null when the first response has no text and no redirect is followed.
         byte[] dataToWrite = www.text != null ? Encoding.UTF8.GetBytes(www.text) : null;

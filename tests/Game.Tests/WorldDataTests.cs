@@ -9,7 +9,7 @@ namespace Game.Tests
 	/// <summary>The world the game loads at the start: airports, aircraft, flights and their weather.</summary>
 	public class WorldDataTests
 	{
-		private static string DownloadsFolder()
+		internal static string DownloadsFolder()
 		{
 			DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory);
 			while (!File.Exists(Path.Combine(dir.FullName, "Game.sln")))
