@@ -887,11 +887,7 @@ public class Aircraft : AircraftBase
 
   public override ObjectFrame RecordReplayFrame()
   {
-    ObjectFrameAircraft frame = new ObjectFrameAircraft();
-    frame.Position = transform.position;
-    frame.EulerAngles = transform.eulerAngles;
-    frame.Events = PendingReplayEvents;
-    PendingReplayEvents = string.Empty;
+    ObjectFrameAircraft frame = NewReplayFrame<ObjectFrameAircraft>();
     frame.StatoAereo = Stato;
     frame.AsseH = AsseH;
     frame.AsseV = AsseV;

@@ -473,11 +473,7 @@ public class Engine : ReplayObject
 
 	public override ObjectFrame RecordReplayFrame()
 	{
-		ObjectFrameEngine frame = new ObjectFrameEngine();
-		frame.Position = transform.position;
-		frame.EulerAngles = transform.eulerAngles;
-		frame.Events = PendingReplayEvents;
-		PendingReplayEvents = string.Empty;
+		ObjectFrameEngine frame = NewReplayFrame<ObjectFrameEngine>();
 		frame.state = m_state;
 		frame.efficency = Efficency;
 		frame.effectName = m_effectName;

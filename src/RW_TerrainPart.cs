@@ -111,22 +111,30 @@ public class RW_TerrainPart : MonoBehaviour
 	private void BuildHeights()
 	{
 		float tile = m_manager.TerrainWidth > 0f ? m_manager.TerrainWidth : 30000f;
+		BuildTerrain(PartTerrain, m_heights, m_manager.Noise, tile, (i, j) => new Vector2(
+			Mathf.Lerp(lx1, lx2, j / (float)(Resolution - 1)), Mathf.Lerp(ly1, ly2, i / (float)(Resolution - 1))));
+	}
+
+	/// <summary>
+	/// Fills a tile's heights (row i, column j) from the elevation at the map pixel pixelAt(i, j) plus
+	/// the manager's noise, then gives them to the terrain (size meters square) and shows it.
+	/// </summary>
+	public static void BuildTerrain(Terrain terrain, float[,] heights, float[] noise, float size, System.Func<int, int, Vector2> pixelAt)
+	{
 		for (int i = 0; i < Resolution; i++)
 		{
-			float py = Mathf.Lerp(ly1, ly2, i / (float)(Resolution - 1));
 			for (int j = 0; j < Resolution; j++)
 			{
-				float px = Mathf.Lerp(lx1, lx2, j / (float)(Resolution - 1));
-				float noise = m_manager.Noise != null ? m_manager.Noise[j + i * Resolution] : 0f;
-				float meters = SampleElevation(px, py) + noise * NoiseElevation;
-				m_heights[i, j] = Mathf.Clamp01(meters / MaxElevation);
+				Vector2 px = pixelAt(i, j);
+				float meters = SampleElevation(px.x, px.y) + (noise != null ? noise[j + i * Resolution] : 0f) * NoiseElevation;
+				heights[i, j] = Mathf.Clamp01(meters / MaxElevation);
 			}
 		}
-		if (PartTerrain != null)
+		if (terrain != null)
 		{
-			PartTerrain.terrainData.size = new Vector3(tile, MaxElevation, tile);
-			PartTerrain.terrainData.SetHeights(0, 0, m_heights);
-			PartTerrain.enabled = true;
+			terrain.terrainData.size = new Vector3(size, MaxElevation, size);
+			terrain.terrainData.SetHeights(0, 0, heights);
+			terrain.enabled = true;
 		}
 	}
 

@@ -70,22 +70,8 @@ public class RW_TerrainPartPolar : MonoBehaviour
 
 	private void BuildHeights(float px, float py)
 	{
-		int res = RW_TerrainPart.Resolution;
-		for (int i = 0; i < res; i++)
-		{
-			for (int j = 0; j < res; j++)
-			{
-				float noise = m_manager.Noise != null ? m_manager.Noise[j + i * res] : 0f;
-				float meters = RW_TerrainPart.SampleElevation(px + PixelsPerTile * j / (float)(res - 1), py + PixelsPerTile * i / (float)(res - 1)) + noise * RW_TerrainPart.NoiseElevation;
-				m_heights[i, j] = Mathf.Clamp01(meters / RW_TerrainPart.MaxElevation);
-			}
-		}
-		if (PartTerrain != null)
-		{
-			float size = m_manager.LongitudeWidth > 0f ? m_manager.LongitudeWidth : 25000f;
-			PartTerrain.terrainData.size = new Vector3(size, RW_TerrainPart.MaxElevation, size);
-			PartTerrain.terrainData.SetHeights(0, 0, m_heights);
-			PartTerrain.enabled = true;
-		}
+		float step = PixelsPerTile / (float)(RW_TerrainPart.Resolution - 1);
+		float size = m_manager.LongitudeWidth > 0f ? m_manager.LongitudeWidth : 25000f;
+		RW_TerrainPart.BuildTerrain(PartTerrain, m_heights, m_manager.Noise, size, (i, j) => new Vector2(px + step * j, py + step * i));
 	}
 }

@@ -38,7 +38,16 @@ public class ReplayObject : MonoBehaviour
 
 	public virtual ObjectFrame RecordReplayFrame()
 	{
-		ObjectFrame frame = new ObjectFrame();
+		return NewReplayFrame<ObjectFrame>();
+	}
+
+	/// <summary>
+	/// A new frame of the given kind holding what every recorded object has: its world position
+	/// and angles and the pending events.
+	/// </summary>
+	protected T NewReplayFrame<T>() where T : ObjectFrame, new()
+	{
+		T frame = new T();
 		frame.Position = transform.position;
 		frame.EulerAngles = transform.eulerAngles;
 		frame.Events = PendingReplayEvents;

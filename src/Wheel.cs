@@ -41,11 +41,7 @@ public class Wheel : ReplayObject
 
 	public override ObjectFrame RecordReplayFrame()
 	{
-		WheelObjectFrame frame = new WheelObjectFrame();
-		frame.Position = transform.position;
-		frame.EulerAngles = transform.eulerAngles;
-		frame.Events = PendingReplayEvents;
-		PendingReplayEvents = string.Empty;
+		WheelObjectFrame frame = NewReplayFrame<WheelObjectFrame>();
 		frame.broken = broken;
 		Rigidbody body = GetComponentInParent<Rigidbody>();
 		if (body != null)

@@ -5,7 +5,6 @@
 // nothing else): then an ad is ready, and showing it reports "show", the completed result (for a
 // rewarded ad) and "hide" on the next frame.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace Heyzap
@@ -17,42 +16,19 @@ namespace Heyzap
     {
         public static bool AdsFinish = false;
 
-        private static readonly Queue<Action> s_pending = new Queue<Action>();
-        private static Pump s_pump;
-
         /// <summary>
-        /// Runs the action on the next frame of the engine loop.
+        /// Answers a Show on the next frame of the engine loop: the states a finished ad reports, else "failed".
         /// </summary>
-        internal static void NextFrame(Action action)
+        internal static void Answer(Action<string> report, params string[] finishedStates)
         {
-            s_pending.Enqueue(action);
-            if (s_pump == null)
+            string[] states = AdsFinish ? finishedStates : new[] { "failed" };
+            EngineHost.FinishLater(null, () =>
             {
-                GameObject go = new GameObject("HeyzapStandIn");
-                UnityEngine.Object.DontDestroyOnLoad(go);
-                s_pump = go.AddComponent<Pump>();
-            }
-        }
-
-        internal sealed class Pump : MonoBehaviour
-        {
-            private void Update()
-            {
-                int count = s_pending.Count;
-                for (int i = 0; i < count; i++)
+                foreach (string state in states)
                 {
-                    Action action = s_pending.Dequeue();
-                    action();
+                    report(state);
                 }
-            }
-
-            private void OnDestroy()
-            {
-                if (s_pump == this)
-                {
-                    s_pump = null;
-                }
-            }
+            });
         }
     }
 
@@ -85,23 +61,15 @@ namespace Heyzap
 
         public static void Show()
         {
-            bool finish = HeyzapStandIn.AdsFinish;
-            HeyzapStandIn.NextFrame(() =>
+            HeyzapStandIn.Answer(Report, "show", "hide");
+        }
+
+        private static void Report(string state)
+        {
+            if (s_listener != null)
             {
-                if (s_listener == null)
-                {
-                    return;
-                }
-                if (finish)
-                {
-                    s_listener("show", string.Empty);
-                    s_listener("hide", string.Empty);
-                }
-                else
-                {
-                    s_listener("failed", string.Empty);
-                }
-            });
+                s_listener(state, string.Empty);
+            }
         }
     }
 
@@ -127,24 +95,15 @@ namespace Heyzap
 
         public static void Show()
         {
-            bool finish = HeyzapStandIn.AdsFinish;
-            HeyzapStandIn.NextFrame(() =>
+            HeyzapStandIn.Answer(Report, "show", "incentivized_result_complete", "hide");
+        }
+
+        private static void Report(string state)
+        {
+            if (s_listener != null)
             {
-                if (s_listener == null)
-                {
-                    return;
-                }
-                if (finish)
-                {
-                    s_listener("show", string.Empty);
-                    s_listener("incentivized_result_complete", string.Empty);
-                    s_listener("hide", string.Empty);
-                }
-                else
-                {
-                    s_listener("failed", string.Empty);
-                }
-            });
+                s_listener(state, string.Empty);
+            }
         }
     }
 }
