@@ -694,7 +694,7 @@ public class Aircraft : AircraftBase
         if (AutoPilot.altOn)
         {
           float limit = AutoPilot.vsOn ? Mathf.Abs(AutoPilot.vsTarget) : 10f;
-          targetVS = Mathf.Clamp((AutoPilot.altTarget - Altitude) * 0.1f, -limit, limit);
+          targetVS = Mathf.Clamp((AutoPilot.altTarget * Conversions.FeetToMeters - Altitude) * 0.1f, -limit, limit);
         }
         float targetPitch = Mathf.Asin(Mathf.Clamp(targetVS / Mathf.Max(Velocita, 30f), -0.5f, 0.5f)) * Mathf.Rad2Deg;
         pitch = Mathf.Clamp((targetPitch - m_pitch) / 10f + (targetVS - Velocity.y) * 0.02f, -1f, 1f);
@@ -740,6 +740,12 @@ public class Aircraft : AircraftBase
           else
             GearUp();
         }
+      }
+      // The dump valves and the transfer pump the cockpit sets.
+      if (fuelManager != null)
+      {
+        fuelManager.Defuel(DefuelLeft, DefuelRight);
+        fuelManager.FuelMove(FuelMoveValue);
       }
     }
 
