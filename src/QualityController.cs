@@ -97,10 +97,10 @@ public class QualityController
 
     private static readonly QualityLevel[] LEVELS = new QualityLevel[]
     {
-        new QualityLevel("Low",    0, 0.5f, false, "Clouds/CloudsLow",    true,  5000f,  0f, false),
-        new QualityLevel("Medium", 2, 1f,   true,  "Clouds/CloudsMedium", false, 10000f, 0f, true),
-        new QualityLevel("High",   3, 1.5f, true,  "Clouds/CloudsHigh",   false, 20000f, 0f, true),
-        new QualityLevel("Ultra",  4, 2f,   true,  "Clouds/CloudsHigh",   false, 30000f, 0f, true)
+        new QualityLevel("Low",    0, 0.5f, false, "Clouds/CloudsLow",    true,  5000f,  1f, false),
+        new QualityLevel("Medium", 2, 1f,   true,  "Clouds/CloudsMedium", false, 10000f, 2f, true),
+        new QualityLevel("High",   3, 1.5f, true,  "Clouds/CloudsHigh",   false, 20000f, 3f, true),
+        new QualityLevel("Ultra",  4, 2f,   true,  "Clouds/CloudsHigh",   false, 30000f, 3f, true)
     };
 
     private QualitySettingsState m_quality;
@@ -147,6 +147,11 @@ public class QualityController
         bool fullResolution = PlayerPrefs.GetInt(PREFS_FULL_RESOLUTION, 0) == 1;
         m_quality = new QualitySettingsState(LEVELS, index, fullResolution);
         QualitySettings.SetQualityLevel(m_quality.CurrentQualityLevel.QualitySettingsIndex, true);
+        // Without the full (native) resolution the game renders at half of it.
+        if (!fullResolution)
+        {
+            Screen.SetResolution(Screen.width / 2, Screen.height / 2, true);
+        }
         m_initialized = true;
 
         RConsole.Log("Quality: " + m_quality.CurrentQualityLevel.QualityName, DebugTags.DEBUG_QUALITY);

@@ -63,6 +63,7 @@ namespace UnityEngine
 			s_fixedAccumulator = 0f;
 			SceneManager.Reset();
 			Resources.Reset();
+			Screen.Reset();
 			PlayerPrefs.Load();
 			s_quitRequested = false;
 			s_quitMessageSent = false;

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Screen, SleepTimeout and SystemInfo (engine module): a fixed 1920x1080 screen
+// Stand-in for Unity's UnityEngine.Screen, SleepTimeout and SystemInfo (engine module): a 1920x1080 screen (the game may set a lower resolution)
 // at 326 dpi, and the facts of the machine the program runs on. It is a stand-in written from the game's calls,
 // not the engine's code.
 using System;
@@ -17,13 +17,29 @@ namespace UnityEngine
 
 	public static class Screen
 	{
-		public static int width { get { return 1920; } }
-		public static int height { get { return 1080; } }
+		private static int s_Width = 1920;
+		private static int s_Height = 1080;
+
+		public static int width { get { return s_Width; } }
+		public static int height { get { return s_Height; } }
 		public static float dpi { get { return 326f; } }
 		public static int sleepTimeout = SleepTimeout.SystemSetting;
 
 		/// <summary>The part of the screen free of notches and rounded corners: all of it.</summary>
 		public static Rect safeArea { get { return new Rect(0f, 0f, width, height); } }
+
+		/// <summary>The size the game renders at from now on (kept; nothing is drawn).</summary>
+		public static void SetResolution(int width, int height, bool fullscreen)
+		{
+			s_Width = width;
+			s_Height = height;
+		}
+
+		internal static void Reset()
+		{
+			s_Width = 1920;
+			s_Height = 1080;
+		}
 	}
 
 	public enum DeviceType
