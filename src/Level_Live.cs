@@ -33,7 +33,7 @@ public class Level_Live : Level_LiveBase {
 	
 	protected override void Awake() {
 		this.InitSkills();
-		SkillData skillData = this.activeSkills.First<SkillData>();
+		SkillData skillData = this.activeSkills.FirstOrDefault<SkillData>();
 		if (skillData != null && skillData.ClassEnum == SkillData.SkillClass.Communications) {
 			if (RW_FlightActivityEnum.IsTakeoff(RW_Main.Activity.Type)) {
 				// This runs after InitSkills, which may overwrite timeFailure. Moved above it, the
@@ -52,7 +52,7 @@ public class Level_Live : Level_LiveBase {
 			this.Steps.Add(new LevelStep_Wait(2f));
 			this.Steps.Add(new LevelStep(TextMessageEntity.CreateLocalized("com_start_mission")));
 		}
-		SkillData skillData = this.activeSkills.First<SkillData>();
+		SkillData skillData = this.activeSkills.FirstOrDefault<SkillData>();
 		// These failures are applied at level start rather than on the timer.
 		if (skillData != null && (skillData.SkillID == "enginepressure" || skillData.SkillID == "gear" || skillData.SkillID == "flaps")) {
 			this.ActiveAircraft.damageManager.SetFailure(skillData.SkillID);

@@ -1305,7 +1305,7 @@ public class UIManager : MonoBehaviour
 	private PriorityQueuedContent GetMaxPriorityQuequedContent()
 	{
 		// The comparison is strict, so among equal priorities the earliest added content wins.
-		PriorityQueuedContent output = m_prioritizedQueue.First();
+		PriorityQueuedContent output = m_prioritizedQueue.FirstOrDefault();
 		for(int i = 0; i < m_prioritizedQueue.Count; i++)
 		{
 			if(m_prioritizedQueue[i].priority > output.priority)
