@@ -154,7 +154,7 @@ public class Aircraft : AircraftBase
     Velocita = speed;
     ReadAttitude();
 
-    bool standing = speed < GetStallSpeed() || IsGroundState(Stato);
+    bool standing = speed < GetStallSpeed();
     float terrain;
     if (RaycastTerrain(position, out terrain))
     {
