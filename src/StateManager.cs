@@ -67,14 +67,17 @@ public class StateManager : MonoBehaviour
 	public void SetMissionTarget(RW_FlightPoint target)
 	{
 		MissionTarget = target;
+		if (missionTargetSelected)
+			RW_NavigationManager.instance.SetWaypoint(target);
 	}
 
 	/// <summary>
-	/// Navigation switches between the mission target and the custom one.
+	/// Navigation switches between the mission target and the custom one, and steers to it.
 	/// </summary>
 	public void SwitchMissionCustom()
 	{
 		missionTargetSelected = !missionTargetSelected;
+		RW_NavigationManager.instance.SetWaypoint(missionTargetSelected ? MissionTarget : CustomTarget);
 	}
 
 	void Update()
