@@ -201,6 +201,8 @@ public class BriefingContent : UIContent
 	private void LoadFlightScene()
 	{
 		uiManager.HideFullScreenActivityIndicator();
+		// The menu's pages (this briefing, the licences, the top bar) go before the flight shows.
+		uiManager.HideAndUnloadAllContents();
 		Master.PlaySceneLevel(FLIGHT_SCENE, false);
 	}
 
