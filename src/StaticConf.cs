@@ -302,13 +302,13 @@ public static class StaticConf
 	public static class FakeData
 	{
 		/// <summary>
-		/// A made-up carrier code: "X" and two letters, like the player's own airline id.
+		/// The carrier code of a made-up flight: one of the airlines the game knows, so its name and
+		/// colours can be shown.
 		/// </summary>
 		public static string GetRandomFakeAirlineCode(System.Random random)
 		{
-			char first = (char)('A' + random.Next(26));
-			char second = (char)('A' + random.Next(26));
-			return "X" + first + second;
+			List<AirlineData> airlines = RW_Main.AirlineStaticData.Airlines;
+			return airlines[random.Next(airlines.Count)].IATA;
 		}
 	}
 
