@@ -21,9 +21,11 @@ public static class Program
 		return 0;
 	}
 
-	/// <summary>The first scene: a new GameObject carrying GameInitializer, the class the engine starts.</summary>
+	/// <summary>The first scene: a new GameObject carrying GameInitializer, the class the engine starts, and the
+	/// METAR refresh, which may finish before the world data is loaded (RW_RemoteMeteo).</summary>
 	public static GameObject StartGame()
 	{
+		new GameObject("RW_RemoteMeteo", typeof(RW_RemoteMeteo));
 		return new GameObject("GameInitializer", typeof(GameInitializer));
 	}
 
@@ -31,23 +33,54 @@ public static class Program
 	/// loads, as the code finds them. Call it after EngineHost.Reset.</summary>
 	public static void RegisterScenes()
 	{
-		// The menu: MenuSceneLoader opens the home page; the map and the hangar are found by name.
+		// The values only a scene or a prefab holds: the activity indicators' prefabs (UI/<name>) and their
+		// names, the leaderboard's row counts, the colour sliders' range (whole values 0..255).
+		Placement.SetValues<UIManager>("m_fullscreenActivityIndicatorPrefabName", "FullscreenActivityIndicator", "m_activityIndicatorPrefabName", "ActivityIndicator");
+		Placement.RegisterPrefab("UI/FullscreenActivityIndicator", true, new[] { typeof(UIActivityIndicator) });
+		Placement.RegisterPrefab("UI/ActivityIndicator", true, new[] { typeof(UIActivityIndicator) });
+		Placement.SetValues<LeaderboardContent>("m_topCount", 10, "m_aroundPlayerCount", 5);
+		foreach (string slider in new[] { "m_redColorSlider", "m_greenColorSlider", "m_blueColorSlider" })
+			Placement.SetValues<AirlineSettingsContent>(slider + ".minValue", 0f, slider + ".maxValue", 255f, slider + ".wholeNumbers", true);
+
+		// The level prefabs (Manager.Awake), saved inactive: a live flight's carries Level_Live; an exam's and a
+		// challenge's get their level class added, and carry the ribbons and the check the Manager hands it.
+		Placement.RegisterPrefab("Levels/Live", false, new[] { typeof(Level_Live) });
+		Placement.RegisterPrefab("Levels/Mission", false, new Type[0], typeof(TaxiwayPathRibbon), typeof(FlightPathRibbon), typeof(TakeoffAndLandingCheck));
+		Placement.RegisterPrefab("Levels/Challenge", false, new Type[0], typeof(FlightPathRibbon));
+
+		// The menu: MenuSceneLoader opens the home page; the map and the hangar are found by name; the map's
+		// zoom and flights take its move and pins (MapZoom.mapMove, MapManager.mapMove, RW_FlightManager.mapManager).
 		EngineHost.RegisterScene("mainMenu", delegate
 		{
+			new GameObject("GameGlobalInstantiator", typeof(GameGlobalInstantiator));
 			new GameObject("MenuSceneLoader", typeof(MenuSceneLoader));
-			new GameObject("Map", typeof(RW_FlightManager), typeof(MapManager));
+			new GameObject("Map", typeof(MapMove), typeof(MapZoom), typeof(MapManager), typeof(RW_FlightManager));
 			new GameObject("Hangar", typeof(HangarManager));
 		});
 
-		// The flight: found by name ("Manager", "LevelCache", "GUI", "MainCamera", "CameraGroup") and through
-		// Manager.instance and LevelCache.instance.
+		// The flight: found by name ("LevelCache", "GUI", "MainCamera", "CameraGroup", "Manager"), by type and
+		// through the singletons. Manager comes last: its Awake starts the level, whose Awake finds the rest.
 		EngineHost.RegisterScene("level1", delegate
 		{
-			new GameObject("Manager", typeof(Manager));
+			new GameObject("InputManager", typeof(InputManager));
 			new GameObject("LevelCache", typeof(LevelCache));
-			new GameObject("GUI", typeof(AudioRadio));
-			new GameObject("MainCamera", typeof(Camera));
-			new GameObject("CameraGroup", typeof(CameraTouch), typeof(CameraSmooth));
+			new GameObject("RW_WeatherSet", typeof(RW_WeatherSet));
+			new GameObject("RW_SkyDome", typeof(RW_SkyDome));
+			new GameObject("RW_WorldManager", typeof(RW_WorldManager));
+			new GameObject("RW_NavigationManager", typeof(RW_NavigationManager));
+			new GameObject("RW_FlightManagerInGame", typeof(RW_FlightManagerInGame));
+			new GameObject("StateManager", typeof(StateManager));
+			new GameObject("TaxiwayManager", typeof(TaxiwayManager));
+			new GameObject("GUI_Alarm_Manager", typeof(GUI_Alarm_Manager));
+			new GameObject("MapInGame", typeof(MapInGame));
+			new GameObject("GUI", typeof(AudioSource), typeof(AudioRadio));
+			// CameraSmooth moves its first child, the main camera, which carries the camera effects.
+			GameObject cameraGroup = new GameObject("CameraGroup");
+			GameObject mainCamera = new GameObject("MainCamera", typeof(Camera), typeof(FadeCameraEffect), typeof(GameOverCameraEffect));
+			mainCamera.tag = "MainCamera";
+			mainCamera.transform.SetParent(cameraGroup.transform, false);
+			foreach (Type t in new[] { typeof(CameraTouch), typeof(CameraSmooth), typeof(CameraManager), typeof(RotateAR2) }) cameraGroup.AddComponent(t);
+			new GameObject("Manager", typeof(Manager));
 		});
 
 		// The 3D airport, loaded over the map: its Manager runs in airport mode (no mission).

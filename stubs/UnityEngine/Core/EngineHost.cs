@@ -58,6 +58,7 @@ namespace UnityEngine
 			s_delayed.Clear();
 			s_pending.Clear();
 			s_builders.Clear();
+			Placement.Reset();
 			Scheduler.Clear();
 			Time.Reset();
 			s_fixedAccumulator = 0f;

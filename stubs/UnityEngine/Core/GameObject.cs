@@ -148,6 +148,7 @@ namespace UnityEngine
 			if ((object)mb != null)
 			{
 				Placeholders.Fill(mb, depth, ancestors);
+				Placement.Apply(mb);
 				if (m_activeCached && !mb.m_destroyed) mb.Activate();
 			}
 			return c;

@@ -197,7 +197,7 @@ namespace UnityEngine
 			go.m_isTemplate = true;
 			go.m_placeholder = true;
 			Type t = TypeFinder.Find(name, typeof(MonoBehaviour));
-			if (t != null && !t.IsAbstract && !t.ContainsGenericParameters) go.AddComponent(t);
+			if (!Placement.BuildPrefab(path, go) && t != null && !t.IsAbstract && !t.ContainsGenericParameters) go.AddComponent(t);
 			s_cache[key + "|prefab"] = go;
 			return go;
 		}
