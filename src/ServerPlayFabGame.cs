@@ -47,8 +47,9 @@ public class ServerPlayFabGame : ServerPlayFab
     }
 
     /// <summary>
-    /// Reports through ServerPlayFab.InitializationSuccess once the datasets, the player data and
-    /// the current challenge are ready, or InitializationFailed when the payload cannot be read.
+    /// Reports through ServerPlayFab.InitializationSuccess once the datasets, the player data, the
+    /// current challenge and the shop's products are ready, or InitializationFailed when the payload
+    /// cannot be read.
     /// </summary>
     public override void Initialize()
     {
@@ -95,13 +96,43 @@ public class ServerPlayFabGame : ServerPlayFab
 
         RefreshCurrentChallenge(() =>
         {
-            if (m_disposed)
+            // The store asks StoreProducts for the products straight after the success below.
+            LoadCatalog(() =>
             {
-                return;
+                if (m_disposed)
+                {
+                    return;
+                }
+                isInitialized = true;
+                RConsole.Log("ServerPlayFabGame initialized", DebugTags.DEBUG_PLAYFAB);
+                ServerPlayFab.InitializationSuccess.InvokeSafe();
+            });
+        });
+    }
+
+    /// <summary>
+    /// Hands the catalogue's premium bundles (items bundling premium currency) to StoreProducts. A
+    /// failed fetch leaves the shop without products; onLoaded is called in every case.
+    /// </summary>
+    private void LoadCatalog(Action onLoaded)
+    {
+        PlayFabClientAPI.GetCatalogItems(new GetCatalogItemsRequest(), (result) =>
+        {
+            List<StorePremiumProduct> premiumProducts = new List<StorePremiumProduct>();
+            for (int i = 0; result.Catalog != null && i < result.Catalog.Count; i++)
+            {
+                CatalogItem item = result.Catalog[i];
+                if (item.Bundle != null && item.Bundle.BundledVirtualCurrencies != null && item.Bundle.BundledVirtualCurrencies.ContainsKey("PM"))
+                {
+                    premiumProducts.Add(new StorePremiumProduct(item));
+                }
             }
-            isInitialized = true;
-            RConsole.Log("ServerPlayFabGame initialized", DebugTags.DEBUG_PLAYFAB);
-            ServerPlayFab.InitializationSuccess.InvokeSafe();
+            StoreProducts.Instance.Initialize(premiumProducts.ToArray());
+            onLoaded.InvokeSafe();
+        }, (error) =>
+        {
+            RConsole.Log("GetCatalogItems failed: " + error.GenerateErrorReport(), DebugTags.DEBUG_PLAYFAB);
+            onLoaded.InvokeSafe();
         });
     }
 

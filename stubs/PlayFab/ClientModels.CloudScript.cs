@@ -42,4 +42,15 @@ namespace PlayFab.ClientModels
 		public CatalogItemBundleInfo Bundle;
 		public CatalogItemConsumableInfo Consumable;
 	}
+
+	public class GetCatalogItemsRequest : PlayFabRequestCommon
+	{
+		/// <summary>Accepted; the title has one catalogue.</summary>
+		public string CatalogVersion;
+	}
+
+	public class GetCatalogItemsResult : PlayFabResultCommon
+	{
+		public List<CatalogItem> Catalog;
+	}
 }

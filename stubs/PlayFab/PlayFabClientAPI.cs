@@ -1,8 +1,8 @@
 // Stand-in for the PlayFab SDK's PlayFab.PlayFabClientAPI (game backend SDK): the client calls the
 // game makes. Each call is answered on a later frame through the callbacks it was given, from the
 // accounts kept by PlayFabStore (a file under Application.persistentDataPath) and the title data
-// file shipped beside the stand-in. CloudScript (server logic) is not rebuilt: it succeeds with no
-// function result. Stand-in, not the vendor's code.
+// file shipped beside the stand-in. CloudScript (server logic) is not rebuilt: each function answers
+// what its caller reads (PlayFabCloudScript). Stand-in, not the vendor's code.
 using System;
 using System.Collections.Generic;
 using PlayFab.ClientModels;
@@ -178,13 +178,13 @@ namespace PlayFab
 				{
 					return null;
 				}
-				List<PlayerLeaderboardEntry> all = PlayFabStore.Leaderboard(request.StatisticName, request.ProfileConstraints);
+				List<PlayerLeaderboardEntry> all = PlayFabStore.Leaderboard(request.StatisticName, request.ProfileConstraints, request.Version < definition.Version);
 				int start = Math.Min(Math.Max(request.StartPosition, 0), all.Count);
 				int count = Math.Min(request.MaxResultsCount ?? DefaultMaxResultsCount, all.Count - start);
 				return new GetLeaderboardResult
 				{
 					Leaderboard = all.GetRange(start, Math.Max(count, 0)),
-					Version = definition.Version,
+					Version = request.Version ?? definition.Version,
 					NextReset = PlayFabStore.NextReset(definition)
 				};
 			});
@@ -199,7 +199,7 @@ namespace PlayFab
 				{
 					return null;
 				}
-				List<PlayerLeaderboardEntry> all = PlayFabStore.Leaderboard(request.StatisticName, request.ProfileConstraints);
+				List<PlayerLeaderboardEntry> all = PlayFabStore.Leaderboard(request.StatisticName, request.ProfileConstraints, request.Version < definition.Version);
 				string playerId = string.IsNullOrEmpty(request.PlayFabId) ? PlayFabStore.CurrentPlayFabId : request.PlayFabId;
 				int count = Math.Min(request.MaxResultsCount ?? DefaultMaxResultsCount, all.Count);
 				// A window of count entries with the player as near its middle as the ends allow; a
@@ -209,9 +209,19 @@ namespace PlayFab
 				return new GetLeaderboardAroundPlayerResult
 				{
 					Leaderboard = all.GetRange(start, count),
-					Version = definition.Version,
+					Version = request.Version ?? definition.Version,
 					NextReset = PlayFabStore.NextReset(definition)
 				};
+			});
+		}
+
+		/// <summary>Answers from the catalogue file shipped beside the title data.</summary>
+		public static void GetCatalogItems(GetCatalogItemsRequest request, Action<GetCatalogItemsResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+		{
+			Answer(request, resultCallback, errorCallback, customData, true, delegate(out PlayFabError error)
+			{
+				error = null;
+				return new GetCatalogItemsResult { Catalog = new List<CatalogItem>(PlayFabStore.Catalog) };
 			});
 		}
 
@@ -224,9 +234,10 @@ namespace PlayFab
 					error = NewError(PlayFabErrorCode.InvalidParams, "FunctionName is required");
 					return null;
 				}
-				// Server logic is not rebuilt: the function succeeds and returns nothing.
 				error = null;
-				return new ExecuteCloudScriptResult { FunctionName = request.FunctionName };
+				ScriptExecutionError scriptError;
+				object functionResult = PlayFabCloudScript.Run(PlayFabStore.Current, request.FunctionName, request.FunctionParameter, out scriptError);
+				return new ExecuteCloudScriptResult { FunctionName = request.FunctionName, FunctionResult = functionResult, Error = scriptError };
 			});
 		}
 
@@ -333,8 +344,8 @@ namespace PlayFab
 				return false;
 			}
 			definition = PlayFabStore.GetStatisticDefinition(statisticName);
-			// Only the current version's values are kept.
-			if (version.HasValue && version.Value != definition.Version)
+			// The current version's values are kept, and a reset statistic's previous version.
+			if (version.HasValue && version.Value != definition.Version && (definition.ResetInterval == null || version.Value != definition.Version - 1))
 			{
 				error = NewError(PlayFabErrorCode.LeaderboardVersionNotAvailable, "Version " + version.Value + " of leaderboard " + statisticName + " is not available");
 				return false;

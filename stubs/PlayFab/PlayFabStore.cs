@@ -1,7 +1,8 @@
 // Part of the PlayFab SDK stand-in (game backend SDK), no vendor type: the "server" side. Player
 // accounts (ids, display name, avatar, user data, read-only data, virtual currencies, statistics,
 // events) live in a JSON file under Application.persistentDataPath; title data is read from
-// PlayFab/TitleData.json beside the stand-in's assembly.
+// PlayFab/TitleData.json beside the stand-in's assembly, the statistics that reset from
+// PlayFab/Statistics.json and the catalogue from PlayFab/Catalog.json.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -38,12 +39,21 @@ namespace PlayFab.Internal
 
 	/// <summary>
 	/// How a statistic resets: its current Version and, if it resets, "Hour", "Day", "Week" (Monday
-	/// 00:00 UTC) or "Month". A statistic with no definition is version 0 and never resets.
+	/// 00:00 UTC) or "Month". A statistic with no definition is version 0 and never resets. A reset
+	/// statistic keeps the values of its previous version.
 	/// </summary>
 	internal sealed class StoredStatisticDefinition
 	{
 		public int Version;
 		public string ResetInterval;
+		public Dictionary<string, int> PreviousValues = new Dictionary<string, int>();
+	}
+
+	/// <summary>A statistic of Statistics.json: its reset interval, counted in versions from Created.</summary>
+	internal sealed class ShippedStatisticDefinition
+	{
+		public string ResetInterval;
+		public DateTime Created;
 	}
 
 	internal sealed class StoredData
@@ -62,6 +72,8 @@ namespace PlayFab.Internal
 		private static StoredData s_data;
 		private static string s_loadedPath;
 		private static Dictionary<string, string> s_titleData;
+		private static Dictionary<string, ShippedStatisticDefinition> s_statistics;
+		private static List<CatalogItem> s_catalog;
 
 		/// <summary>The account of the current session; null when nobody is logged in.</summary>
 		public static string CurrentPlayFabId;
@@ -110,6 +122,34 @@ namespace PlayFab.Internal
 					s_titleData = ReadTitleData(Path.Combine(AppContext.BaseDirectory, "PlayFab", "TitleData.json"));
 				}
 				return s_titleData;
+			}
+		}
+
+		/// <summary>The statistics that reset, read from the file beside the title data.</summary>
+		private static Dictionary<string, ShippedStatisticDefinition> Statistics
+		{
+			get
+			{
+				if (s_statistics == null)
+				{
+					string path = Path.Combine(AppContext.BaseDirectory, "PlayFab", "Statistics.json");
+					s_statistics = File.Exists(path) ? JsonConvert.DeserializeObject<Dictionary<string, ShippedStatisticDefinition>>(File.ReadAllText(path)) : new Dictionary<string, ShippedStatisticDefinition>();
+				}
+				return s_statistics;
+			}
+		}
+
+		/// <summary>The items of the title's catalogue, read from the file beside the title data.</summary>
+		public static List<CatalogItem> Catalog
+		{
+			get
+			{
+				if (s_catalog == null)
+				{
+					string path = Path.Combine(AppContext.BaseDirectory, "PlayFab", "Catalog.json");
+					s_catalog = File.Exists(path) ? JsonConvert.DeserializeObject<List<CatalogItem>>(File.ReadAllText(path)) : new List<CatalogItem>();
+				}
+				return s_catalog;
 			}
 		}
 
@@ -166,17 +206,63 @@ namespace PlayFab.Internal
 				account.VirtualCurrency[CurrencyCodes[i]] = 0;
 			}
 			Data.Accounts.Add(account);
+			// The title's rule for a new player: the pilot is set up as the title data says.
+			PlayFabCloudScript.SetUpNewPilot(account);
 			return account;
 		}
 
+		/// <summary>
+		/// A statistic of Statistics.json is at the version its resets since Created give; when a
+		/// reset has passed, the values of the version before it are kept and the current ones start
+		/// empty.
+		/// </summary>
 		public static StoredStatisticDefinition GetStatisticDefinition(string statisticName)
 		{
 			StoredStatisticDefinition definition;
-			if (statisticName != null && Data.StatisticDefinitions.TryGetValue(statisticName, out definition) && definition != null)
+			if (statisticName == null || !Data.StatisticDefinitions.TryGetValue(statisticName, out definition) || definition == null)
+			{
+				definition = new StoredStatisticDefinition();
+			}
+			ShippedStatisticDefinition shipped;
+			if (statisticName == null || !Statistics.TryGetValue(statisticName, out shipped))
 			{
 				return definition;
 			}
-			return new StoredStatisticDefinition();
+			definition.ResetInterval = shipped.ResetInterval;
+			int version = ResetsSince(shipped.Created, shipped.ResetInterval);
+			if (version != definition.Version || !Data.StatisticDefinitions.ContainsKey(statisticName))
+			{
+				definition.PreviousValues = new Dictionary<string, int>();
+				foreach (StoredAccount account in Data.Accounts)
+				{
+					int value;
+					if (account.Statistics.TryGetValue(statisticName, out value))
+					{
+						if (version == definition.Version + 1)
+						{
+							definition.PreviousValues[account.PlayFabId] = value;
+						}
+						account.Statistics.Remove(statisticName);
+					}
+				}
+				definition.Version = version;
+				Data.StatisticDefinitions[statisticName] = definition;
+				Save();
+			}
+			return definition;
+		}
+
+		private static int ResetsSince(DateTime created, string interval)
+		{
+			TimeSpan since = DateTime.UtcNow - created.ToUniversalTime();
+			switch (interval)
+			{
+				case "Hour": return (int)since.TotalHours;
+				case "Day": return (int)since.TotalDays;
+				case "Week": return (int)(since.TotalDays / 7);
+				case "Month": return (DateTime.UtcNow.Year - created.Year) * 12 + DateTime.UtcNow.Month - created.Month;
+				default: return 0;
+			}
 		}
 
 		/// <summary>The next reset of a statistic after now, or null if it never resets.</summary>
@@ -260,13 +346,23 @@ namespace PlayFab.Internal
 			return copy;
 		}
 
-		/// <summary>The accounts holding the statistic, best value first, numbered from 0.</summary>
-		public static List<PlayerLeaderboardEntry> Leaderboard(string statisticName, PlayerProfileViewConstraints constraints)
+		/// <summary>
+		/// The accounts holding the statistic, best value first, numbered from 0; those of the
+		/// previous version when asked for it.
+		/// </summary>
+		public static List<PlayerLeaderboardEntry> Leaderboard(string statisticName, PlayerProfileViewConstraints constraints, bool previousVersion = false)
 		{
-			List<StoredAccount> ranked = Data.Accounts.FindAll(a => a.Statistics.ContainsKey(statisticName));
+			Dictionary<string, int> previous = previousVersion ? GetStatisticDefinition(statisticName).PreviousValues : null;
+			Func<StoredAccount, int?> valueOf = a =>
+			{
+				int value;
+				bool held = previous != null ? previous.TryGetValue(a.PlayFabId, out value) : a.Statistics.TryGetValue(statisticName, out value);
+				return held ? value : (int?)null;
+			};
+			List<StoredAccount> ranked = Data.Accounts.FindAll(a => valueOf(a).HasValue);
 			ranked.Sort((a, b) =>
 			{
-				int byValue = b.Statistics[statisticName].CompareTo(a.Statistics[statisticName]);
+				int byValue = valueOf(b).Value.CompareTo(valueOf(a).Value);
 				return byValue != 0 ? byValue : string.CompareOrdinal(a.PlayFabId, b.PlayFabId);
 			});
 			List<PlayerLeaderboardEntry> entries = new List<PlayerLeaderboardEntry>();
@@ -277,7 +373,7 @@ namespace PlayFab.Internal
 				{
 					PlayFabId = account.PlayFabId,
 					DisplayName = account.DisplayName,
-					StatValue = account.Statistics[statisticName],
+					StatValue = valueOf(account).Value,
 					Position = i,
 					Profile = new PlayerProfileModel { PlayerId = account.PlayFabId }
 				};
