@@ -200,7 +200,8 @@ public class RW_WorldManager : MonoBehaviour
 
 	private static IUpdateProgress GetProgress()
 	{
-		if (ApplicationContext.current == null || ApplicationContext.current.ui == null)
+		// The 3D airport (a Manager in airport mode) loads behind the map's own indicator: no loading page.
+		if (ApplicationContext.current == null || ApplicationContext.current.ui == null || (Manager.instance != null && Manager.instance.AirportMode))
 		{
 			return null;
 		}
