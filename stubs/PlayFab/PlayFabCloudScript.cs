@@ -137,7 +137,11 @@ namespace PlayFab.Internal
 			return wanted > grindSlots;
 		}
 
-		/// <summary>The aircraft's contract allowance becomes the "ContractHub" count of the player's hubs.</summary>
+		/// <summary>
+		/// The aircraft's contract allowance becomes the "ContractHub" count of the player's hubs. The
+		/// map offers no more contracts than that in all (one contract template each), so the other
+		/// aircraft's allowances are taken back.
+		/// </summary>
 		private static void GrantContracts(StoredAccount account, string airplaneID)
 		{
 			JToken contractHub = Row("ContractHub", "HubCount", HubCount(account));
@@ -147,6 +151,10 @@ namespace PlayFab.Internal
 			{
 				situation = new JObject { ["AirplaneID"] = airplaneID };
 				situations.Add(situation);
+			}
+			foreach (JToken other in situations)
+			{
+				other["AvailableCount"] = 0;
 			}
 			situation["AvailableCount"] = contractHub != null ? (int)contractHub["Contracts"] : 0;
 			Write(account.UserData, ContractSituations, situations);
