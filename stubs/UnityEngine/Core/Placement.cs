@@ -35,6 +35,7 @@ namespace UnityEngine
 				foreach (Type t in childComponents)
 				{
 					GameObject child = new GameObject(t.Name, false);
+					child.m_placeholder = true;
 					child.transform.SetParentRaw(root.transform);
 					child.AddComponent(t);
 				}
