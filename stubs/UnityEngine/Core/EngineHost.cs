@@ -70,17 +70,17 @@ namespace UnityEngine
 			s_quitMessageSent = false;
 		}
 
-		/// <summary>Runs the given number of frames.</summary>
+		/// <summary>Runs the given number of frames, fewer when the game quits.</summary>
 		public static void Step(int frames = 1)
 		{
-			for (int i = 0; i < frames; i++) Frame();
+			for (int i = 0; i < frames && !s_quitMessageSent; i++) Frame();
 		}
 
 		/// <summary>Runs frames until Application.Quit is called or maxFrames have run; returns the frames run.</summary>
 		public static int Run(int maxFrames)
 		{
 			int n = 0;
-			while (n < maxFrames && !s_quitRequested)
+			while (n < maxFrames && !s_quitMessageSent)
 			{
 				Frame();
 				n++;
@@ -144,6 +144,9 @@ namespace UnityEngine
 				s_quitMessageSent = true;
 				foreach (MonoBehaviour mb in s_behaviours.ToArray())
 					if (Object.IsAlive(mb)) Messages.Call(mb, "OnApplicationQuit");
+				// The program ends: every object is destroyed (OnDisable, OnDestroy), and no frame follows.
+				foreach (SceneData s in new List<SceneData>(SceneManager.AllScenes()))
+					foreach (GameObject go in s.roots.ToArray()) DestroyNow(go);
 			}
 		}
 

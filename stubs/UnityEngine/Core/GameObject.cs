@@ -19,6 +19,7 @@ namespace UnityEngine
 		internal SceneData m_scene;            // meaningful on root objects only; null for templates
 		internal bool m_isTemplate;            // a prefab asset: in no scene, never awake
 		internal bool m_placeholder;           // made up for scene or prefab data that is not written (and its copies)
+		internal bool m_forField;              // a placeholder made for a field or a lookup, not one of the scene's own
 		internal bool m_activeSelf = true;
 		internal bool m_activeCached;          // the active-in-hierarchy state the life cycle last saw
 		string m_tag = "Untagged";
@@ -211,7 +212,7 @@ namespace UnityEngine
 		{
 			List<Component> list = new List<Component>();
 			CollectInChildren(type, includeInactive, list, true);
-			return list.Count > 0 ? list[0] : null;
+			return list.Count > 0 ? list[0] : m_placeholder ? GetComponent(type) : null;
 		}
 
 		public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
@@ -246,10 +247,9 @@ namespace UnityEngine
 			for (Transform t = m_transform; t != null; t = t.m_parent)
 			{
 				if (!t.m_gameObject.ActiveInTree) continue;
-				Component c = t.m_gameObject.GetComponent(type);
-				if (c != null) return c;
+				foreach (Component c in t.m_gameObject.GetComponents(type)) return c;
 			}
-			return null;
+			return m_placeholder ? GetComponent(type) : null;
 		}
 
 		public T[] GetComponentsInParent<T>() { return GetComponentsInParent<T>(false); }

@@ -1,10 +1,19 @@
 // Part of the Unity engine stand-in (no Unity counterpart): plays the part of scene and prefab data. When
 // a MonoBehaviour is added, each field Unity would serialize that is still null and refers to a component
-// or GameObject gets a placeholder (an existing object of that type, else a new child GameObject named after
-// the field); [Serializable] class fields and UnityEvents get new instances; lists get one placeholder or
-// none; an engine asset field (sprite, atlas, material, ...) gets a blank asset, an asset list one. A
-// placeholder GameObject, and its copies, answers GetComponent with a new component of the asked type, as
-// the missing data would have.
+// or GameObject gets a placeholder: an object of that type that is one of the scenes' own (made by the
+// host's scene lists or by the game's code, never another field's placeholder), else its own new child
+// GameObject named after the field (with a RectTransform under a RectTransform). A field that could hold
+// the component itself (its own type or a base of it) stays empty, as an unset reference in a prefab does;
+// a field of an abstract type gets a concrete class of the game that derives from it. [Serializable] class
+// fields and UnityEvents get new instances; lists and arrays get one element (a placeholder, a filled
+// [Serializable] instance or a blank asset) or none; an engine asset field (sprite, atlas, material, ...)
+// gets a blank asset.
+// ScriptableObject fields, one rule: a ScriptableObject type whose serialized fields are all engine assets
+// is a set of art references and, like art, gets a blank one (its assets blank); any other (a preset of
+// values, a data asset) stays empty, as an optional asset a prefab leaves unassigned.
+// A placeholder GameObject, and its copies, answers GetComponent and GetComponentInChildren with a new
+// component of the asked type, and Transform.Find and GetChild with a new placeholder child, as the
+// missing data would have.
 // Also: the serialization rule itself, [RequireComponent], and the field copy used by Instantiate.
 using System;
 using System.Collections;
@@ -95,7 +104,7 @@ namespace UnityEngine
 
 	internal static class Placeholders
 	{
-		const int MaxDepth = 3;
+		const int MaxDepth = 10;
 
 		static bool IsSceneType(Type t) { return t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t); }
 
@@ -133,10 +142,10 @@ namespace UnityEngine
 		{
 			HashSet<Type> chain = ancestors == null ? new HashSet<Type>() : new HashSet<Type>(ancestors);
 			chain.Add(mb.GetType());
-			FillObject(mb, mb.transform, depth, chain, 0);
+			FillObject(mb, mb.GetType(), mb.transform, depth, chain, 0);
 		}
 
-		static void FillObject(object target, Transform owner, int depth, HashSet<Type> chain, int plainDepth)
+		static void FillObject(object target, Type self, Transform owner, int depth, HashSet<Type> chain, int plainDepth)
 		{
 			foreach (FieldInfo f in Serialization.Fields(target.GetType()))
 			{
@@ -146,37 +155,55 @@ namespace UnityEngine
 				{
 					if (IsSceneType(ft))
 					{
-						if (value == null) f.SetValue(target, Make(ft, f.Name, owner, depth, chain));
+						if (value == null && !ft.IsAssignableFrom(self)) f.SetValue(target, Make(ft, f.Name, owner, depth, chain));
 						continue;
 					}
 					Type et = Serialization.ElementType(ft);
 					if (et != null)
 					{
 						int count = value == null ? -1 : ((ICollection)value).Count;
-						if (IsSceneType(et) && count <= 0)
-						{
-							object one = Make(et, f.Name, owner, depth, chain);
-							f.SetValue(target, MakeCollection(ft, et, one));
-						}
-						else if (IsArt(et) && count <= 0) f.SetValue(target, MakeCollection(ft, et, Resources.Blank(et)));
-						else if (value == null) f.SetValue(target, MakeCollection(ft, et, null));
+						object one = null;
+						if (count > 0) continue;
+						if (IsSceneType(et) && !et.IsAssignableFrom(self)) one = Make(et, f.Name, owner, depth, chain);
+						else if (IsArt(et)) one = Resources.Blank(et);
+						else if (Serialization.IsPlainSerializable(et) && plainDepth < MaxDepth) one = NewFilled(et, self, owner, depth, chain, plainDepth);
+						if (one != null || value == null) f.SetValue(target, MakeCollection(ft, et, one));
 						continue;
 					}
-					if (value != null || ft.IsAbstract) continue;
+					if (value != null) continue;
 					if (IsArt(ft)) { f.SetValue(target, Resources.Blank(ft)); continue; }
-					if (Serialization.IsUnityEvent(ft)) f.SetValue(target, Serialization.NewPlain(ft));
-					else if (Serialization.IsPlainSerializable(ft) && plainDepth < MaxDepth)
+					if (IsArtSet(ft))
 					{
-						object plain = Serialization.NewPlain(ft);
-						f.SetValue(target, plain);
-						FillObject(plain, owner, depth, chain, plainDepth + 1);
+						ScriptableObject so = ScriptableObject.CreateInstance(ft);
+						FillObject(so, self, owner, depth, chain, plainDepth + 1);
+						f.SetValue(target, so);
 					}
+					else if (Serialization.IsUnityEvent(ft)) f.SetValue(target, Serialization.NewPlain(ft));
+					else if (Serialization.IsPlainSerializable(ft) && plainDepth < MaxDepth)
+						f.SetValue(target, NewFilled(ft, self, owner, depth, chain, plainDepth));
 				}
 				catch (Exception e)
 				{
 					Debug.LogException(e);
 				}
 			}
+		}
+
+		static object NewFilled(Type t, Type self, Transform owner, int depth, HashSet<Type> chain, int plainDepth)
+		{
+			object plain = Serialization.NewPlain(t);
+			FillObject(plain, self, owner, depth, chain, plainDepth + 1);
+			return plain;
+		}
+
+		// A ScriptableObject whose serialized fields are all engine assets (or lists of them).
+		static bool IsArtSet(Type t)
+		{
+			if (!typeof(ScriptableObject).IsAssignableFrom(t) || t.IsAbstract) return false;
+			FieldInfo[] fields = Serialization.Fields(t);
+			foreach (FieldInfo f in fields)
+				if (!IsArt(Serialization.ElementType(f.FieldType) ?? f.FieldType)) return false;
+			return fields.Length > 0;
 		}
 
 		static object MakeCollection(Type ft, Type et, object element)
@@ -192,30 +219,48 @@ namespace UnityEngine
 			return list;
 		}
 
-		// An existing object of that type (in the scenes, else in the owner's own hierarchy), else a new child of `owner` named after the field.
+		// One of the scenes' own objects: neither it nor a parent was made up as a placeholder for a field.
+		static bool IsOwn(Object o)
+		{
+			Component c = o as Component;
+			for (Transform t = c == null ? null : c.transform; t != null; t = t.m_parent)
+				if (t.m_gameObject.m_forField) return false;
+			return c != null;
+		}
+
+		// A scene's own object of that type (in the scenes, else in the owner's own hierarchy), else a new child of `owner` named after the field.
 		static Object Make(Type type, string fieldName, Transform owner, int depth, HashSet<Type> chain)
 		{
 			bool container = type == typeof(GameObject) || typeof(Transform).IsAssignableFrom(type);
 			if (!container)
 			{
-				foreach (Object o in EngineHost.EnumerateComponents(type, true)) return o;
-				Component own = owner.root.gameObject.GetComponentInChildren(type, true);
-				if (own != null) return own;
-				if (type.IsAbstract || type.IsInterface || type.ContainsGenericParameters) return null;
+				foreach (Object o in EngineHost.EnumerateComponents(type, true)) if (IsOwn(o)) return o;
+				foreach (Component own in owner.root.gameObject.GetComponentsInChildren(type, true)) if (IsOwn(own)) return own;
+				if (type.IsAbstract) type = TypeFinder.Concrete(type);
+				if (type == null || type.IsInterface || type.ContainsGenericParameters) return null;
 				if (depth >= MaxDepth || chain.Contains(type)) return null;
 			}
-			GameObject child = new GameObject(fieldName, false);
-			child.m_placeholder = true;
-			child.transform.SetParentRaw(owner);
-			child.m_activeCached = false;
-			child.RefreshActivation();
+			GameObject child = NewChild(fieldName, owner);
 			if (type == typeof(GameObject)) return child;
 			if (typeof(Transform).IsAssignableFrom(type))
 			{
-				if (type == typeof(RectTransform)) child.ReplaceTransform(new RectTransform());
+				if (type == typeof(RectTransform) && !(child.transform is RectTransform)) child.ReplaceTransform(new RectTransform());
 				return child.transform;
 			}
 			return child.AddComponentInternal(type, depth + 1, chain);
+		}
+
+		// A new placeholder child of `owner`, live when `owner` is.
+		internal static GameObject NewChild(string name, Transform owner)
+		{
+			GameObject child = new GameObject(name, false);
+			child.m_placeholder = true;
+			child.m_forField = true;
+			if (owner is RectTransform) child.ReplaceTransform(new RectTransform());
+			child.transform.SetParentRaw(owner);
+			child.m_activeCached = false;
+			child.RefreshActivation();
+			return child;
 		}
 	}
 
@@ -231,6 +276,7 @@ namespace UnityEngine
 			dst.m_activeSelf = src.m_activeSelf;
 			dst.hideFlags = src.hideFlags;
 			dst.m_placeholder = src.m_placeholder;
+			dst.m_forField = src.m_forField;
 			if (src.transform is RectTransform) dst.ReplaceTransform(new RectTransform());
 			dst.transform.CopyLocalFrom(src.transform);
 			map[src] = dst;

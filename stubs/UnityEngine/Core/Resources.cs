@@ -226,7 +226,8 @@ namespace UnityEngine
 		}
 	}
 
-	// Finds a type of the loaded assemblies by full or short name; the program's own types come first.
+	// Finds a type of the loaded assemblies by full or short name, the exact case first, then ignoring case;
+	// the program's own types come first. Concrete gives a class of the program that derives from an abstract one.
 	internal static class TypeFinder
 	{
 		static readonly Dictionary<string, Type> s_found = new Dictionary<string, Type>();
@@ -236,7 +237,39 @@ namespace UnityEngine
 			string key = baseType.FullName + "|" + name;
 			Type hit;
 			if (s_found.TryGetValue(key, out hit) && hit != null) return hit;
-			Type standIn = null;
+			Type best = null;
+			int bestRank = int.MaxValue;
+			foreach (Type t in AllTypes())
+			{
+				if (!baseType.IsAssignableFrom(t)) continue;
+				int rank = t.FullName == name || t.Name == name ? 0 : string.Equals(t.FullName, name, StringComparison.OrdinalIgnoreCase)
+					|| string.Equals(t.Name, name, StringComparison.OrdinalIgnoreCase) ? 2 : -1;
+				if (rank < 0) continue;
+				rank += StandIn(t);
+				if (rank < bestRank) { best = t; bestRank = rank; }
+			}
+			if (best != null) s_found[key] = best;
+			return best;
+		}
+
+		internal static Type Concrete(Type abstractType)
+		{
+			string key = abstractType.FullName + "|concrete";
+			Type best;
+			if (s_found.TryGetValue(key, out best)) return best;
+			foreach (Type t in AllTypes())
+			{
+				if (t.IsAbstract || t.IsInterface || t.ContainsGenericParameters || !abstractType.IsAssignableFrom(t)) continue;
+				if (best == null || StandIn(t) < StandIn(best) || StandIn(t) == StandIn(best) && string.CompareOrdinal(t.FullName, best.FullName) < 0) best = t;
+			}
+			s_found[key] = best;
+			return best;
+		}
+
+		static int StandIn(Type t) { return t.Assembly == typeof(Object).Assembly ? 1 : 0; }
+
+		static IEnumerable<Type> AllTypes()
+		{
 			foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
 			{
 				if (a.IsDynamic) continue;
@@ -244,15 +277,8 @@ namespace UnityEngine
 				try { types = a.GetTypes(); }
 				catch (ReflectionTypeLoadException e) { types = e.Types; }
 				catch (Exception) { continue; }
-				foreach (Type t in types)
-				{
-					if (t == null || (t.FullName != name && t.Name != name) || !baseType.IsAssignableFrom(t)) continue;
-					if (a == typeof(Object).Assembly) { if (standIn == null) standIn = t; }
-					else { s_found[key] = t; return t; }
-				}
+				foreach (Type t in types) if (t != null) yield return t;
 			}
-			if (standIn != null) s_found[key] = standIn;
-			return standIn;
 		}
 	}
 }

@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine.Transform and UnityEngine.RectTransform (engine module): parent and
 // children, local and world position/rotation/scale, lookup by path. RectTransform keeps its layout
-// values (anchors, pivot, size) and derives its rect from them; no layout pass is run.
+// values (anchors, pivot, size) and derives its rect from them; no layout pass is run. A placeholder
+// (see Placeholders) answers Find and GetChild with a new placeholder child.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -85,6 +86,7 @@ namespace UnityEngine
 
 		public Transform GetChild(int index)
 		{
+			while (m_gameObject.m_placeholder && index >= m_children.Count && index >= 0) Placeholders.NewChild("New Game Object", this);
 			if (index < 0 || index >= m_children.Count) throw new ArgumentOutOfRangeException("index", "Transform child out of bounds");
 			return m_children[index];
 		}
@@ -109,7 +111,7 @@ namespace UnityEngine
 			foreach (string part in n.Split('/'))
 			{
 				if (part.Length == 0) continue;
-				t = t.FindChild(part);
+				t = t.FindChild(part) ?? (t.m_gameObject.m_placeholder ? Placeholders.NewChild(part, t).transform : null);
 				if (t == null) return null;
 			}
 			return t;
