@@ -300,16 +300,23 @@ namespace PlayFab.Internal
 
 		#region Flights and slots
 
-		/// <summary>Credits the flight's rewards, marks its slot flown and answers the account's slots.</summary>
+		/// <summary>
+		/// Credits the flight's rewards, marks its slot flown and answers the account's slots. A grind
+		/// slot recharges until one hour after the flight started, as the client sets it.
+		/// </summary>
 		private static JObject EndFlightActivity(StoredAccount account, JObject args)
 		{
 			Add(account, "SF", (int)args["SoftReward"]);
 			Add(account, "PP", (int)args["FPReward"]);
 			JArray slots = Read(account.UserData, Slots);
 			JToken slot = Find(slots, "SlotID", (int)args["SlotID"]);
-			if (slot != null && !(bool)args["Crashed"])
+			if (slot != null)
 			{
-				slot["Completed"] = true;
+				slot["Completed"] = !(bool)args["Crashed"] || (slot["Completed"] != null && (bool)slot["Completed"]);
+				if (string.IsNullOrEmpty((string)slot["ContractID"]))
+				{
+					slot["RefreshFinishDate"] = Now() - (int)args["Duration"] + 3600;
+				}
 				Write(account.UserData, Slots, slots);
 			}
 			return new JObject { [Slots] = slots };
