@@ -1,4 +1,8 @@
 using System;
+using System.Collections.Generic;
+using PlayFab;
+using PlayFab.ClientModels;
+using PlayFab.Json;
 using UnityEngine;
 using UnityEngine.Purchasing;
 
@@ -6,7 +10,8 @@ using UnityEngine.Purchasing;
 /// The game's side of the in-app store over StoreManager: declares the premium products known to
 /// StoreProducts, links them to the store's products once it is initialized, and credits a
 /// purchase only when the store hands it to ProcessPurchase (that is, when the store confirms the
-/// payment). Nothing is credited on a failed or cancelled purchase.
+/// payment) and the server has granted its receipt. Nothing is credited on a failed or cancelled
+/// purchase.
 /// </summary>
 public class App_StoreManager : IApp_StoreManager
 {
@@ -66,8 +71,10 @@ public class App_StoreManager : IApp_StoreManager
     }
 
     /// <summary>
-    /// The store has taken the payment: the product's premium currency is credited and the success
-    /// callback confirms the transaction. A product the game does not sell is refused.
+    /// The store has taken the payment: the server validates the receipt and grants the product's
+    /// bundle to the account, then the premium currency is credited here and the success callback
+    /// confirms the transaction, which stays pending at the store until then. A product the game
+    /// does not sell, or a receipt the server refuses, ends in the failure callback.
     /// </summary>
     public void ProcessPurchase(PurchaseEventArgs args, Action<Product> OnProcessPurchaseSuccess, Action<Product, PurchaseFailureReason> OnProcessPurchaseFailure)
     {
@@ -86,14 +93,44 @@ public class App_StoreManager : IApp_StoreManager
             return;
         }
 
-        app.serverPlayFab.playerData.AddPremiumCurrency(premiumProduct.PremiumCurrency);
-        RAnalytics.SourceResource(RAnalytics.Currencies.Hard, premiumProduct.PremiumCurrency, RAnalytics.ItemTypes.Purchase, productId);
-        m_purchasingProductId = null;
-
-        if (OnProcessPurchaseSuccess != null)
+        // A Google Play receipt carries the signed purchase data and its signature in its payload.
+        string purchaseData = null;
+        string signature = null;
+        Dictionary<string, object> receipt = product.hasReceipt ? PlayFabSimpleJson.DeserializeObject<Dictionary<string, object>>(product.receipt) : null;
+        object store;
+        object payload;
+        if (receipt != null && receipt.TryGetValue("Store", out store) && (store as string) == "GooglePlay" && receipt.TryGetValue("Payload", out payload))
         {
-            OnProcessPurchaseSuccess(product);
+            Dictionary<string, object> googlePayload = PlayFabSimpleJson.DeserializeObject<Dictionary<string, object>>(payload.ToString());
+            purchaseData = googlePayload["json"].ToString();
+            signature = googlePayload["signature"].ToString();
         }
+
+        ValidateGooglePlayPurchaseRequest request = new ValidateGooglePlayPurchaseRequest
+        {
+            ReceiptJson = purchaseData,
+            Signature = signature,
+            CurrencyCode = product.metadata.isoCurrencyCode,
+            PurchasePrice = (uint)(product.metadata.localizedPrice * 100)
+        };
+        PlayFabClientAPI.ValidateGooglePlayPurchase(request, (result) =>
+        {
+            app.serverPlayFab.playerData.AddPremiumCurrency(premiumProduct.PremiumCurrency);
+            RAnalytics.SourceResource(RAnalytics.Currencies.Hard, premiumProduct.PremiumCurrency, RAnalytics.ItemTypes.Purchase, productId);
+            m_purchasingProductId = null;
+
+            if (OnProcessPurchaseSuccess != null)
+            {
+                OnProcessPurchaseSuccess(product);
+            }
+        }, (error) =>
+        {
+            RConsole.Log("App_StoreManager: receipt refused: " + error.GenerateErrorReport(), DebugTags.DEBUG_IAP);
+            if (OnProcessPurchaseFailure != null)
+            {
+                OnProcessPurchaseFailure(product, PurchaseFailureReason.SignatureInvalid);
+            }
+        });
     }
 
     public void PurchaseFailed(Product product, PurchaseFailureReason failureReason)

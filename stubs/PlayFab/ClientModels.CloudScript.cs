@@ -1,4 +1,4 @@
-// Stand-in for the PlayFab SDK's CloudScript and catalog models (PlayFab.ClientModels): plain data
+// Stand-in for the PlayFab SDK's CloudScript, catalog and receipt models (PlayFab.ClientModels): plain data
 // classes with the fields the game reads and sets. Stand-in, not the vendor's code.
 using System.Collections.Generic;
 using PlayFab.SharedModels;
@@ -52,5 +52,18 @@ namespace PlayFab.ClientModels
 	public class GetCatalogItemsResult : PlayFabResultCommon
 	{
 		public List<CatalogItem> Catalog;
+	}
+
+	public class ValidateGooglePlayPurchaseRequest : PlayFabRequestCommon
+	{
+		public string CurrencyCode;
+		public uint? PurchasePrice;
+		/// <summary>The purchase data Google Play signed: a JSON object with orderId and productId.</summary>
+		public string ReceiptJson;
+		public string Signature;
+	}
+
+	public class ValidateGooglePlayPurchaseResult : PlayFabResultCommon
+	{
 	}
 }

@@ -5,6 +5,7 @@
 // what its caller reads (PlayFabCloudScript). Stand-in, not the vendor's code.
 using System;
 using System.Collections.Generic;
+using Newtonsoft.Json.Linq;
 using PlayFab.ClientModels;
 using PlayFab.Internal;
 using PlayFab.Json;
@@ -222,6 +223,52 @@ namespace PlayFab
 			{
 				error = null;
 				return new GetCatalogItemsResult { Catalog = new List<CatalogItem>(PlayFabStore.Catalog) };
+			});
+		}
+
+		/// <summary>
+		/// Grants the catalogue item the receipt names (its bundled currencies) to the current
+		/// account. No store's signature is checked here: a receipt without a catalogue item's
+		/// productId, or with an orderId already granted, is refused.
+		/// </summary>
+		public static void ValidateGooglePlayPurchase(ValidateGooglePlayPurchaseRequest request, Action<ValidateGooglePlayPurchaseResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+		{
+			Answer(request, resultCallback, errorCallback, customData, true, delegate(out PlayFabError error)
+			{
+				JObject purchase = null;
+				try
+				{
+					purchase = JObject.Parse(request.ReceiptJson);
+				}
+				catch (Exception)
+				{
+				}
+				CatalogItem item = purchase == null ? null : PlayFabStore.Catalog.Find(i => i.ItemId == (string)purchase["productId"]);
+				if (item == null)
+				{
+					error = NewError(PlayFabErrorCode.InvalidReceipt, "The receipt names no item of the catalogue");
+					return null;
+				}
+				StoredAccount account = PlayFabStore.Current;
+				string orderId = (string)purchase["orderId"] ?? string.Empty;
+				if (account.ValidatedOrders.Contains(orderId))
+				{
+					error = NewError(PlayFabErrorCode.ReceiptAlreadyUsed, "The receipt was already used");
+					return null;
+				}
+				error = null;
+				if (item.Bundle != null && item.Bundle.BundledVirtualCurrencies != null)
+				{
+					foreach (KeyValuePair<string, uint> currency in item.Bundle.BundledVirtualCurrencies)
+					{
+						int balance;
+						account.VirtualCurrency.TryGetValue(currency.Key, out balance);
+						account.VirtualCurrency[currency.Key] = balance + (int)currency.Value;
+					}
+				}
+				account.ValidatedOrders.Add(orderId);
+				PlayFabStore.Save();
+				return new ValidateGooglePlayPurchaseResult();
 			});
 		}
 

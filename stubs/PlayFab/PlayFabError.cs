@@ -16,7 +16,9 @@ namespace PlayFab
 		ServiceUnavailable,
 		FacebookAPIError,
 		LeaderboardVersionNotAvailable,
-		UserisNotValid
+		UserisNotValid,
+		InvalidReceipt,
+		ReceiptAlreadyUsed
 	}
 
 	public class PlayFabError

@@ -35,6 +35,8 @@ namespace PlayFab.Internal
 		public Dictionary<string, int> VirtualCurrency = new Dictionary<string, int>();
 		public Dictionary<string, int> Statistics = new Dictionary<string, int>();
 		public List<StoredEvent> Events = new List<StoredEvent>();
+		/// <summary>The orderIds of the purchase receipts granted to the account.</summary>
+		public List<string> ValidatedOrders = new List<string>();
 	}
 
 	/// <summary>
