@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using Newtonsoft.Json.Linq;
+using PlayFab;
+using PlayFab.ClientModels;
 using UnityEngine;
 using Xunit;
 
@@ -15,7 +18,37 @@ namespace Game.Tests
 			string path = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(path);
 			Environment.SetEnvironmentVariable("GAME_DATA_PATH", path);
+			Environment.SetEnvironmentVariable("GAME_DOWNLOADS", null);
 			EngineHost.Reset();
+		}
+
+		/// <summary>A returning player: the server holds this device's account, with 1,500 / 20 / 300 in its
+		/// currencies and what `seed` sets in its stored account; then the README's start runs to the home page
+		/// (the downloads folder stays set). Returns the account's PlayFabId.</summary>
+		public static string StartReturningPlayer(Action<JObject> seed = null)
+		{
+			Reset();
+			string playFabId = null;
+			PlayFabClientAPI.LoginWithAndroidDeviceID(new LoginWithAndroidDeviceIDRequest { TitleId = "YOUR_PLAYFAB_TITLE_ID", AndroidDeviceId = SystemInfo.deviceUniqueIdentifier, CreateAccount = true },
+				r => playFabId = r.PlayFabId, e => { });
+			EngineHost.Step(2);
+			Assert.NotNull(playFabId);
+			// The server's data folder for this player: a copy of the new one with the account changed.
+			string folder = Application.persistentDataPath;
+			JObject store = JObject.Parse(File.ReadAllText(Path.Combine(folder, "PlayFabStandIn.json")));
+			JObject account = (JObject)store["Accounts"][0];
+			account["VirtualCurrency"] = new JObject { ["SF"] = 1500, ["PM"] = 20, ["PP"] = 300 };
+			if (seed != null) seed(account);
+			string seeded = folder + "-seeded";
+			Directory.CreateDirectory(seeded);
+			File.WriteAllText(Path.Combine(seeded, "PlayFabStandIn.json"), store.ToString());
+			Environment.SetEnvironmentVariable("GAME_DATA_PATH", seeded);
+			Environment.SetEnvironmentVariable("GAME_DOWNLOADS", WorldDataTests.DownloadsFolder());
+			EngineHost.Reset();
+			Program.RegisterScenes();
+			Program.StartGame();
+			EngineHost.Step(120);
+			return playFabId;
 		}
 	}
 }
