@@ -1,14 +1,24 @@
 // Stand-in for NGUI's EventDelegate (Tasharen NGUI 3.x, global namespace): one callback kept in a list
-// such as UIProgressBar.onChange, run when the event happens. It is a stand-in written from the game's
-// calls, not NGUI's code.
+// such as UIProgressBar.onChange, run when the event happens: a delegate given by the code, or, as a prefab
+// holds it, a target component and the name of its method without parameters. It is a stand-in written
+// from the game's calls, not NGUI's code.
+using System;
 using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
 
+[Serializable]
 public class EventDelegate
 {
 	/// <summary>The signature of a callback.</summary>
 	public delegate void Callback();
 
 	private readonly Callback m_callback;
+
+	[SerializeField] private MonoBehaviour mTarget;
+	[SerializeField] private string mMethodName;
+
+	private EventDelegate() { }
 
 	public EventDelegate(Callback call)
 	{
@@ -19,6 +29,11 @@ public class EventDelegate
 	public void Execute()
 	{
 		if (m_callback != null) m_callback();
+		else if (mTarget != null && !string.IsNullOrEmpty(mMethodName))
+		{
+			MethodInfo method = mTarget.GetType().GetMethod(mMethodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+			if (method != null) method.Invoke(mTarget, null);
+		}
 	}
 
 	/// <summary>
@@ -45,11 +60,12 @@ public class EventDelegate
 		EventDelegate other = obj as EventDelegate;
 		if (other == null) return false;
 		if (ReferenceEquals(this, other)) return true;
-		return m_callback != null && m_callback.Equals(other.m_callback);
+		if (m_callback == null) return other.m_callback == null && mTarget == other.mTarget && mMethodName == other.mMethodName;
+		return m_callback.Equals(other.m_callback);
 	}
 
 	public override int GetHashCode()
 	{
-		return m_callback != null ? m_callback.GetHashCode() : 0;
+		return m_callback != null ? m_callback.GetHashCode() : (mMethodName ?? "").GetHashCode();
 	}
 }

@@ -65,6 +65,7 @@ namespace UnityEngine
 			SceneManager.Reset();
 			Resources.Reset();
 			Screen.Reset();
+			Input.Reset();
 			PlayerPrefs.Load();
 			s_quitRequested = false;
 			s_quitMessageSent = false;

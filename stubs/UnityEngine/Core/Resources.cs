@@ -1,6 +1,7 @@
 // Stand-in for Unity's UnityEngine.Resources (engine module). Assets come from the folder "Resources" beside
 // the running program: <path>.json naming a ScriptableObject type in "type" gives that object filled from
-// the JSON; other data files give a TextAsset. Art (sprites, textures, sounds, materials, meshes, ...) is a
+// the JSON; <path>.json holding a "prefab" object tree gives that prefab (see PrefabData); other data
+// files give a TextAsset. Art (sprites, textures, sounds, materials, meshes, ...) is a
 // blank placeholder of the asked type. A prefab that is not there is a placeholder GameObject named after
 // the path's last part, carrying the MonoBehaviour of that name when the program has one.
 using System;
@@ -105,6 +106,8 @@ namespace UnityEngine
 			string name = Path.GetFileNameWithoutExtension(file);
 			if (ext == ".json" && !typeof(TextAsset).IsAssignableFrom(type))
 			{
+				GameObject prefab = PrefabData.Build(new TextAsset(bytes).text, file);
+				if (prefab != null) return typeof(Component).IsAssignableFrom(type) ? prefab.GetComponent(type) : prefab;
 				ScriptableObject so = ScriptableFromJson(new TextAsset(bytes).text, file);
 				if (so != null) { so.name = name; return so; }
 			}
@@ -141,7 +144,7 @@ namespace UnityEngine
 		}
 
 		// Reads and writes the fields Unity would serialize, by their names.
-		sealed class UnityFieldsResolver : DefaultContractResolver
+		internal sealed class UnityFieldsResolver : DefaultContractResolver
 		{
 			internal static readonly UnityFieldsResolver Instance = new UnityFieldsResolver();
 

@@ -1,7 +1,10 @@
 // Stand-in for Unity's UnityEngine.Input, Touch, TouchPhase and KeyCode (engine module): there is no screen,
-// keyboard, mouse or accelerometer, so no touch, no key, no button and no axis movement is ever reported.
-// It is a stand-in written from the game's calls, not the engine's code.
+// keyboard, mouse or accelerometer, so Input reports the state that the host (the example or a test) sets
+// between frames: keys, buttons and mouse buttons held (a press counts as "down" in the next frame and its
+// release as "up"), axes, the tilt (acceleration), the mouse position and the touches. Nothing is held
+// after EngineHost.Reset. It is a stand-in written from the game's calls, not the engine's code.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -75,19 +78,68 @@ namespace UnityEngine
 	{
 		public static bool simulateMouseWithTouches = true;
 
-		public static Touch[] touches { get { return new Touch[0]; } }
-		public static int touchCount { get { return 0; } }
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
-		public static Vector3 acceleration { get { return Vector3.zero; } }
+		// What is held, and the frame in which each press or release is seen as new.
+		static readonly Dictionary<string, bool> s_held = new Dictionary<string, bool>();
+		static readonly Dictionary<string, int> s_changedFrame = new Dictionary<string, int>();
+		static readonly Dictionary<string, float> s_axes = new Dictionary<string, float>();
+		static Touch[] s_touches = new Touch[0];
 
-		public static float GetAxis(string axisName) { return 0f; }
-		public static bool GetButton(string buttonName) { return false; }
-		public static bool GetButtonDown(string buttonName) { return false; }
-		public static bool GetButtonUp(string buttonName) { return false; }
-		public static bool GetKey(KeyCode key) { return false; }
-		public static bool GetKeyDown(KeyCode key) { return false; }
-		public static bool GetKeyUp(KeyCode key) { return false; }
-		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetMouseButtonUp(int button) { return false; }
+		public static Touch[] touches { get { return (Touch[])s_touches.Clone(); } set { s_touches = value ?? new Touch[0]; } }
+		public static int touchCount { get { return s_touches.Length; } }
+		public static Vector3 mousePosition { get; set; }
+		public static Vector3 acceleration { get; set; }
+
+		/// <summary>Back to nothing held, no axis moved, no tilt and no touch.</summary>
+		internal static void Reset()
+		{
+			s_held.Clear();
+			s_changedFrame.Clear();
+			s_axes.Clear();
+			s_touches = new Touch[0];
+			mousePosition = acceleration = Vector3.zero;
+		}
+
+		/// <summary>Holds or releases a key from the next frame on.</summary>
+		public static void SetKey(KeyCode key, bool held) { Set("key:" + (int)key, held); }
+		/// <summary>Holds or releases a virtual button (a joystick button) from the next frame on.</summary>
+		public static void SetButton(string buttonName, bool held) { Set("button:" + buttonName, held); }
+		/// <summary>Holds or releases a mouse button from the next frame on.</summary>
+		public static void SetMouseButton(int button, bool held) { Set("mouse:" + button, held); }
+		/// <summary>Moves a virtual axis (-1..1).</summary>
+		public static void SetAxis(string axisName, float value) { s_axes[axisName ?? ""] = Mathf.Clamp(value, -1f, 1f); }
+
+		static void Set(string name, bool held)
+		{
+			if (Held(name) == held) return;
+			s_held[name] = held;
+			s_changedFrame[name] = Time.frameCount + 1;
+		}
+
+		static bool Held(string name)
+		{
+			bool held;
+			return s_held.TryGetValue(name, out held) && held;
+		}
+
+		static bool Changed(string name, bool toHeld)
+		{
+			int frame;
+			return Held(name) == toHeld && s_changedFrame.TryGetValue(name, out frame) && frame == Time.frameCount;
+		}
+
+		public static float GetAxis(string axisName)
+		{
+			float value;
+			return s_axes.TryGetValue(axisName ?? "", out value) ? value : 0f;
+		}
+
+		public static bool GetButton(string buttonName) { return Held("button:" + buttonName); }
+		public static bool GetButtonDown(string buttonName) { return Changed("button:" + buttonName, true); }
+		public static bool GetButtonUp(string buttonName) { return Changed("button:" + buttonName, false); }
+		public static bool GetKey(KeyCode key) { return Held("key:" + (int)key); }
+		public static bool GetKeyDown(KeyCode key) { return Changed("key:" + (int)key, true); }
+		public static bool GetKeyUp(KeyCode key) { return Changed("key:" + (int)key, false); }
+		public static bool GetMouseButtonDown(int button) { return Changed("mouse:" + button, true); }
+		public static bool GetMouseButtonUp(int button) { return Changed("mouse:" + button, false); }
 	}
 }
