@@ -80,7 +80,8 @@ public static class Program
 			mainCamera.tag = "MainCamera";
 			mainCamera.transform.SetParent(cameraGroup.transform, false);
 			foreach (Type t in new[] { typeof(CameraTouch), typeof(CameraSmooth), typeof(CameraManager), typeof(RotateAR2) }) cameraGroup.AddComponent(t);
-			new GameObject("Manager", typeof(Manager));
+			// The Manager prefab (Menu/Manager): its AirplaneControls hold the cockpit's panel selectors.
+			EngineHost.PlacePrefab("Menu/Manager");
 		});
 
 		// The 3D airport, loaded over the map: its Manager runs in airport mode (no mission); the scene's start

@@ -38,6 +38,20 @@ namespace UnityEngine
 		/// <summary>The name of the active scene ("init" before any scene is loaded).</summary>
 		public static string ActiveSceneName { get { return SceneManager.GetActiveScene().name; } }
 
+		/// <summary>Places a prefab (Resources.Load(path)) in the scene being built, as a scene holds a prefab's
+		/// instance: under the prefab's own name, which its components' Awake already finds.</summary>
+		public static GameObject PlacePrefab(string path)
+		{
+			GameObject prefab = (GameObject)Resources.Load(path, typeof(GameObject));
+			bool active = prefab.m_activeSelf;
+			prefab.m_activeSelf = false;
+			GameObject go = (GameObject)Object.Instantiate(prefab);
+			prefab.m_activeSelf = active;
+			go.name = prefab.name;
+			go.SetActive(active);
+			return go;
+		}
+
 		/// <summary>Registers the builder of a scene: it runs right after a scene of that name starts and creates the
 		/// scene's root objects (they are created inside that scene). Registration order gives the build indices.</summary>
 		public static void RegisterScene(string name, Action build)

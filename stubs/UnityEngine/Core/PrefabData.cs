@@ -5,7 +5,8 @@
 //     "children": [ <object>, ... ] }
 // (position, rotation in Euler degrees, and scale are local). A component's other keys are its serialized
 // fields by name; a field that refers to a GameObject or a component holds the path of an object of the
-// prefab from its root ("" for the root, "A/B" for a grandchild), an array or list of them a list of paths.
+// prefab from its root ("" for the root, "A/B" for a grandchild; "A/B#Type" for its component of that type),
+// an array or list of them a list of paths.
 // A field the data does not give holds what an unset field holds in a prefab: no object, an empty array or
 // list, a new [Serializable] value, a blank asset. An object marked "placeholder": true stands for data that is
 // not written beyond what it gives: its other fields are filled and it answers GetComponent as a placeholder.
@@ -44,6 +45,7 @@ namespace UnityEngine
 				if ((object)mb == null) continue;
 				if (mb.gameObject.m_placeholder) Placeholders.Fill(mb, 0, null);
 				else Defaults(mb, 0);
+				Placement.Apply(mb);
 			}
 			return go;
 		}
@@ -173,8 +175,15 @@ namespace UnityEngine
 
 		static object Find(Type type, string path, GameObject root)
 		{
+			// "path#Type": the component of that type, where the field's type alone does not tell which.
+			int hash = path.IndexOf('#');
+			if (hash >= 0)
+			{
+				type = TypeFinder.Find(path.Substring(hash + 1), type);
+				path = path.Substring(0, hash);
+			}
 			Transform t = string.IsNullOrEmpty(path) ? root.transform : root.transform.Find(path);
-			if (t == null) throw new ArgumentException("no object " + path);
+			if (t == null || type == null) throw new ArgumentException("no object " + path);
 			if (type == typeof(GameObject)) return t.gameObject;
 			Component c = t.gameObject.GetComponent(type);
 			if (c == null) throw new ArgumentException(path + " has no " + type.Name);

@@ -2,9 +2,15 @@
 // keyboard, mouse or accelerometer, so Input reports the state that the host (the example or a test) sets
 // between frames: keys, buttons and mouse buttons held (a press counts as "down" in the next frame and its
 // release as "up"), axes, the tilt (acceleration), the mouse position and the touches. Nothing is held
-// after EngineHost.Reset. It is a stand-in written from the game's calls, not the engine's code.
+// after EngineHost.Reset. The virtual buttons and axes are those of the project's input settings
+// (ProjectSettings/InputManager.json beside the program: each axis's name and its positive / negative keys,
+// by KeyCode name): a button is held while the host holds it or one of its keys; an axis reads the value
+// the host gives it, else +1 / -1 while its positive / negative key is held. It is a stand-in written from
+// the game's calls, not the engine's code.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
 {
@@ -127,15 +133,53 @@ namespace UnityEngine
 			return Held(name) == toHeld && s_changedFrame.TryGetValue(name, out frame) && frame == Time.frameCount;
 		}
 
+		// The project's virtual axes: name -> positive keys, negative keys.
+		static Dictionary<string, KeyValuePair<List<KeyCode>, List<KeyCode>>> s_settings;
+
+		static KeyValuePair<List<KeyCode>, List<KeyCode>> Axis(string name)
+		{
+			if (s_settings == null)
+			{
+				s_settings = new Dictionary<string, KeyValuePair<List<KeyCode>, List<KeyCode>>>();
+				string file = Path.Combine(AppContext.BaseDirectory, "ProjectSettings", "InputManager.json");
+				if (File.Exists(file))
+					foreach (JObject a in (JArray)JObject.Parse(File.ReadAllText(file))["axes"])
+						s_settings[(string)a["name"]] = new KeyValuePair<List<KeyCode>, List<KeyCode>>(
+							Keys(a, "positiveButton", "altPositiveButton"), Keys(a, "negativeButton", "altNegativeButton"));
+			}
+			KeyValuePair<List<KeyCode>, List<KeyCode>> axis;
+			s_settings.TryGetValue(name ?? "", out axis);
+			return axis;
+		}
+
+		static List<KeyCode> Keys(JObject a, params string[] fields)
+		{
+			List<KeyCode> keys = new List<KeyCode>();
+			KeyCode k;
+			foreach (string f in fields)
+				if (a[f] != null && Enum.TryParse((string)a[f], out k)) keys.Add(k);
+			return keys;
+		}
+
+		static bool AnyKey(List<KeyCode> keys, Func<KeyCode, bool> test)
+		{
+			if (keys != null)
+				foreach (KeyCode k in keys)
+					if (test(k)) return true;
+			return false;
+		}
+
 		public static float GetAxis(string axisName)
 		{
 			float value;
-			return s_axes.TryGetValue(axisName ?? "", out value) ? value : 0f;
+			if (s_axes.TryGetValue(axisName ?? "", out value)) return value;
+			KeyValuePair<List<KeyCode>, List<KeyCode>> axis = Axis(axisName);
+			return (AnyKey(axis.Key, GetKey) ? 1f : 0f) - (AnyKey(axis.Value, GetKey) ? 1f : 0f);
 		}
 
-		public static bool GetButton(string buttonName) { return Held("button:" + buttonName); }
-		public static bool GetButtonDown(string buttonName) { return Changed("button:" + buttonName, true); }
-		public static bool GetButtonUp(string buttonName) { return Changed("button:" + buttonName, false); }
+		public static bool GetButton(string buttonName) { return Held("button:" + buttonName) || AnyKey(Axis(buttonName).Key, GetKey); }
+		public static bool GetButtonDown(string buttonName) { return Changed("button:" + buttonName, true) || AnyKey(Axis(buttonName).Key, GetKeyDown); }
+		public static bool GetButtonUp(string buttonName) { return Changed("button:" + buttonName, false) || AnyKey(Axis(buttonName).Key, GetKeyUp); }
 		public static bool GetKey(KeyCode key) { return Held("key:" + (int)key); }
 		public static bool GetKeyDown(KeyCode key) { return Changed("key:" + (int)key, true); }
 		public static bool GetKeyUp(KeyCode key) { return Changed("key:" + (int)key, false); }
