@@ -1,0 +1,157 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Flights started from the home page of a returning player who holds the E140's take-off, landing and
+	/// engine licences: the cockpit's controls, the key bindings, a live take-off and an exam.</summary>
+	public class FlightTests
+	{
+		const string Patents = "[{\"LicenseID\":\"L2_0\",\"AirplaneID\":\"E140\",\"ExamStatus\":2},{\"LicenseID\":\"L2_1\",\"AirplaneID\":\"E140\",\"ExamStatus\":2},"
+			+ "{\"LicenseID\":\"L2_2\",\"AirplaneID\":\"E140\",\"ExamStatus\":2},{\"LicenseID\":\"L2_3\",\"AirplaneID\":\"E140\",\"ExamStatus\":2}]";
+
+		[Fact]
+		public void LiveTakeOffFromTheMapStartsOnTheRunwayAndLeavesTheGround()
+		{
+			Level level = FlyLiveTakeOff();
+			Aircraft aircraft = level.ActiveAircraft;
+			// At a runway end of the departure airport, heading along the runway.
+			Vector3 start = aircraft.transform.position;
+			Assert.Contains(RW_ILS.AllILSs, ils => ils.ILS_ID.Contains("LIRF") && Mathf.Abs(ils.transform.position.x - start.x) < 1f
+				&& Mathf.Abs(ils.transform.position.z - start.z) < 1f && Mathf.Abs(Mathf.DeltaAngle(ils.transform.eulerAngles.y, aircraft.transform.eulerAngles.y)) < 1f);
+			Assert.Equal(eAereoState.ATERRA, aircraft.Stato);
+
+			// The throttle lever pushed fully forward, then the device tilted back past the rotation speed.
+			SingleControlManager throttle = Manager.instance.getControl("0_Throttle");
+			throttle.OnPress(true);
+			throttle.GetComponent<UISlider>().value = 1f;
+			for (int frame = 0; frame < 1500 && aircraft.Stato != eAereoState.INVOLO; frame++)
+			{
+				if (aircraft.Velocita > aircraft.VR) Input.acceleration = new Vector3(0f, -0.866f, -0.5f);
+				EngineHost.Step(1);
+			}
+			Assert.Equal(1f, InputManager.ActiveInputManager.Potenza);
+			Assert.Equal(eAereoState.INVOLO, aircraft.Stato);
+			Assert.True(aircraft.Altitude > 10f, "altitude " + aircraft.Altitude);
+		}
+
+		[Fact]
+		public void ThePanelSelectorShowsTheEnginePanelWhoseSwitchStopsAnEngine()
+		{
+			Level level = FlyExam(7);
+			Assert.True(InputManager.ActiveInputManager.getEngineSwitch(0));
+
+			// A sideways drag on the right selector picks its middle panel, the engines'.
+			SingleControlManager selector = Manager.instance.getControl("SwitchR");
+			selector.OnPress(true);
+			selector.SendMessage("OnDrag", new Vector2(20f, 0f));
+			selector.OnPress(false);
+			EngineHost.Step(1);
+			Assert.Equal(1, level.CurrentPanelIndex);
+			Assert.True(level.ControlPanels[1].activeSelf);
+			Assert.False(level.ControlPanels[0].activeSelf);
+
+			((SingleControlManager_Switch)Manager.instance.getControl("1_EngineSwitch1")).OnClick();
+			EngineHost.Step(30);
+			Assert.False(InputManager.ActiveInputManager.getEngineSwitch(0));
+			Assert.NotEqual(Engine.EngineState.Started, level.ActiveAircraft.goEngineManager[0].CurrentEngineState);
+		}
+
+		[Fact]
+		public void TheStoredGearKeyLowersTheGearInFlight()
+		{
+			Level level = FlyExam(7);
+			EngineHost.Step(100);
+			Assert.Equal(eAereoState.INVOLO, level.ActiveAircraft.Stato);
+			Assert.Equal(eGearState.UP, level.ActiveAircraft.LandingGearState);
+
+			Input.SetKey(InputKeys.getKeyCodeOf("KeyGear"), true);
+			EngineHost.Step(2);
+			Assert.Equal(eGearState.TODOWN, level.ActiveAircraft.LandingGearState);
+		}
+
+		[Fact]
+		public void TheEngineExamRunsItsStepsThroughTheEnginePanelToItsWin()
+		{
+			Level level = FlyExam(7);
+			Engine engine = level.ActiveAircraft.goEngineManager[1];
+			bool won = false;
+			for (int frame = 0; frame < 2000 && !won; frame++)
+			{
+				EngineHost.Step(1);
+				LevelStep step = level.CurrentStep;
+				if (step is LevelStep_ELChangePanel && level.CurrentPanelIndex != 1)
+				{
+					SingleControlManager selector = Manager.instance.getControl("SwitchR");
+					selector.OnPress(true);
+					selector.SendMessage("OnDrag", new Vector2(20f, 0f));
+					selector.OnPress(false);
+				}
+				else if (step is LevelStep_EngineOneStart && frame % 10 == 0)
+				{
+					// The engine's switch on, then its starter held until N1 passes 0.42.
+					if (!InputManager.ActiveInputManager.getEngineSwitch(1)) ((SingleControlManager_Switch)Manager.instance.getControl("1_EngineSwitch2")).OnClick();
+					else if (engine.CurrentEngineState == Engine.EngineState.Off) Manager.instance.getControl("1_EngineStart2").OnPress(true);
+				}
+				else if (step is LevelStep_EngineOneStart && engine.CurrentEngineState == Engine.EngineState.Starting && engine.currentN1 > 0.42f)
+					Manager.instance.getControl("1_EngineStart2").OnPress(false);
+				else if (step is LevelStep_EngineDown)
+				{
+					SingleControlManager lever = Manager.instance.getControl("1_Engine2");
+					lever.OnPress(true);
+					lever.GetComponent<UISlider>().value = 0f;
+				}
+				won = step is LevelStep_Success;
+			}
+			Assert.True(won, "step " + level.CurrentStep);
+			EngineHost.Step(400);
+			Assert.Null(level.CurrentStep);
+			Assert.Equal(eGameState.WIN, Master.GameState);
+		}
+
+		// The live take-off of the player's first slot at the hub, flown from
+		// the map's flight through the briefing's fly button.
+		static Level FlyLiveTakeOff()
+		{
+			Start();
+			RW_FlightActivity activity = ApplicationContext.current.serverPlayFab.playerData.userSlots
+				.Select(s => s.Activity).First(a => a != null && a.Type == RW_FlightActivityType.TAKEOFF);
+			((FlightsContent)ApplicationContext.current.ui.GetContentByName("FlightsContent")).HandleSingleFlightClick(activity.Flight);
+			return Fly(briefing => briefing.InitWith(activity));
+		}
+
+		// The exam of the licence whose skill has this tutorial (M007: the engine licence).
+		static Level FlyExam(int tutorialID)
+		{
+			Start();
+			LicenseData licence = ApplicationContext.current.serverPlayFab.datasets.licenseData.First(l => l.Skill != null && l.Skill.TutorialID == tutorialID);
+			return Fly(briefing => briefing.InitWith(licence));
+		}
+
+		// The start, then the device held as a player holds it (the level calibrates to it).
+		static void Start()
+		{
+			TestEngine.StartReturningPlayer(account => account["UserReadOnlyData"]["Patents"]["Value"] = Patents);
+			Input.acceleration = new Vector3(0f, -0.5f, -0.866f);
+		}
+
+		static Level Fly(Action<BriefingContent> init)
+		{
+			BriefingContent briefing = ApplicationContext.current.ui.GetOrLoadContentForCurrentPageFromPrefab<BriefingContent>("BriefingContent", ApplicationContext.current);
+			init(briefing);
+			briefing.Show();
+			EngineHost.Step(5);
+			UIBaseButton fly = (UIBaseButton)typeof(BriefingContent).GetField("m_easyButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(briefing);
+			((IPointerClickHandler)fly).OnPointerClick(new PointerEventData(EventSystem.current));
+			for (int frame = 0; frame < 600 && (Level.ActiveLevel == null || !Level.ActiveLevel.Started); frame++)
+				EngineHost.Step(1);
+			Assert.Equal("level1", EngineHost.ActiveSceneName);
+			Assert.True(Level.ActiveLevel.Started);
+			return Level.ActiveLevel;
+		}
+	}
+}
