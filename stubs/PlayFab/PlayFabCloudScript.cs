@@ -34,7 +34,7 @@ namespace PlayFab.Internal
 			object result;
 			switch (functionName)
 			{
-				case "InitPilot": SetUpNewPilot(account); result = new JObject(); break;
+				case "InitPilot": result = InitPilot(account); break;
 				case "RecoverPilot": result = new JObject(); break;
 				case "StartUnlockLicense": result = StartUnlockLicense(account, args); break;
 				case "FinishUnlockLicense": result = FinishUnlockLicense(account, args); break;
@@ -96,6 +96,16 @@ namespace PlayFab.Internal
 			}
 			Write(account.UserReadOnlyData, Patents, patents);
 			UpdateHubSlots(account);
+		}
+
+		/// <summary>A pilot is set up once, when its account is made; a later call finds it there.</summary>
+		private static JObject InitPilot(StoredAccount account)
+		{
+			if (!account.UserReadOnlyData.ContainsKey(Patents))
+			{
+				SetUpNewPilot(account);
+			}
+			return new JObject();
 		}
 
 		/// <summary>The hubs the routes opened so far have reached, as the client's own airport list counts them.</summary>
