@@ -27,6 +27,12 @@ public class GameInitializer : MonoBehaviour
         m_uiManager.PushNewPageFromPrefab("InitContent", ApplicationContext.current, false);
     }
 
+    private void Update()
+    {
+        // The game clock, set by the menu and the flight at their start, runs on with game time.
+        RW_Main.UpdateTimeUtc(Time.deltaTime);
+    }
+
     private void OnDestroy()
     {
         ApplicationContext appContext = ApplicationContext.current;
