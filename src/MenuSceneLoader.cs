@@ -33,6 +33,9 @@ public class MenuSceneLoader : MonoBehaviour
 			tutorialContent.TutorialEnd += delegate
 			{
 				ApplicationContext.current.serverPlayFab.isTutorialCompleted = true;
+				// The first call after the tutorial makes the player's account; the new pilot then
+				// starts over from the loading page.
+				ApplicationContext.current.serverPlayFab.playerUtilsAPI.InitPilot(delegate { ApplicationContext.current.Restart(); }, null);
 			};
 
 			tutorialContent.Show();
