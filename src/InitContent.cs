@@ -395,7 +395,8 @@ public class InitContent : UIContent
             //Use the system sleep setting
             Screen.sleepTimeout = SleepTimeout.SystemSetting;
 
-            Master.PlaySceneLevel("mainMenu", true);
+            // Reloaded even when a restart comes from the menu itself.
+            Master.PlaySceneLevel("mainMenu", true, true);
 
             //Schedule all local notifications. We have to do it for any login that was done, With social logins should be sended when a key is changed.
             //Schedule the reminders after a day
