@@ -297,7 +297,8 @@ public class GrindActivitiesManager
         slot.AirplaneID = airplaneID;
         slot.ActivityType = type;
         slot.ChallengeType = RW_ChallengeType.INVALID;
-        slot.FlightID = !string.IsNullOrEmpty(flight.flightID) ? flight.flightID : StringExt.Format("G{0}_{1}", slot.SlotID, activityDate.ToTimeStamp());
+        // A made-up flight can repeat another slot's id (same aircraft, airports and time): the slot's own id is used then.
+        slot.FlightID = !string.IsNullOrEmpty(flight.flightID) && !usedFlights.Contains(flight.flightID) ? flight.flightID : StringExt.Format("G{0}_{1}", slot.SlotID, activityDate.ToTimeStamp());
         slot.FlightNumber = flight.flightNumber;
         slot.CarrierID = flight.carrierFsCode;
         slot.AirportID = airportID;

@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// World-map pin of a managed airport: a label with the airport's title, shown only when the map
-/// is zoomed in closer than the pin's ZoomTo, and kept the same size on screen.
+/// World-map pin of a managed airport: a label with the airport's title, white when the airport is
+/// open to the player and grey otherwise, shown only when the map is zoomed in closer than the
+/// pin's ZoomTo, and kept the same size on screen.
 /// </summary>
 public class PinAirport : PinBase
 {
@@ -21,6 +22,9 @@ public class PinAirport : PinBase
 			if (m_airportPin != null)
 			{
 				label.text = m_airportPin.Title;
+				AirportForAircraftData.AirportState state = m_airportPin.airportForAircraftData.airportState;
+				bool open = state == AirportForAircraftData.AirportState.AVAILABLE || state == AirportForAircraftData.AirportState.CONTRACT_IN_PROGRESS;
+				label.color = open ? StaticConf.ConstColor.AirportSelected : StaticConf.ConstColor.AirportsNotAvailable;
 			}
 			m_labelScale = label.transform.localScale;
 		}
