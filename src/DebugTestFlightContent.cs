@@ -167,6 +167,9 @@ public class DebugTestFlightContent : UIContent {
             uiManager.RegisterToHideAllCompleted(GoToGameScene);
             uiManager.HideAndUnloadAllContents();
 
+            // The flight scene builds the test flight from the saved config when no activity is set.
+            RW_Main.Activity = null;
+
             // saving config
             string valueToSave = PlayFabSimpleJson.SerializeObject(m_debugTestFlight);
             PlayerPrefs.SetString("DTF_", valueToSave);

@@ -68,8 +68,10 @@ public class Manager : MonoBehaviour
             if (RW_Main.Activity == null)
             {
                 Debug.LogError("Manager Awake with RW_Main.Activity == null");
+                // The test flight of the debug page (or of these settings).
+                this.debugTestFlight.CreateTestMainActivity();
             }
-            else
+            if (RW_Main.Activity != null)
             {
                 if (RW_Main.Activity.Flight == null)
                 {
