@@ -437,9 +437,20 @@ namespace PlayFab.Internal
 				["AirportHubID"] = contract["AirportHubID"], ["AirportOtherID"] = contract["AirportOtherID"], ["Revenue"] = contract["Revenue"], ["OpenTS"] = Now()
 			});
 			Write(account.UserData, AirRoutes, routes);
+			// One more route, and the next level once the routes reach its "Livello" count, as the client counts them.
 			int route;
 			account.Statistics.TryGetValue("Route", out route);
-			account.Statistics["Route"] = route + 1;
+			account.Statistics["Route"] = ++route;
+			int level;
+			if (!account.Statistics.TryGetValue("Level", out level))
+			{
+				level = 1;
+			}
+			JToken nextLevel = Row("Livello", "Level", level + 1);
+			if (nextLevel != null && route >= (int)nextLevel["Route"])
+			{
+				account.Statistics["Level"] = level + 1;
+			}
 
 			JArray situations = Read(account.UserData, ContractSituations);
 			JToken situation = Find(situations, "AirplaneID", airplaneID);
