@@ -2,12 +2,15 @@
 // a MonoBehaviour is added, each field Unity would serialize that is still null and refers to a component
 // or GameObject gets a placeholder: an object of that type that is one of the scenes' own (made by the
 // host's scene lists or by the game's code, never another field's placeholder), else its own new child
-// GameObject named after the field (with a RectTransform under a RectTransform). A field that could hold
-// the component itself (its own type or a base of it) stays empty, as an unset reference in a prefab does;
-// a field of an abstract type gets a concrete class of the game that derives from it. [Serializable] class
-// fields and UnityEvents get new instances; lists and arrays get one element (a placeholder, a filled
-// [Serializable] instance or a blank asset) or none; an engine asset field (sprite, atlas, material, ...)
-// gets a blank asset.
+// GameObject named after the field (with a RectTransform under a RectTransform). These stay empty, as an
+// unset reference in a prefab does: a field that could hold the component itself (its own type or a base of
+// it), and an optional one, which the class's own code tests for null in every method that reads it. A field
+// of an abstract type gets a concrete class of the game that derives from it. A placeholder behaviour that
+// starts its work in OnEnable and has no per-frame message of its own is held disabled (it wakes, and waits
+// for its owner to start it), as a prefab holds such parts.
+// [Serializable] class fields and UnityEvents get new instances; lists and arrays get one element (a
+// placeholder, a filled [Serializable] instance or a blank asset) or none; an engine asset field (sprite,
+// atlas, material, ...) gets a blank asset.
 // ScriptableObject fields, one rule: a ScriptableObject type whose serialized fields are all engine assets
 // is a set of art references and, like art, gets a blank one (its assets blank); any other (a preset of
 // values, a data asset) stays empty, as an optional asset a prefab leaves unassigned.
@@ -18,7 +21,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 using System.Runtime.CompilerServices;
 
 #pragma warning disable SYSLIB0050 // [Serializable]/[NonSerialized] are what Unity's serialization reads
@@ -102,6 +107,112 @@ namespace UnityEngine
 		}
 	}
 
+	// The optional references of a class: fields its own code (its methods, lambdas and coroutines) tests
+	// against null (`if (m_x != null)`, `if (m_x)`, `m_x?.`) in each method that reads them, found in the IL.
+	internal static class NullTested
+	{
+		static readonly Dictionary<Type, HashSet<string>> s_tested = new Dictionary<Type, HashSet<string>>();
+		static readonly Dictionary<short, OpCode> s_opCodes = new Dictionary<short, OpCode>();
+
+		internal static bool Contains(FieldInfo f)
+		{
+			Type t = f.DeclaringType.IsGenericType ? f.DeclaringType.GetGenericTypeDefinition() : f.DeclaringType;
+			HashSet<string> set;
+			lock (s_tested)
+				if (!s_tested.TryGetValue(t, out set)) s_tested[t] = set = Scan(t);
+			return set.Contains(f.Name);
+		}
+
+		static HashSet<string> Scan(Type type)
+		{
+			if (s_opCodes.Count == 0)
+				foreach (FieldInfo o in typeof(OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static))
+				{
+					OpCode c = (OpCode)o.GetValue(null);
+					s_opCodes[c.Value] = c;
+				}
+			HashSet<string> tested = new HashSet<string>(), untested = new HashSet<string>();
+			List<Type> types = new List<Type> { type };
+			for (int i = 0; i < types.Count; i++) types.AddRange(types[i].GetNestedTypes(BindingFlags.Public | BindingFlags.NonPublic));
+			const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+			foreach (Type t in types)
+				foreach (MethodBase m in new List<MethodBase>(t.GetMethods(all)).Concat(t.GetConstructors(all)))
+				{
+					byte[] il;
+					try { il = m.GetMethodBody() == null ? null : m.GetMethodBody().GetILAsByteArray(); }
+					catch (Exception) { il = null; }
+					if (il != null) ScanBody(m, il, type, tested, untested);
+				}
+			tested.ExceptWith(untested);
+			return tested;
+		}
+
+		// A field read in this method and tested in none of its reads is used as required.
+		static void ScanBody(MethodBase m, byte[] il, Type owner, HashSet<string> tested, HashSet<string> untested)
+		{
+			List<KeyValuePair<OpCode, int>> ops = new List<KeyValuePair<OpCode, int>>();
+			for (int pos = 0; pos < il.Length;)
+			{
+				short v = il[pos] == 0xFE && pos + 1 < il.Length ? (short)(0xFE00 | il[pos + 1]) : il[pos];
+				OpCode op;
+				if (!s_opCodes.TryGetValue(v, out op)) return;
+				pos += op.Size;
+				ops.Add(new KeyValuePair<OpCode, int>(op, pos < il.Length - 3 ? BitConverter.ToInt32(il, pos) : 0));
+				switch (op.OperandType)
+				{
+					case OperandType.InlineNone: break;
+					case OperandType.ShortInlineBrTarget: case OperandType.ShortInlineI: case OperandType.ShortInlineVar: pos += 1; break;
+					case OperandType.InlineVar: pos += 2; break;
+					case OperandType.InlineI8: case OperandType.InlineR: pos += 8; break;
+					case OperandType.InlineSwitch: pos += 4 + 4 * BitConverter.ToInt32(il, pos); break;
+					default: pos += 4; break;
+				}
+			}
+			HashSet<string> read = new HashSet<string>(), here = new HashSet<string>();
+			for (int i = 0; i + 1 < ops.Count; i++)
+			{
+				if (ops[i].Key != OpCodes.Ldfld) continue;
+				try
+				{
+					FieldInfo f = m.Module.ResolveField(ops[i].Value, m.DeclaringType.IsGenericType ? m.DeclaringType.GetGenericArguments() : null, m.IsGenericMethod ? m.GetGenericArguments() : null);
+					Type d = f.DeclaringType.IsGenericType ? f.DeclaringType.GetGenericTypeDefinition() : f.DeclaringType;
+					if (d != owner) continue;
+					read.Add(f.Name);
+					if (Tests(ops, i + 1, m)) here.Add(f.Name);
+				}
+				catch (Exception) { }
+			}
+			tested.UnionWith(here);
+			read.ExceptWith(here);
+			untested.UnionWith(read);
+		}
+
+		// The value just loaded is tested for null: a branch on it, `== null` / `!= null`, or Unity's bool conversion.
+		static bool Tests(List<KeyValuePair<OpCode, int>> ops, int i, MethodBase m)
+		{
+			OpCode op = ops[i].Key;
+			if (op == OpCodes.Dup && i + 1 < ops.Count) op = ops[++i].Key;
+			if (op == OpCodes.Brtrue || op == OpCodes.Brtrue_S || op == OpCodes.Brfalse || op == OpCodes.Brfalse_S) return true;
+			if (op == OpCodes.Ldnull && i + 1 < ops.Count)
+			{
+				op = ops[i + 1].Key;
+				if (op == OpCodes.Ceq || op == OpCodes.Cgt_Un) return true;
+				return op == OpCodes.Call && IsObjectOperator(ops[i + 1].Value, m, "op_Equality", "op_Inequality");
+			}
+			return op == OpCodes.Call && IsObjectOperator(ops[i].Value, m, "op_Implicit", null);
+		}
+
+		static bool IsObjectOperator(int token, MethodBase m, string name, string other)
+		{
+			try
+			{
+				MethodBase c = m.Module.ResolveMethod(token, m.DeclaringType.IsGenericType ? m.DeclaringType.GetGenericArguments() : null, m.IsGenericMethod ? m.GetGenericArguments() : null);
+				return c.DeclaringType == typeof(Object) && (c.Name == name || c.Name == other);
+			}
+			catch (Exception) { return false; }
+		}
+	}
+
 	internal static class Placeholders
 	{
 		const int MaxDepth = 10;
@@ -155,7 +266,7 @@ namespace UnityEngine
 				{
 					if (IsSceneType(ft))
 					{
-						if (value == null && !ft.IsAssignableFrom(self)) f.SetValue(target, Make(ft, f.Name, owner, depth, chain));
+						if (value == null && !ft.IsAssignableFrom(self) && !NullTested.Contains(f)) f.SetValue(target, Make(ft, f.Name, owner, depth, chain));
 						continue;
 					}
 					Type et = Serialization.ElementType(ft);
@@ -247,7 +358,22 @@ namespace UnityEngine
 				if (type == typeof(RectTransform) && !(child.transform is RectTransform)) child.ReplaceTransform(new RectTransform());
 				return child.transform;
 			}
-			return child.AddComponentInternal(type, depth + 1, chain);
+			if (!PlaysOnEnable(type)) return child.AddComponentInternal(type, depth + 1, chain);
+			// Added to the object inactive and disabled, then the object is activated: it wakes (Awake) and waits for its owner.
+			child.m_activeSelf = false;
+			child.RefreshActivation();
+			Component c = child.AddComponentInternal(type, depth + 1, chain);
+			if (c is MonoBehaviour) ((Behaviour)c).m_enabled = false;
+			child.m_activeSelf = true;
+			child.RefreshActivation();
+			return c;
+		}
+
+		// A behaviour that starts its work in OnEnable and runs no per-frame message of its own: its owner starts it.
+		static bool PlaysOnEnable(Type type)
+		{
+			return typeof(MonoBehaviour).IsAssignableFrom(type) && Messages.Find(type, "OnEnable", 0) != null && Messages.Find(type, "Update", 0) == null
+				&& Messages.Find(type, "LateUpdate", 0) == null && Messages.Find(type, "FixedUpdate", 0) == null;
 		}
 
 		// A new placeholder child of `owner`, live when `owner` is.

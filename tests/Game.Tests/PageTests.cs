@@ -1,0 +1,60 @@
+using System.Reflection;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The menu's pages as a returning player reaches them from the start.</summary>
+	public class PageTests
+	{
+		static T Field<T>(object page, string name)
+		{
+			return (T)page.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(page);
+		}
+
+		// A tap on the page's button: what the event system hands it.
+		static void Tap(object page, string button)
+		{
+			((IPointerClickHandler)Field<UIBaseButton>(page, button)).OnPointerClick(null);
+			EngineHost.Step(30);
+		}
+
+		static UIContent Page(string name) { return ApplicationContext.current.ui.GetContentByName(name); }
+
+		[Fact]
+		public void SettingsAudioTogglesAreSavedAndThePageCloses()
+		{
+			TestEngine.StartReturningPlayer();
+			Tap(Page("BottomMenuContent"), "m_settingsButton");
+			UIContent settings = Page("SettingsContent");
+			Assert.Equal(UIContent.TransitionState.VISIBLE, settings.transitionState);
+			foreach (string toggle in new[] { "m_masterAudioShortcutToggle", "m_musicShortcutToggle", "m_radioShortcutToggle", "m_subtitleShortcutToggle" })
+				Tap(settings, toggle);
+			Tap(settings, "m_closeButton");
+			Assert.Equal(UIContent.TransitionState.HIDDEN, settings.transitionState);
+			foreach (string key in new[] { "audio_master", "music", "radio", "subtitle" })
+				Assert.True(PlayerPrefs.GetInt(key, 1) == 0, key);
+		}
+
+		[Fact]
+		public void HomeAndTopBarShowThePlayersValues()
+		{
+			TestEngine.StartReturningPlayer(account =>
+			{
+				account["DisplayName"] = "Ada";
+				account["Statistics"] = new JObject { ["Level"] = 7 };
+			});
+			UIContent home = Page("HomeContent");
+			Assert.Equal("Ada", Field<Text>(home, "m_playerName").text);
+			Assert.Equal("LVL 7", Field<TextLocalized>(home, "m_playerLevelText").text);
+			Assert.Equal(Localization.instance.GetText(LocalizationKeys.Ranking.GetRankTitleKey(ApplicationContext.current.serverPlayFab.playerData.rank)), Field<TextLocalized>(home, "m_playerRankText").text);
+			UIContent top = Page("TopMenuContent");
+			Assert.Equal("1,500", Field<IntTextAnimator>(top, "m_moneyAnimator").textComponent.text);
+			Assert.Equal("20", Field<IntTextAnimator>(top, "m_rfAnimator").textComponent.text);
+			Assert.Equal("300", Field<IntTextAnimator>(top, "m_pptsTextAnimator").textComponent.text);
+		}
+	}
+}
