@@ -1,9 +1,5 @@
 using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
-using System.Runtime.CompilerServices;
 using Newtonsoft.Json.Linq;
 using PlayFab;
 using PlayFab.ClientModels;
@@ -24,29 +20,6 @@ namespace Game.Tests
 			Environment.SetEnvironmentVariable("GAME_DATA_PATH", path);
 			Environment.SetEnvironmentVariable("GAME_DOWNLOADS", null);
 			EngineHost.Reset();
-			ResetStatics();
-		}
-
-		static Dictionary<FieldInfo, object> s_firstValues;
-
-		// Each test's game starts as a new program would: the game's static fields get back the values they
-		// had before the first test (collections as copies of them).
-		static void ResetStatics()
-		{
-			if (s_firstValues == null)
-			{
-				s_firstValues = new Dictionary<FieldInfo, object>();
-				foreach (Type t in typeof(GameInitializer).Assembly.GetTypes())
-				{
-					if (t.ContainsGenericParameters) continue;
-					RuntimeHelpers.RunClassConstructor(t.TypeHandle);
-					foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-						if (!f.IsLiteral && !f.IsInitOnly) s_firstValues[f] = f.GetValue(null);
-				}
-			}
-			foreach (KeyValuePair<FieldInfo, object> p in s_firstValues)
-				p.Key.SetValue(null, p.Value is ICollection && p.Value.GetType().IsGenericType ? Activator.CreateInstance(p.Value.GetType(), p.Value)
-					: p.Value is Array ? ((Array)p.Value).Clone() : p.Value);
 		}
 
 		/// <summary>A returning player: the server holds this device's account, with 1,500 / 20 / 300 in its
