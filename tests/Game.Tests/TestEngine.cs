@@ -45,6 +45,8 @@ namespace Game.Tests
 			Environment.SetEnvironmentVariable("GAME_DATA_PATH", seeded);
 			Environment.SetEnvironmentVariable("GAME_DOWNLOADS", WorldDataTests.DownloadsFolder());
 			EngineHost.Reset();
+			// What InputKeys' static constructor stores once per program: the default key bindings.
+			InputKeys.Load();
 			Program.RegisterScenes();
 			Program.StartGame();
 			EngineHost.Step(120);
