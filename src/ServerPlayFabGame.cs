@@ -128,6 +128,8 @@ public class ServerPlayFabGame : ServerPlayFab
                 }
             }
             StoreProducts.Instance.Initialize(premiumProducts.ToArray());
+            // A store already running (a session started again) links the new products to its own.
+            StoreManager.instance.SetAppStoreManager(new App_StoreManager());
             onLoaded.InvokeSafe();
         }, (error) =>
         {
