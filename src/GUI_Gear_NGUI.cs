@@ -32,7 +32,7 @@ public class GUI_Gear_NGUI : MonoBehaviour
         bool mainWheelIsBroken = aircraft.wheelFrontScript.broken || aircraft.wheelLeftScript.broken || aircraft.wheelRightScript.broken;
 
 
-        if (InputManager.ActiveInputManager.StatoAereo == eAereoState.ATTERRATO
+        if (InputManager.ActiveInputManager.StatoAereo == eAereoState.INVOLO
             && (InputManager.ActiveInputManager.StatoLandingGear == eGearState.UP
             && (!TutorialConfigs.CheckActivityTutorial(RW_Main.Activity, TutorialConfigs.Tutorial.LANDING_ADVANCED) && !TutorialConfigs.CheckTutorial(TutorialConfigs.Tutorial.LANDING_ADVANCED) || StateManager.ActiveStateManager.Speed < Level.ActiveLevel.AircraftModel.VLO)
             || InputManager.ActiveInputManager.StatoLandingGear == eGearState.DOWN)
@@ -45,7 +45,7 @@ public class GUI_Gear_NGUI : MonoBehaviour
         } else {
             // The GearLimit hint appears only in the advanced landing tutorial, when the refusal
             // comes from speed at or above VLO.
-            if (InputManager.ActiveInputManager.StatoAereo == eAereoState.ATTERRATO && InputManager.ActiveInputManager.StatoLandingGear == eGearState.UP 
+            if (InputManager.ActiveInputManager.StatoAereo == eAereoState.INVOLO && InputManager.ActiveInputManager.StatoLandingGear == eGearState.UP 
                 && StateManager.ActiveStateManager.Speed >= Level.ActiveLevel.AircraftModel.VLO) {
                 if (TutorialConfigs.CheckActivityTutorial(RW_Main.Activity, TutorialConfigs.Tutorial.LANDING_ADVANCED) || TutorialConfigs.CheckTutorial(TutorialConfigs.Tutorial.LANDING_ADVANCED))
                     Level.ActiveLevel.showGenericInfoEvidence("GearLimit");

@@ -33,7 +33,7 @@ public class GUI_Gear_WithBrake_NGUI : MonoBehaviour
 
         // Toggles only when landed with no broken wheel. Lowering from UP is blocked in the
         // advanced landing tutorial at or above VLO. Moving states always take the refusal branch.
-        if (InputManager.ActiveInputManager.StatoAereo == eAereoState.ATTERRATO
+        if (InputManager.ActiveInputManager.StatoAereo == eAereoState.INVOLO
             && (InputManager.ActiveInputManager.StatoLandingGear == eGearState.UP
             && (!TutorialConfigs.CheckActivityTutorial(RW_Main.Activity, TutorialConfigs.Tutorial.LANDING_ADVANCED) && !TutorialConfigs.CheckTutorial(TutorialConfigs.Tutorial.LANDING_ADVANCED) || StateManager.ActiveStateManager.Speed < Level.ActiveLevel.AircraftModel.VLO)
             || InputManager.ActiveInputManager.StatoLandingGear == eGearState.DOWN)
@@ -44,7 +44,7 @@ public class GUI_Gear_WithBrake_NGUI : MonoBehaviour
             else
                 InputManager.ActiveInputManager.AnimLandingGearUp();
         } else {
-            if (InputManager.ActiveInputManager.StatoAereo == eAereoState.ATTERRATO && InputManager.ActiveInputManager.StatoLandingGear == eGearState.UP
+            if (InputManager.ActiveInputManager.StatoAereo == eAereoState.INVOLO && InputManager.ActiveInputManager.StatoLandingGear == eGearState.UP
                 && StateManager.ActiveStateManager.Speed >= Level.ActiveLevel.AircraftModel.VLO) {
                 if (TutorialConfigs.CheckActivityTutorial(RW_Main.Activity, TutorialConfigs.Tutorial.LANDING_ADVANCED) || TutorialConfigs.CheckTutorial(TutorialConfigs.Tutorial.LANDING_ADVANCED))
                     Level.ActiveLevel.showGenericInfoEvidence("GearLimit");
