@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -62,16 +63,25 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TheStoredGearKeyLowersTheGearInFlight()
+		public void TheStoredKeysOpenTheThrottleAndRaiseTheGear()
 		{
-			Level level = FlyExam(7);
-			EngineHost.Step(100);
-			Assert.Equal(eAereoState.INVOLO, level.ActiveAircraft.Stato);
-			Assert.Equal(eGearState.UP, level.ActiveAircraft.LandingGearState);
+			Level level = FlyLiveTakeOff();
+			Aircraft aircraft = level.ActiveAircraft;
+			// The bindings the game stored on its first run (once per process, in Master's start).
+			InputKeys.Load();
+			Input.SetKey(InputKeys.getKeyCodeOf("KeyThrottleUp"), true);
+			for (int frame = 0; frame < 1500 && aircraft.Stato != eAereoState.INVOLO; frame++)
+			{
+				if (aircraft.Velocita > aircraft.VR) Input.acceleration = new Vector3(0f, -0.866f, -0.5f);
+				EngineHost.Step(1);
+			}
+			Assert.Equal(1f, InputManager.ActiveInputManager.Potenza);
+			Assert.Equal(eAereoState.INVOLO, aircraft.Stato);
+			Assert.Equal(eGearState.DOWN, aircraft.LandingGearState);
 
 			Input.SetKey(InputKeys.getKeyCodeOf("KeyGear"), true);
 			EngineHost.Step(2);
-			Assert.Equal(eGearState.TODOWN, level.ActiveAircraft.LandingGearState);
+			Assert.Equal(eGearState.TOUP, aircraft.LandingGearState);
 		}
 
 		[Fact]
@@ -113,13 +123,12 @@ namespace Game.Tests
 			Assert.Equal(eGameState.WIN, Master.GameState);
 		}
 
-		// The live take-off of the player's first slot at the hub, flown from
+		// The live take-off of the player's first flight, flown from
 		// the map's flight through the briefing's fly button.
 		static Level FlyLiveTakeOff()
 		{
 			Start();
-			RW_FlightActivity activity = ApplicationContext.current.serverPlayFab.playerData.userSlots
-				.Select(s => s.Activity).First(a => a != null && a.Type == RW_FlightActivityType.TAKEOFF);
+			RW_FlightActivity activity = ApplicationContext.current.serverPlayFab.playerData.userSlots[0].Activity;
 			((FlightsContent)ApplicationContext.current.ui.GetContentByName("FlightsContent")).HandleSingleFlightClick(activity.Flight);
 			return Fly(briefing => briefing.InitWith(activity));
 		}
@@ -132,10 +141,22 @@ namespace Game.Tests
 			return Fly(briefing => briefing.InitWith(licence));
 		}
 
-		// The start, then the device held as a player holds it (the level calibrates to it).
+		// The start, on to the home page, then the device held as a player holds it (the level calibrates to it). The
+		// player's first flight is a take-off from the hub to Paris in 20 minutes.
 		static void Start()
 		{
-			TestEngine.StartReturningPlayer(account => account["UserReadOnlyData"]["Patents"]["Value"] = Patents);
+			TestEngine.StartReturningPlayer(account =>
+			{
+				account["UserReadOnlyData"]["Patents"]["Value"] = Patents;
+				JArray slots = JArray.Parse((string)account["UserData"]["Slots"]["Value"]);
+				slots[0] = new JObject { ["SlotID"] = 1, ["AirplaneID"] = "E140", ["ActivityType"] = (int)RW_FlightActivityType.TAKEOFF, ["FlightID"] = "G1_T",
+					["FlightNumber"] = "318", ["CarrierID"] = "AZ", ["AirportID"] = "LIRF", ["OtherAirportID"] = "LFPG", ["AirportTZOffset"] = 1, ["OtherAirportTZOffset"] = 1,
+					["ExpireDate"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 1200 };
+				account["UserData"]["Slots"]["Value"] = slots.ToString();
+			});
+			for (int frame = 0; frame < 600 && !(ApplicationContext.current != null && ApplicationContext.current.ui.GetContentByName("HomeContent") != null
+				&& ApplicationContext.current.ui.GetContentByName("HomeContent").transitionState == UIContent.TransitionState.VISIBLE); frame++)
+				EngineHost.Step(1);
 			Input.acceleration = new Vector3(0f, -0.5f, -0.866f);
 		}
 
