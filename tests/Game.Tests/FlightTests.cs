@@ -67,8 +67,6 @@ namespace Game.Tests
 		{
 			Level level = FlyLiveTakeOff();
 			Aircraft aircraft = level.ActiveAircraft;
-			// The bindings the game stored on its first run (once per process, in Master's start).
-			InputKeys.Load();
 			Input.SetKey(InputKeys.getKeyCodeOf("KeyThrottleUp"), true);
 			for (int frame = 0; frame < 1500 && aircraft.Stato != eAereoState.INVOLO; frame++)
 			{
