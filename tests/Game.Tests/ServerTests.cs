@@ -1,8 +1,4 @@
-using System;
-using System.IO;
 using Newtonsoft.Json.Linq;
-using PlayFab;
-using PlayFab.ClientModels;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -15,7 +11,7 @@ namespace Game.Tests
 		[Fact]
 		public void BoughtAircraftIsCompletedAndThePageRefreshed()
 		{
-			StartReturningPlayer(account =>
+			TestEngine.StartReturningPlayer(account =>
 			{
 				account["VirtualCurrency"]["SF"] = 20000;
 				account["Statistics"] = new JObject { ["Level"] = 2 };
@@ -42,7 +38,7 @@ namespace Game.Tests
 		[Fact]
 		public void ShopListsTheCatalogueBundlesAndAPurchaseFails()
 		{
-			StartReturningPlayer(account => { });
+			TestEngine.StartReturningPlayer(account => { });
 			ApplicationContext app = ApplicationContext.current;
 			// The top bar's "+" by the premium currency opens the shop.
 			Tap(app.ui.GetContentByName("TopMenuContent").transform.Find("addRF").GetComponent<UIBaseButton>());
@@ -66,35 +62,6 @@ namespace Game.Tests
 		private static void Tap(UIBaseButton button)
 		{
 			((IPointerClickHandler)button).OnPointerClick(new PointerEventData(null));
-		}
-
-		/// <summary>Logs in once to create the account, changes its stored data, then runs the start to the home page.</summary>
-		private static void StartReturningPlayer(Action<JObject> seed)
-		{
-			TestEngine.Reset();
-			PlayFabClientAPI.LoginWithAndroidDeviceID(new LoginWithAndroidDeviceIDRequest { TitleId = "YOUR_PLAYFAB_TITLE_ID", AndroidDeviceId = SystemInfo.deviceUniqueIdentifier, CreateAccount = true },
-				r => { }, e => { });
-			EngineHost.Step(2);
-			// A copy of the data folder with the account changed, as the server would hold it.
-			string folder = Application.persistentDataPath;
-			JObject store = JObject.Parse(File.ReadAllText(Path.Combine(folder, "PlayFabStandIn.json")));
-			seed((JObject)store["Accounts"][0]);
-			Directory.CreateDirectory(folder + "-seeded");
-			File.WriteAllText(Path.Combine(folder + "-seeded", "PlayFabStandIn.json"), store.ToString());
-			Environment.SetEnvironmentVariable("GAME_DATA_PATH", folder + "-seeded");
-			Environment.SetEnvironmentVariable("GAME_DOWNLOADS", WorldDataTests.DownloadsFolder());
-			try
-			{
-				EngineHost.Reset();
-				Program.RegisterScenes();
-				Program.StartGame();
-				EngineHost.Step(120);
-			}
-			finally
-			{
-				Environment.SetEnvironmentVariable("GAME_DOWNLOADS", null);
-			}
-			Assert.Equal(UIContent.TransitionState.VISIBLE, ApplicationContext.current.ui.GetContentByName("HomeContent").transitionState);
 		}
 	}
 }
