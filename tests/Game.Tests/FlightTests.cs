@@ -132,7 +132,7 @@ namespace Game.Tests
 		}
 
 		// The exam of the licence whose skill has this tutorial (M007: the engine licence).
-		static Level FlyExam(int tutorialID)
+		internal static Level FlyExam(int tutorialID)
 		{
 			Start();
 			LicenseData licence = ApplicationContext.current.serverPlayFab.datasets.licenseData.First(l => l.Skill != null && l.Skill.TutorialID == tutorialID);

@@ -1,0 +1,71 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Jobs that faults of the written classes stopped, from the README's start.</summary>
+	public class FaultTests
+	{
+		[Fact]
+		public void LandingMissionStartsInFlight()
+		{
+			Aircraft aircraft = FlightTests.FlyExam(6).ActiveAircraft;
+			EngineHost.Step(60);
+			Assert.Equal(eAereoState.INVOLO, aircraft.Stato);
+			Assert.True(aircraft.Altitude > 200f, "altitude " + aircraft.Altitude);
+		}
+
+		[Fact]
+		public void AutopilotAltitudeOf5000FeetLevelsOffNear1524Metres()
+		{
+			Aircraft aircraft = FlightTests.FlyExam(6).ActiveAircraft;
+			// The autopilot's altitude and vertical speed (1,000 ft/min) set and engaged.
+			InputManager input = InputManager.ActiveInputManager;
+			input.setAutoPilot_ALT_Value(5000f);
+			input.setAutoPilot_VS_Value(5f);
+			input.setAutoPilot_VS_On(true);
+			input.setAutoPilot_ALT_On(true);
+			EngineHost.Step(8400);
+			Assert.InRange(aircraft.Altitude, 1494f, 1554f);
+		}
+
+		[Fact]
+		public void DefuelLowersBothTanks()
+		{
+			Aircraft aircraft = FlightTests.FlyExam(6).ActiveAircraft;
+			float left = aircraft.fuelManager.leftQuantity;
+			float right = aircraft.fuelManager.rightQuantity;
+			InputManager.ActiveInputManager.setDefuelLeft(true);
+			InputManager.ActiveInputManager.setDefuelRight(true);
+			EngineHost.Step(60);
+			float dumped = aircraft.fuelManager.FuelCapacity / 100f;
+			Assert.True(aircraft.fuelManager.leftQuantity < left - dumped, "left " + left + " -> " + aircraft.fuelManager.leftQuantity);
+			Assert.True(aircraft.fuelManager.rightQuantity < right - dumped, "right " + right + " -> " + aircraft.fuelManager.rightQuantity);
+		}
+
+		[Fact]
+		public void TheMapsFlightsMoveWhileItIsOpen()
+		{
+			TestEngine.StartReturningPlayer();
+			((HomeContent)ApplicationContext.current.ui.GetContentByName("HomeContent")).GoToWorldMap();
+			EngineHost.Step(60);
+			RW_Flight flight = RW_Main.ActiveFlights.First(f => f.status == RW_FlightState.INFLIGHT);
+			float latitude = flight.Latitude;
+			float longitude = flight.Longitude;
+			EngineHost.Step(600);
+			Assert.True(flight.Latitude != latitude || flight.Longitude != longitude);
+		}
+
+		[Fact]
+		public void RestartFromTheHomePageReturnsToIt()
+		{
+			TestEngine.StartReturningPlayer();
+			UIManager ui = ApplicationContext.current.ui;
+			Assert.Equal(UIContent.TransitionState.VISIBLE, ui.GetContentByName("HomeContent").transitionState);
+			ApplicationContext.current.Restart();
+			EngineHost.Step(120);
+			Assert.Equal(UIContent.TransitionState.VISIBLE, ui.GetContentByName("HomeContent").transitionState);
+		}
+	}
+}
