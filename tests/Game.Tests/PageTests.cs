@@ -56,5 +56,27 @@ namespace Game.Tests
 			Assert.Equal("20", Field<IntTextAnimator>(top, "m_rfAnimator").textComponent.text);
 			Assert.Equal("300", Field<IntTextAnimator>(top, "m_pptsTextAnimator").textComponent.text);
 		}
+
+		[Fact]
+		public void BackOnHomeAsksToQuit()
+		{
+			TestEngine.StartReturningPlayer();
+			Input.SetKey(KeyCode.Escape, true);
+			EngineHost.Step(1);
+			Input.SetKey(KeyCode.Escape, false);
+			EngineHost.Step(30);
+			UIPopupContent popup = Object.FindObjectOfType<UIPopupContent>();
+			Assert.Equal(Localization.instance.GetText("popup_exit_title"), Field<TextLocalized>(popup, "m_titleText").text);
+			Assert.Equal(Localization.instance.GetText("popup_exit_desc"), Field<TextLocalized>(popup, "m_messageText").text);
+		}
+
+		[Fact]
+		public void TheMapButtonShowsTheWorldMap()
+		{
+			TestEngine.StartReturningPlayer();
+			Tap(Page("HomeContent"), "m_mapButton");
+			Assert.Equal(UIContent.TransitionState.VISIBLE, Page("WorldMapContent").transitionState);
+			Assert.Equal(UIContent.TransitionState.HIDDEN, Page("HomeContent").transitionState);
+		}
 	}
 }
