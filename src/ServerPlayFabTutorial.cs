@@ -85,12 +85,13 @@ public class ServerPlayFabTutorial : ServerPlayFab
 
         if (!isTutorialCompleted)
         {
-            // The tutorial keeps its progress locally; the call succeeds with no server result.
+            // The tutorial keeps its progress locally; the call succeeds with an empty result, which
+            // the handlers that read one take as nothing to apply.
             NextFrameExecutionJob.Start(() =>
             {
                 if (!m_disposed)
                 {
-                    request.Succeed(new ExecuteCloudScriptResult { FunctionName = request.FunctionName });
+                    request.Succeed(new ExecuteCloudScriptResult { FunctionName = request.FunctionName, FunctionResult = string.Empty });
                 }
             });
             return;
