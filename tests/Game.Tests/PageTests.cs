@@ -1,3 +1,4 @@
+using System.IO;
 using System.Reflection;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -77,6 +78,30 @@ namespace Game.Tests
 			Tap(Page("HomeContent"), "m_mapButton");
 			Assert.Equal(UIContent.TransitionState.VISIBLE, Page("WorldMapContent").transitionState);
 			Assert.Equal(UIContent.TransitionState.HIDDEN, Page("HomeContent").transitionState);
+		}
+
+		[Fact]
+		public void BuyingAnAircraftWithPremiumCompletesItsLicence()
+		{
+			TestEngine.StartReturningPlayer(account =>
+			{
+				account["VirtualCurrency"]["PM"] = 200;
+				account["Statistics"] = new JObject { ["Level"] = 2 };
+			});
+			LicensesContent licences = (LicensesContent)Page("LicensesContent");
+			licences.SetData("CRJ9");
+			licences.Show(UIContent.QueuePushMode.DEFAULT);
+			EngineHost.Step(30);
+			Tap(Field<AirplaneBuyItemView>(licences, "m_airplaneBuyItemViews"), "m_leftActionButton");
+			Tap(Page("SpendMoneyContent"), "m_spendButton");
+			ServerPlayFab server = ApplicationContext.current.serverPlayFab;
+			Assert.Equal(50, server.playerData.userCurrency.PremiumCurrency);
+			Assert.Equal(LicenseData.LicenseStatus.COMPLETED, server.datasets.GetLicenseData("L4_0").GetLicenseStatus());
+			// The server has had the purchase: its stored account holds the licence and the premium left.
+			EngineHost.Step(30);
+			JObject account = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(Application.persistentDataPath, "PlayFabStandIn.json")))["Accounts"][0];
+			Assert.Contains("L4_0", (string)account["UserReadOnlyData"]["Patents"]["Value"]);
+			Assert.Equal(50, (int)account["VirtualCurrency"]["PM"]);
 		}
 	}
 }
