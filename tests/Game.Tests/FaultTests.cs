@@ -1,5 +1,8 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -66,6 +69,27 @@ namespace Game.Tests
 			ApplicationContext.current.Restart();
 			EngineHost.Step(120);
 			Assert.Equal(UIContent.TransitionState.VISIBLE, ui.GetContentByName("HomeContent").transitionState);
+		}
+
+		[Fact]
+		public void TheDebugPagesStartFliesItsTestFlight()
+		{
+			TestEngine.StartReturningPlayer();
+			DebugTestFlightContent debug = ApplicationContext.current.ui.LoadContentForCurrentPageFromPrefab<DebugTestFlightContent>("DebugTestFlightContent", ApplicationContext.current);
+			debug.Show();
+			EngineHost.Step(10);
+			// The tutorial of the landing exam (M006) typed in, then start tapped.
+			((InputField)Field(debug, "m_tutorialID")).text = "6";
+			((IPointerClickHandler)Field(debug, "m_startButton")).OnPointerClick(new PointerEventData(EventSystem.current));
+			EngineHost.Step(120);
+			Assert.Equal("level1", EngineHost.ActiveSceneName);
+			Assert.IsType<Level_M006>(Level.ActiveLevel);
+			Assert.True(Level.ActiveLevel.Started);
+		}
+
+		static object Field(UIContent page, string name)
+		{
+			return page.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page);
 		}
 	}
 }
