@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using Newtonsoft.Json.Linq;
 using PlayFab;
 using PlayFab.ClientModels;
@@ -45,11 +46,21 @@ namespace Game.Tests
 			Environment.SetEnvironmentVariable("GAME_DATA_PATH", seeded);
 			Environment.SetEnvironmentVariable("GAME_DOWNLOADS", WorldDataTests.DownloadsFolder());
 			EngineHost.Reset();
+			// Master's statics outlive a start in this process: this start asks for its first scene anew.
+			typeof(Master).GetField("m_lastSceneRequested", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, string.Empty);
 			// What InputKeys' static constructor stores once per program: the default key bindings.
 			InputKeys.Load();
 			Program.RegisterScenes();
 			Program.StartGame();
 			EngineHost.Step(120);
+			// The flights are parsed on a worker thread: frames go on until the home page shows.
+			DateTime end = DateTime.UtcNow.AddSeconds(30);
+			while (!(EngineHost.ActiveSceneName == "mainMenu" && ApplicationContext.current.ui.GetContentByName("HomeContent") != null
+				&& ApplicationContext.current.ui.GetContentByName("HomeContent").transitionState == UIContent.TransitionState.VISIBLE) && DateTime.UtcNow < end)
+			{
+				EngineHost.Step();
+				System.Threading.Thread.Sleep(1);
+			}
 			return playFabId;
 		}
 	}

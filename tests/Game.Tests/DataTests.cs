@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The data the jobs need: licences, airports, texts and asset bundles.</summary>
+	public class DataTests
+	{
+		/// <summary>What a page shows in one of its serialized fields.</summary>
+		private static T Field<T>(object owner, string name)
+		{
+			return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+		}
+
+		/// <summary>Each scripted mission is the exam of the first licence of some skill, as the hangar's exam
+		/// button builds it.</summary>
+		[Fact]
+		public void EveryScriptedMissionIsReachedFromTheFirstLicenceOfASkill()
+		{
+			TestEngine.StartReturningPlayer();
+			Datasets datasets = ApplicationContext.current.serverPlayFab.datasets;
+
+			HashSet<string> reached = new HashSet<string>();
+			List<RW_Flight> flights = RW_Main.Flights;
+			try
+			{
+				foreach (IGrouping<string, LicenseData> skill in datasets.licenseData.GroupBy(l => l.SkillID))
+				{
+					reached.Add(MissionHelper.CreateLicenseActivity(skill.First()).LevelClass.Name);
+				}
+			}
+			finally
+			{
+				// An exam's traffic replaces the world's flights; the other tests' world keeps its own.
+				RW_Main.Flights = flights;
+			}
+
+			string[] missions = typeof(Level_Mission).Assembly.GetTypes().Select(t => t.Name)
+				.Where(n => Regex.IsMatch(n, "^Level_M[0-9]{3}$")).OrderBy(n => n).ToArray();
+			Assert.Equal(45, missions.Length);
+			Assert.Equal(missions, reached.Where(n => n.StartsWith("Level_M")).OrderBy(n => n).ToArray());
+		}
+
+		/// <summary>A tap on each airport the map offers shows its header, with the airport's elevation in English.</summary>
+		[Fact]
+		public void EveryAirportTheMapOffersShowsItsHeader()
+		{
+			TestEngine.StartReturningPlayer();
+			HomeContent home = (HomeContent)ApplicationContext.current.ui.GetContentByName("HomeContent");
+			Field<UIBaseButton>(home, "m_mapButton").onClick.Invoke();
+			EngineHost.Step(60);
+			FlightsContent flights = (FlightsContent)ApplicationContext.current.ui.GetContentByName("FlightsContent");
+			AirportHeaderView header = Field<AirportHeaderView>(flights, "m_airportHeader");
+
+			Assert.Equal(35, RW_Main.ManagedAirports.Count);
+			foreach (RW_Airport airport in RW_Main.ManagedAirports)
+			{
+				flights.HandleAirportClick(airport);
+				Assert.NotNull(airport.AirportDetail);
+				Assert.NotEmpty(airport.AirportDetail.ActiveLandingRunwayList);
+				string title = Field<TextLocalized>(header, "m_lockedTitleText").text + Field<TextLocalized>(header, "m_unlockedTitleText").text;
+				Assert.Contains(airport.Name, title);
+				if (airport.Ident != "LIRF")
+				{
+					Assert.Contains("Elevation " + airport.AirportDetail.Elevation + " m", Field<TextLocalized>(header, "m_lockedLocalInfoText").text);
+				}
+			}
+		}
+
+		/// <summary>The start downloads and caches the bundle of the player's hub, and the home page speaks English.</summary>
+		[Fact]
+		public void StartCachesTheHubBundleAndShowsEnglish()
+		{
+			TestEngine.StartReturningPlayer();
+
+			AssetBundlesData bundle = ApplicationContext.current.serverPlayFab.datasets.assetBundlesData.Find(b => b.ID == "LIRF");
+			Assert.True(Caching.IsVersionCached(bundle.URL, bundle.Version));
+			HomeContent home = (HomeContent)ApplicationContext.current.ui.GetContentByName("HomeContent");
+			Assert.Equal("Flights", Field<TextLocalized>(home, "m_mapButtonTitle").text);
+			Assert.Matches("^[0-9]+ routes open", Field<TextLocalized>(home, "m_mapButtonInfo").text);
+			Assert.Matches("^Aircraft [0-9]+/[0-9]+, licences [0-9]+/[0-9]+$", Field<TextLocalized>(home, "m_licensesButtonInfo").text);
+		}
+	}
+}
