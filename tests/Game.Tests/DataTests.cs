@@ -85,5 +85,24 @@ namespace Game.Tests
 			Assert.Matches("^[0-9]+ routes open", Field<TextLocalized>(home, "m_mapButtonInfo").text);
 			Assert.Matches("^Aircraft [0-9]+/[0-9]+, licences [0-9]+/[0-9]+$", Field<TextLocalized>(home, "m_licensesButtonInfo").text);
 		}
+			/// <summary>A tap on the map's challenge button opens the challenge page of the player's rank.</summary>
+		[Fact]
+		public void TheChallengePageOpensForASubscribedPlayer()
+		{
+			TestEngine.StartReturningPlayer();
+			HomeContent home = (HomeContent)ApplicationContext.current.ui.GetContentByName("HomeContent");
+			Field<UIBaseButton>(home, "m_mapButton").onClick.Invoke();
+			EngineHost.Step(60);
+			UserTournamentSubscriptionData subscription = ApplicationContext.current.serverPlayFab.playerData.userTournamentSubscriptionData;
+			Assert.True(subscription.isValid);
+			WorldMapContent map = (WorldMapContent)ApplicationContext.current.ui.GetContentByName("WorldMapContent");
+			typeof(ChallengeButtonView).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Field<ChallengeButtonView>(map, "m_challengeButtonView"), null);
+			EngineHost.Step(30);
+
+			UIContent page = ApplicationContext.current.ui.GetContentByName("ChallengeLeaderboardContent");
+			Assert.NotNull(page);
+			Assert.Equal(UIContent.TargetState.VISIBLE, page.currentTargetState);
+			Assert.Equal(ApplicationContext.current.serverPlayFab.playerData.rank, ApplicationContext.current.serverPlayFab.playerData.GetCurrentChallengeData().Rank);
+		}
 	}
 }
