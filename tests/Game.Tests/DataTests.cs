@@ -85,7 +85,8 @@ namespace Game.Tests
 			Assert.Matches("^[0-9]+ routes open", Field<TextLocalized>(home, "m_mapButtonInfo").text);
 			Assert.Matches("^Aircraft [0-9]+/[0-9]+, licences [0-9]+/[0-9]+$", Field<TextLocalized>(home, "m_licensesButtonInfo").text);
 		}
-			/// <summary>A tap on the map's challenge button opens the challenge page of the player's rank.</summary>
+
+		/// <summary>A tap on the map's challenge button opens the challenge page of the player's rank.</summary>
 		[Fact]
 		public void TheChallengePageOpensForASubscribedPlayer()
 		{
