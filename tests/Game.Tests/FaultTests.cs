@@ -87,6 +87,24 @@ namespace Game.Tests
 			Assert.True(Level.ActiveLevel.Started);
 		}
 
+		[Fact]
+		public void ANewInstallsTutorialFliesItsMissionAfterTheWelcome()
+		{
+			TestEngine.Reset();
+			System.Environment.SetEnvironmentVariable("GAME_DOWNLOADS", WorldDataTests.DownloadsFolder());
+			Program.RegisterScenes();
+			Program.StartGame();
+			EngineHost.Step(120);
+			Assert.True(ApplicationContext.current.serverPlayFab.isTutorial);
+			// The welcome dialogue tapped through.
+			DialoguesContent welcome = Object.FindObjectOfType<DialoguesContent>();
+			Assert.Equal(UIContent.TransitionState.VISIBLE, welcome.transitionState);
+			((Button)Field(welcome, "m_skipButton")).onClick.Invoke();
+			EngineHost.Step(60);
+			Assert.Equal("level1", EngineHost.ActiveSceneName);
+			Assert.IsType<Level_M000>(Level.ActiveLevel);
+		}
+
 		static object Field(UIContent page, string name)
 		{
 			return page.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page);
