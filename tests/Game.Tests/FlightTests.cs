@@ -139,7 +139,7 @@ namespace Game.Tests
 			return Fly(briefing => briefing.InitWith(licence));
 		}
 
-		// The start, on to the home page, then the device held as a player holds it (the level calibrates to it). The
+		// The shared start to the home page, then the device held as a player holds it (the level calibrates to it). The
 		// player's first flight is a take-off from the hub to Paris in 20 minutes.
 		static void Start()
 		{
@@ -152,9 +152,6 @@ namespace Game.Tests
 					["ExpireDate"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 1200 };
 				account["UserData"]["Slots"]["Value"] = slots.ToString();
 			});
-			for (int frame = 0; frame < 600 && !(ApplicationContext.current != null && ApplicationContext.current.ui.GetContentByName("HomeContent") != null
-				&& ApplicationContext.current.ui.GetContentByName("HomeContent").transitionState == UIContent.TransitionState.VISIBLE); frame++)
-				EngineHost.Step(1);
 			Input.acceleration = new Vector3(0f, -0.5f, -0.866f);
 		}
 
