@@ -20,6 +20,29 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void NavigationSteersToTheMissionsNextFlightPoint()
+		{
+			FlightTests.FlyExam(6);
+			EngineHost.Step(30);
+			RW_FlightPoint target = StateManager.ActiveStateManager.MissionTarget;
+			RW_NavigationState navigation = RW_NavigationManager.instance.NavigationState;
+			Assert.Equal(target.Ident, navigation.Ident);
+			Assert.Equal(RW_Coordinate.TargetHeading(RW_WorldManager.instance.CurrentCoord, target), navigation.Heading, 1f);
+			Assert.NotEqual(0f, navigation.Heading);
+		}
+
+		[Fact]
+		public void TheMapsGrindFlightsShowTheirAirline()
+		{
+			TestEngine.StartReturningPlayer();
+			((HomeContent)ApplicationContext.current.ui.GetContentByName("HomeContent")).GoToWorldMap();
+			EngineHost.Step(60);
+			RW_FlightActivity[] grinds = RW_Main.ActivitiesList.Where(a => a.isGrindActivity).ToArray();
+			Assert.NotEmpty(grinds);
+			Assert.All(grinds, a => Assert.NotNull(a.Flight.airlineData));
+		}
+
+		[Fact]
 		public void AutopilotAltitudeOf5000FeetLevelsOffNear1524Metres()
 		{
 			Aircraft aircraft = FlightTests.FlyExam(6).ActiveAircraft;
