@@ -49,12 +49,14 @@ public static class Program
 		Placement.RegisterPrefab("Levels/Challenge", false, new Type[0], typeof(FlightPathRibbon));
 
 		// The menu: MenuSceneLoader opens the home page; the map and the hangar are found by name; the map's
-		// zoom and flights take its move and pins (MapZoom.mapMove, MapManager.mapMove, RW_FlightManager.mapManager).
+		// zoom and flights take its move and pins (MapZoom.mapMove, MapManager.mapMove, RW_FlightManager.mapManager),
+		// all three its one camera (refCamera); its pins sit under UI transforms (PinsHolder as RectTransform).
 		EngineHost.RegisterScene("mainMenu", delegate
 		{
 			new GameObject("GameGlobalInstantiator", typeof(GameGlobalInstantiator));
 			new GameObject("MenuSceneLoader", typeof(MenuSceneLoader));
-			new GameObject("Map", typeof(MapMove), typeof(MapZoom), typeof(MapManager), typeof(RW_FlightManager));
+			new GameObject("MapCamera", typeof(Camera)).GetComponent<Camera>().orthographic = true;
+			new GameObject("Map", typeof(RectTransform), typeof(MapMove), typeof(MapZoom), typeof(MapManager), typeof(RW_FlightManager));
 			new GameObject("Hangar", typeof(HangarManager));
 		});
 
