@@ -38,6 +38,10 @@ public static class Program
 		Placement.SetValues<UIManager>("m_fullscreenActivityIndicatorPrefabName", "FullscreenActivityIndicator", "m_activityIndicatorPrefabName", "ActivityIndicator");
 		Placement.RegisterPrefab("UI/FullscreenActivityIndicator", true, new[] { typeof(UIActivityIndicator) });
 		Placement.RegisterPrefab("UI/ActivityIndicator", true, new[] { typeof(UIActivityIndicator) });
+		// The airport's list of contracts and flights is a UI page: its cells and their parts lie under UI transforms;
+		// a cell is as high as a detail cell when collapsed (156).
+		Placement.RegisterPrefab("UI/FlightsContent", true, new[] { typeof(RectTransform), typeof(FlightsContent) });
+		Placement.SetValues<EnhancedUI.EnhancedScroller.EnhancedScrollerCellView>("cellDefaultHeight", 156f);
 		Placement.SetValues<LeaderboardContent>("m_topCount", 10, "m_aroundPlayerCount", 5);
 		foreach (string slider in new[] { "m_redColorSlider", "m_greenColorSlider", "m_blueColorSlider" })
 			Placement.SetValues<AirlineSettingsContent>(slider + ".minValue", 0f, slider + ".maxValue", 255f, slider + ".wholeNumbers", true);

@@ -4,7 +4,9 @@ using System.Reflection;
 using Newtonsoft.Json.Linq;
 using PlayFab;
 using PlayFab.ClientModels;
+using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -62,6 +64,13 @@ namespace Game.Tests
 				System.Threading.Thread.Sleep(1);
 			}
 			return playFabId;
+		}
+
+		/// <summary>A tap on the button that the page keeps in the named field.</summary>
+		public static void Tap(object page, string buttonField)
+		{
+			object button = page.GetType().GetField(buttonField, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(page);
+			((IPointerClickHandler)button).OnPointerClick(new PointerEventData(EventSystem.current));
 		}
 	}
 }
