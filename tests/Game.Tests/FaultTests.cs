@@ -111,7 +111,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ANewInstallsTutorialFliesItsMissionAfterTheWelcome()
+		public void ANewInstallsTutorialFliesItsMissionAndEndsWithTheAccountMade()
 		{
 			TestEngine.Reset();
 			System.Environment.SetEnvironmentVariable("GAME_DOWNLOADS", WorldDataTests.DownloadsFolder());
@@ -119,13 +119,34 @@ namespace Game.Tests
 			Program.StartGame();
 			EngineHost.Step(120);
 			Assert.True(ApplicationContext.current.serverPlayFab.isTutorial);
-			// The welcome dialogue tapped through.
-			DialoguesContent welcome = Object.FindObjectOfType<DialoguesContent>();
-			Assert.Equal(UIContent.TransitionState.VISIBLE, welcome.transitionState);
-			((Button)Field(welcome, "m_skipButton")).onClick.Invoke();
-			EngineHost.Step(60);
+			TapDialogue();
+			EngineHost.Step(120);
 			Assert.Equal("level1", EngineHost.ActiveSceneName);
 			Assert.IsType<Level_M000>(Level.ActiveLevel);
+			Assert.True(Level.ActiveLevel.Started);
+
+			// Left from the pause menu: back in the menu the tutorial goes on with its debriefing.
+			Level.ActiveLevel.SetPaused();
+			EngineHost.Step(10);
+			UIContent pause = ApplicationContext.current.ui.GetContentByName("BriefingContent");
+			((IPointerClickHandler)Field(pause, "m_exitButton")).OnPointerClick(new PointerEventData(EventSystem.current));
+			EngineHost.Step(60);
+			Assert.Equal("mainMenu", EngineHost.ActiveSceneName);
+			for (int i = 0; i < 3; i++)
+			{
+				TapDialogue();
+				EngineHost.Step(60);
+			}
+			Assert.False(ApplicationContext.current.serverPlayFab.isTutorial);
+			Assert.NotEmpty(ApplicationContext.current.serverPlayFab.getUserPlayFabId());
+			Assert.Equal(UIContent.TransitionState.VISIBLE, ApplicationContext.current.ui.GetContentByName("HomeContent").transitionState);
+		}
+
+		static void TapDialogue()
+		{
+			DialoguesContent dialogue = Object.FindObjectOfType<DialoguesContent>();
+			Assert.Equal(UIContent.TransitionState.VISIBLE, dialogue.transitionState);
+			((Button)Field(dialogue, "m_skipButton")).onClick.Invoke();
 		}
 
 		static object Field(UIContent page, string name)
