@@ -91,13 +91,14 @@ public static class Program
 		});
 
 		// The 3D airport, loaded over the map: its Manager runs in airport mode (no mission); the scene's start
-		// loads the world around the selected airport (sky, world) and starts the camera orbiting it.
+		// loads the world around the selected airport (weather, sky, world) and starts the camera orbiting it.
 		EngineHost.RegisterScene("airport", delegate
 		{
 			GameObject manager = new GameObject("Manager");
 			manager.SetActive(false);
 			manager.AddComponent<Manager>().AirportMode = true;
 			manager.SetActive(true);
+			new GameObject("RW_WeatherSet", typeof(RW_WeatherSet));
 			new GameObject("RW_SkyDome", typeof(RW_SkyDome));
 			new GameObject("RW_WorldManager", typeof(RW_WorldManager));
 			new GameObject("CameraAirport", typeof(Camera), typeof(CameraAirport), typeof(AirportSceneLoader));
