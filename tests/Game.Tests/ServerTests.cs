@@ -34,6 +34,22 @@ namespace Game.Tests
 			Assert.Contains(RW_Main.Contracts, c => c.AirplaneID == "CRJ9");
 		}
 
+		/// <summary>After the first-run tutorial (as FaultTests goes through it) the new pilot has an aircraft, and the map
+		/// offers contracts for it and a flight for each slot.</summary>
+		[Fact]
+		public void NewPilotAfterTheTutorialHasAnAircraftAndContractsOnTheMap()
+		{
+			new FaultTests().ANewInstallsTutorialFliesItsMissionAndEndsWithTheAccountMade();
+			ApplicationContext app = ApplicationContext.current;
+			((HomeContent)app.ui.GetContentByName("HomeContent")).GoToWorldMap();
+			EngineHost.Step(30);
+			Assert.Equal(UIContent.TransitionState.VISIBLE, app.ui.GetContentByName("WorldMapContent").transitionState);
+			Assert.Equal("E140", Assert.Single(app.serverPlayFab.playerData.GetUnlockedAirplanes()).AirplaneID);
+			Assert.Equal(2, RW_Main.Contracts.FindAll(c => c.AirplaneID == "E140").Count);
+			Assert.Equal(3, RW_Main.ActivitiesList.FindAll(a => a.isGrindActivity).Count);
+			Assert.True(app.serverPlayFab.playerData.CanOpenAirRoute());
+		}
+
 		/// <summary>The shop lists the catalogue's premium bundles; the store is unpaid, so a tap on one ends as a failed purchase.</summary>
 		[Fact]
 		public void ShopListsTheCatalogueBundlesAndAPurchaseFails()
