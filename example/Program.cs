@@ -46,6 +46,10 @@ public static class Program
 		foreach (string slider in new[] { "m_redColorSlider", "m_greenColorSlider", "m_blueColorSlider" })
 			Placement.SetValues<AirlineSettingsContent>(slider + ".minValue", 0f, slider + ".maxValue", 255f, slider + ".wholeNumbers", true);
 
+		// The hangar aircraft's camera shot (Menu_aircrafts/<ID>_Menu): it also plays while the livery is edited, for
+		// some seconds, before the shots loop.
+		Placement.SetValues<CameraAnimationDatas>("m_cameraAnimationDatas.0.m_editTargetEnabled", true, "m_cameraAnimationDatas.0.m_duration", 10f);
+
 		// The level prefabs (Manager.Awake), saved inactive: a live flight's carries Level_Live; an exam's and a
 		// challenge's get their level class added, and carry the ribbons and the check the Manager hands it.
 		Placement.RegisterPrefab("Levels/Live", false, new[] { typeof(Level_Live) });

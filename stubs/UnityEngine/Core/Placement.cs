@@ -3,6 +3,7 @@
 // component of a type when it is placed (added to an object, or to a prefab), before its Awake; a copy made
 // by Instantiate keeps them. Prefabs: the components a prefab loaded by path carries.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -15,7 +16,8 @@ namespace UnityEngine
 		static readonly Dictionary<string, Action<GameObject>> s_prefabs = new Dictionary<string, Action<GameObject>>();
 
 		/// <summary>Each component of type T, when placed, gets these serialized values: pairs of a field name
-		/// (or a dotted path into a referenced object: "m_slider.maxValue") and its value.</summary>
+		/// (or a dotted path into a referenced object or an element: "m_slider.maxValue", "m_shots.0.m_duration")
+		/// and its value.</summary>
 		public static void SetValues<T>(params object[] pathsAndValues) where T : Component
 		{
 			List<KeyValuePair<string, object>> list;
@@ -76,6 +78,12 @@ namespace UnityEngine
 
 		static void Set(object target, string[] path, int i, object value)
 		{
+			int index;
+			if (target is IList && int.TryParse(path[i], out index))
+			{
+				Set(((IList)target)[index], path, i + 1, value);
+				return;
+			}
 			Type type = target.GetType();
 			FieldInfo f = null;
 			PropertyInfo p = null;
