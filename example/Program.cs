@@ -50,6 +50,9 @@ public static class Program
 		// some seconds, before the shots loop.
 		Placement.SetValues<CameraAnimationDatas>("m_cameraAnimationDatas.0.m_editTargetEnabled", true, "m_cameraAnimationDatas.0.m_duration", 10f);
 
+		// The radio chatter the flight's GUI plays on its comm source (a blank sound: the art is not here).
+		Placement.SetValues<AudioRadio>("commAudioSource.clip", new AudioClip { name = "RadioComm" });
+
 		// The level prefabs (Manager.Awake), saved inactive: a live flight's carries Level_Live; an exam's and a
 		// challenge's get their level class added, and carry the ribbons and the check the Manager hands it.
 		Placement.RegisterPrefab("Levels/Live", false, new[] { typeof(Level_Live) });
