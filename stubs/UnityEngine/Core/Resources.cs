@@ -2,8 +2,9 @@
 // the running program: <path>.json naming a ScriptableObject type in "type" gives that object filled from
 // the JSON; <path>.json holding a "prefab" object tree gives that prefab (see PrefabData); other data
 // files give a TextAsset. Art (sprites, textures, sounds, materials, meshes, ...) is a
-// blank placeholder of the asked type. A prefab that is not there is a placeholder GameObject named after
-// the path's last part, carrying the MonoBehaviour of that name when the program has one.
+// blank placeholder of the asked type; an untyped load of a sound or picture file gives a blank one of its
+// kind. A prefab that is not there is a placeholder GameObject named after the path's last part, carrying
+// the MonoBehaviour of that name when the program has one.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,6 +23,8 @@ namespace UnityEngine
 		static readonly string[] s_artExtensions = { ".png", ".jpg", ".jpeg", ".tga", ".psd", ".gif", ".bmp", ".exr", ".tif", ".tiff",
 			".wav", ".mp3", ".ogg", ".aif", ".aiff", ".fbx", ".obj", ".blend", ".mat", ".prefab", ".anim", ".controller",
 			".ttf", ".otf", ".shader", ".asset", ".unity", ".spriteatlas", ".meta" };
+		static readonly string[] s_soundExtensions = { ".wav", ".mp3", ".ogg", ".aif", ".aiff" };
+		static readonly string[] s_pictureExtensions = { ".png", ".jpg", ".jpeg", ".tga", ".psd", ".gif", ".bmp", ".exr", ".tif", ".tiff" };
 
 		internal static void Reset()
 		{
@@ -99,7 +102,7 @@ namespace UnityEngine
 		static Object FromFile(string file, Type type)
 		{
 			string ext = Path.GetExtension(file).ToLowerInvariant();
-			if (Array.IndexOf(s_artExtensions, ext) >= 0) return null;
+			if (Array.IndexOf(s_artExtensions, ext) >= 0) return type == typeof(Object) ? ArtFile(file, ext) : null;
 			byte[] bytes;
 			try { bytes = File.ReadAllBytes(file); }
 			catch (Exception e) { Debug.LogError("Resources: cannot read " + file + ": " + e.Message); return null; }
@@ -114,6 +117,16 @@ namespace UnityEngine
 			TextAsset t = new TextAsset(bytes);
 			t.name = name;
 			return t;
+		}
+
+		// An untyped load of an art file gives the asset its kind names: a blank sound or picture.
+		static Object ArtFile(string file, string ext)
+		{
+			Type kind = Array.IndexOf(s_soundExtensions, ext) >= 0 ? typeof(AudioClip) : Array.IndexOf(s_pictureExtensions, ext) >= 0 ? typeof(Texture2D) : null;
+			if (kind == null) return null;
+			Object art = Blank(kind);
+			art.name = Path.GetFileNameWithoutExtension(file);
+			return art;
 		}
 
 		static ScriptableObject ScriptableFromJson(string json, string file)
