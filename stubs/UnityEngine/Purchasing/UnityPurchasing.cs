@@ -3,9 +3,11 @@
 // answers unpaid. Initialize reaches the listener on a later frame with the products added to the
 // builder (OnInitializeFailed(NoProductsAvailable) when none were added); every purchase fails as
 // cancelled by the user, and a restore answers false. Only a test's own call to
-// StandInStore.CompletePurchasesForTest can make purchases complete.
+// StandInStore.CompletePurchasesForTest can make purchases complete; a completed purchase carries a
+// Google Play receipt naming its product.
 using System;
 using System.Collections.Generic;
+using Newtonsoft.Json;
 
 namespace UnityEngine.Purchasing
 {
@@ -148,7 +150,10 @@ namespace UnityEngine.Purchasing
 
 				string transaction = "standin-" + (m_NextTransaction++);
 				product.transactionID = transaction;
-				product.receipt = "{\"Store\":\"StandIn\",\"TransactionID\":\"" + transaction + "\",\"Payload\":\"\"}";
+				// A Google Play receipt: its payload holds the purchase data (order and product id) and an empty signature.
+				string purchaseData = JsonConvert.SerializeObject(new Dictionary<string, string> { { "orderId", transaction }, { "productId", product.definition.id } });
+				string payload = JsonConvert.SerializeObject(new Dictionary<string, string> { { "json", purchaseData }, { "signature", string.Empty } });
+				product.receipt = JsonConvert.SerializeObject(new Dictionary<string, string> { { "Store", "GooglePlay" }, { "TransactionID", transaction }, { "Payload", payload } });
 				PurchaseProcessingResult result = m_Listener.ProcessPurchase(new PurchaseEventArgs(product));
 				if (result == PurchaseProcessingResult.Pending)
 					m_Pending.Add(product);
