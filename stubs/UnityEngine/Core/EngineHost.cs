@@ -80,6 +80,7 @@ namespace UnityEngine
 			Resources.Reset();
 			Screen.Reset();
 			Input.Reset();
+			Random.Reset();
 			PlayerPrefs.Load();
 			s_quitRequested = false;
 			s_quitMessageSent = false;

@@ -6,10 +6,14 @@ namespace UnityEngine
 {
 	public static class Random
 	{
-		private static System.Random s_Generator = new System.Random();
+		// A fixed seed: each start of the engine draws the same numbers until the game seeds it.
+		private const int kStartSeed = 0;
+		private static System.Random s_Generator = new System.Random(kStartSeed);
 
 		/// <summary>Restarts the sequence from 'seed', so the same seed gives the same numbers.</summary>
 		public static void InitState(int seed) { s_Generator = new System.Random(seed); }
+
+		internal static void Reset() { InitState(kStartSeed); }
 
 		/// <summary>A float in [0, 1], both ends included.</summary>
 		public static float value { get { return (float)(s_Generator.Next(0, 16777217) / 16777216.0); } }
