@@ -286,9 +286,12 @@ namespace UnityEngine
 			obj.m_destroyed = true;
 		}
 
+		// Objects whose destruction is under way: a destroy reached from their own OnDisable or OnDestroy does nothing.
+		static readonly HashSet<Object> s_dying = new HashSet<Object>();
+
 		static void DestroyGameObject(GameObject go)
 		{
-			if (go.m_destroyed) return;
+			if (go.m_destroyed || !s_dying.Add(go)) return;
 			// Disable first (the whole hierarchy), then destroy children before their parent.
 			if (go.m_activeCached)
 			{
@@ -302,11 +305,12 @@ namespace UnityEngine
 			else SceneManager.RemoveRoot(go);
 			go.m_destroyed = true;
 			t.m_destroyed = true;
+			s_dying.Remove(go);
 		}
 
 		static void DestroyComponent(Component c)
 		{
-			if (c.m_destroyed) return;
+			if (c.m_destroyed || !s_dying.Add(c)) return;
 			MonoBehaviour mb = c as MonoBehaviour;
 			if ((object)mb != null)
 			{
@@ -316,6 +320,7 @@ namespace UnityEngine
 				if (mb.m_awake) Messages.Call(mb, "OnDestroy");
 			}
 			c.m_destroyed = true;
+			s_dying.Remove(c);
 		}
 	}
 }
