@@ -68,7 +68,9 @@ public static class Program
 			new GameObject("MenuSceneLoader", typeof(MenuSceneLoader));
 			new GameObject("MapCamera", typeof(Camera)).GetComponent<Camera>().orthographic = true;
 			new GameObject("Map", typeof(RectTransform), typeof(MapMove), typeof(MapZoom), typeof(MapManager), typeof(RW_FlightManager));
-			new GameObject("Hangar", typeof(HangarManager));
+			// The hangar holds its camera, whose one fade effect both the hangar and the camera's shot player use.
+			GameObject hangarCamera = new GameObject("HangarCamera", typeof(Camera), typeof(FadeCameraEffect), typeof(CameraAnimationPlayer));
+			hangarCamera.transform.SetParent(new GameObject("Hangar", typeof(HangarManager)).transform, false);
 		});
 
 		// The flight: found by name ("LevelCache", "GUI", "MainCamera", "CameraGroup", "Manager"), by type and

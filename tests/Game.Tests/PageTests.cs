@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -78,6 +79,24 @@ namespace Game.Tests
 			Tap(Page("HomeContent"), "m_mapButton");
 			Assert.Equal(UIContent.TransitionState.VISIBLE, Page("WorldMapContent").transitionState);
 			Assert.Equal(UIContent.TransitionState.HIDDEN, Page("HomeContent").transitionState);
+		}
+
+		[Fact]
+		public void TheHangarsRightArrowShowsTheNextAircraftsModel()
+		{
+			TestEngine.StartReturningPlayer(account => account["Statistics"] = new JObject { ["Level"] = 20 });
+			Tap(Page("HomeContent"), "m_licensesButton");
+			Tap(Object.FindObjectsOfType<AirplaneLicensesItemView>().First(v => v.name == "Airplanes_AirplaneLicensesItemView_E140"), "m_button");
+			LicensesContent licences = (LicensesContent)Page("LicensesContent");
+			HangarManager hangar = Field<HangarManager>(licences, "m_hangarManager");
+			EngineHost.Step(200);
+			Assert.Equal("E140_Menu(Clone)", Field<GameObject>(hangar, "m_aircraft").name);
+			// Each swap waits for the fade-in of the one before it.
+			Tap(licences, "m_rightAirplaneButton");
+			EngineHost.Step(200);
+			Tap(licences, "m_rightAirplaneButton");
+			EngineHost.Step(200);
+			Assert.Equal("E170_Menu(Clone)", Field<GameObject>(hangar, "m_aircraft").name);
 		}
 
 		[Fact]
