@@ -50,7 +50,8 @@ namespace Game.Tests
 			Assert.True(app.serverPlayFab.playerData.CanOpenAirRoute());
 		}
 
-		/// <summary>The shop lists the catalogue's premium bundles; the store is unpaid, so a tap on one ends as a failed purchase.</summary>
+		/// <summary>The shop has a button for each of the catalogue's premium bundles; the store is unpaid, so a tap on any
+		/// ends as a failed purchase.</summary>
 		[Fact]
 		public void ShopListsTheCatalogueBundlesAndAPurchaseFails()
 		{
@@ -61,17 +62,19 @@ namespace Game.Tests
 			EngineHost.Step(10);
 			MoneyContent shop = (MoneyContent)app.ui.GetContentByName("MoneyContent");
 			Assert.Equal(UIContent.TransitionState.VISIBLE, shop.transitionState);
-			// Its one product button shows the first bundle of the catalogue: 100 premium.
-			UIIndexedButton button = shop.GetComponentInChildren<UIIndexedButton>(true);
-			Assert.True(button.gameObject.activeSelf);
-			Assert.StartsWith("100 - ", button.GetComponentInChildren<TextLocalized>(true).text);
-			Assert.Equal(4, StoreProducts.Instance.PremiumProducts.Length);
-
-			Tap(button);
-			Assert.Equal(UIContent.TargetState.VISIBLE, app.ui.fullscreenActivityIndicator.currentTargetState);
-			EngineHost.Step(5);
-			Assert.Equal(UIContent.TargetState.HIDDEN, app.ui.fullscreenActivityIndicator.currentTargetState);
-			Assert.Equal(UIContent.TransitionState.VISIBLE, shop.transitionState);
+			UIIndexedButton[] buttons = shop.GetComponentsInChildren<UIIndexedButton>(true);
+			string[] premium = { "100", "550", "1,200", "2,500" };
+			Assert.Equal(premium.Length, buttons.Length);
+			for (int i = 0; i < buttons.Length; i++)
+			{
+				Assert.True(buttons[i].gameObject.activeSelf);
+				Assert.StartsWith(premium[i] + " - ", buttons[i].GetComponentInChildren<TextLocalized>(true).text);
+				Tap(buttons[i]);
+				Assert.Equal(UIContent.TargetState.VISIBLE, app.ui.fullscreenActivityIndicator.currentTargetState);
+				EngineHost.Step(5);
+				Assert.Equal(UIContent.TargetState.HIDDEN, app.ui.fullscreenActivityIndicator.currentTargetState);
+				Assert.Equal(UIContent.TransitionState.VISIBLE, shop.transitionState);
+			}
 			Assert.Equal(20, app.serverPlayFab.playerData.userCurrency.PremiumCurrency);
 		}
 
