@@ -121,6 +121,21 @@ namespace Game.Tests
 			Assert.Equal(eGameState.WIN, Master.GameState);
 		}
 
+		[Fact]
+		public void TheAltitudeExamsTimedStepCountsDownOnTheMissionTimer()
+		{
+			Level level = FlyExam(42);
+			for (int frame = 0; frame < 1000 && !(level.CurrentStep is LevelStep_ReachAltitudeInTime); frame++)
+				EngineHost.Step(1);
+			Assert.IsType<LevelStep_ReachAltitudeInTime>(level.CurrentStep);
+			Assert.Equal(90f, level.GetMissionTimerTime());
+			// Ten seconds on, the cockpit's timer shows the seconds left, less its two of margin.
+			MissionTimer timer = Manager.instance.AirplaneControls.transform.Find("MissionTimer").GetComponent<MissionTimer>();
+			EngineHost.Step(300);
+			Assert.True(timer.gameObject.activeInHierarchy);
+			Assert.Equal("01:18", timer.timeLabel.text);
+		}
+
 		// The live take-off of the player's first flight, flown from
 		// the map's flight through the briefing's fly button.
 		static Level FlyLiveTakeOff()
