@@ -1,8 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
+using Newtonsoft.Json.Linq;
+using PlayFab;
+using PlayFab.ClientModels;
 using UnityEngine;
 using Xunit;
 
@@ -104,6 +108,39 @@ namespace Game.Tests
 			Assert.NotNull(page);
 			Assert.Equal(UIContent.TargetState.VISIBLE, page.currentTargetState);
 			Assert.Equal(ApplicationContext.current.serverPlayFab.playerData.rank, ApplicationContext.current.serverPlayFab.playerData.GetCurrentChallengeData().Rank);
+		}
+
+		/// <summary>A player who ended first in last week's challenge is shown the first place's reward at the map, and a
+		/// tap on collect gives it to the player on the server too.</summary>
+		[Fact]
+		public void TheFirstOfLastWeeksChallengeCollectsTheFirstPlacesReward()
+		{
+			TestEngine.StartReturningPlayer(account =>
+			{
+				// The board's current version, as the server gives it; the player took part in the one before.
+				int version = -1;
+				PlayFabClientAPI.GetLeaderboard(new GetLeaderboardRequest { StatisticName = "Challenge_R1" }, r => version = r.Version, e => { });
+				EngineHost.Step(2);
+				((JArray)account.Parent).Add(new JObject { ["PlayFabId"] = "PILOT2", ["DisplayName"] = "Pilot 2" });
+				account["UserData"]["TournamentSubscription"] = new JObject { ["Value"] = new JObject { ["LeaderboardID"] = "Challenge_R1", ["ChallengeID"] = 100, ["Version"] = version - 1, ["NumberOfTries"] = 1 }.ToString() };
+				account.Root["StatisticDefinitions"] = new JObject { ["Challenge_R1"] = new JObject { ["Version"] = version, ["ResetInterval"] = "Week",
+					["PreviousValues"] = new JObject { [(string)account["PlayFabId"]] = 900, ["PILOT2"] = 400 } } };
+			});
+			HomeContent home = (HomeContent)ApplicationContext.current.ui.GetContentByName("HomeContent");
+			Field<UIBaseButton>(home, "m_mapButton").onClick.Invoke();
+			EngineHost.Step(60);
+
+			ChallengeResultsContent results = (ChallengeResultsContent)ApplicationContext.current.ui.GetContentByName("ChallengeResultsContent");
+			Assert.Equal(UIContent.TransitionState.VISIBLE, results.transitionState);
+			Assert.Equal("You ended in position 1", Field<TextLocalized>(results, "m_positionText").text);
+			Assert.True(Field<UIBaseButton>(results, "m_collectButton").gameObject.activeSelf);
+			TestEngine.Tap(results, "m_collectButton");
+			EngineHost.Step(10);
+
+			// The first place of rank 1 is worth 20 premium, on top of the 20 the player held.
+			Assert.Equal(40, ApplicationContext.current.serverPlayFab.playerData.userCurrency.PremiumCurrency);
+			JObject stored = (JObject)JObject.Parse(File.ReadAllText(Path.Combine(Application.persistentDataPath, "PlayFabStandIn.json")))["Accounts"][0];
+			Assert.Equal(40, (int)stored["VirtualCurrency"]["PM"]);
 		}
 	}
 }
