@@ -4,7 +4,6 @@ using System.Reflection;
 using Newtonsoft.Json.Linq;
 using PlayFab;
 using PlayFab.ClientModels;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
