@@ -322,7 +322,7 @@ public class RW_WorldManager : MonoBehaviour
 	public GameObject AddAirElement(RW_Coordinate coord, float altitude, string id, string prefabPath)
 	{
 		GameObject element = CreateElement(WorldPositionFromCoords(coord, altitude), id, prefabPath);
-		m_elementCoords[id] = new KeyValuePair<RW_Coordinate, float>(new RW_Coordinate(coord), altitude);
+		m_elementCoords[element.name] = new KeyValuePair<RW_Coordinate, float>(new RW_Coordinate(coord), altitude);
 		return element;
 	}
 
@@ -341,7 +341,8 @@ public class RW_WorldManager : MonoBehaviour
 		{
 			element = new GameObject(id);
 		}
-		element.name = id;
+		// A flight point made from a coordinate has no ident: its element is named "", as its HUD pin reads.
+		element.name = id ?? string.Empty;
 		element.transform.parent = Airs;
 		element.transform.position = position;
 		element.SetActive(true);
