@@ -452,6 +452,7 @@ public partial class RW_Main
         ZoneHDs.Add(new RW_ZoneHD("OEJN", 21.683275f, 39.150227f, 1, 40000, 45000, false)); //Jeddah
         ZoneHDs.Add(new RW_ZoneHD("FAOR", -26.137192f, 28.245144f, 1, 40000, 45000, false)); //Johannesburg
         ZoneHDs.Add(new RW_ZoneHD("KORD", 41.980034f, -87.91013f, 1, 40000, 45000, false)); //Chicago
+        ZoneHDs.Add(new RW_ZoneHD("LIPX", 45.3957f, 10.8885f, 1, 40000, 45000, false)); //Verona
 	}
     #endregion
 

@@ -97,17 +97,38 @@ namespace Game.Tests
 		[Fact]
 		public void TheDebugPagesStartFliesItsTestFlight()
 		{
+			// The tutorial of the landing exam (M006).
+			StartFromTheDebugPage("6");
+			Assert.Equal("level1", EngineHost.ActiveSceneName);
+			Assert.IsType<Level_M006>(Level.ActiveLevel);
+			Assert.True(Level.ActiveLevel.Started);
+		}
+
+		[Fact]
+		public void TheAutopilotExamStartsOnARunwayEndOfVerona()
+		{
+			// M041 departs Verona (LIPX), from the first end of its runway.
+			StartFromTheDebugPage("41");
+			Assert.IsType<Level_M041>(Level.ActiveLevel);
+			Assert.True(Level.ActiveLevel.Started);
+			Transform runwayEnd = RW_ILS.AllILSs.Single(i => i.ILS_ID == "LIPX_" + RW_Main.Flight.AssignedTakeoffRunway).transform;
+			Aircraft aircraft = Level.ActiveLevel.ActiveAircraft;
+			Assert.Equal(eAereoState.ATERRA, aircraft.Stato);
+			Assert.Equal(runwayEnd.position.x, aircraft.transform.position.x, 1f);
+			Assert.Equal(runwayEnd.position.z, aircraft.transform.position.z, 1f);
+			Assert.Equal(runwayEnd.eulerAngles.y, aircraft.transform.eulerAngles.y, 1f);
+		}
+
+		// The tutorial ID typed into the debug page, then start tapped.
+		static void StartFromTheDebugPage(string tutorialID)
+		{
 			TestEngine.StartReturningPlayer();
 			DebugTestFlightContent debug = ApplicationContext.current.ui.LoadContentForCurrentPageFromPrefab<DebugTestFlightContent>("DebugTestFlightContent", ApplicationContext.current);
 			debug.Show();
 			EngineHost.Step(10);
-			// The tutorial of the landing exam (M006) typed in, then start tapped.
-			((InputField)Field(debug, "m_tutorialID")).text = "6";
+			((InputField)Field(debug, "m_tutorialID")).text = tutorialID;
 			((IPointerClickHandler)Field(debug, "m_startButton")).OnPointerClick(new PointerEventData(EventSystem.current));
 			EngineHost.Step(120);
-			Assert.Equal("level1", EngineHost.ActiveSceneName);
-			Assert.IsType<Level_M006>(Level.ActiveLevel);
-			Assert.True(Level.ActiveLevel.Started);
 		}
 
 		[Fact]
