@@ -51,7 +51,7 @@ public class RW_WorldManager : MonoBehaviour
 	public List<RW_Waypoint> Waypoints = new List<RW_Waypoint>();
 
 	// Elements placed from a coordinate, re-placed whenever the world is reloaded.
-	private Dictionary<string, KeyValuePair<RW_Coordinate, float>> m_elementCoords = new Dictionary<string, KeyValuePair<RW_Coordinate, float>>();
+	private Dictionary<GameObject, KeyValuePair<RW_Coordinate, float>> m_elementCoords = new Dictionary<GameObject, KeyValuePair<RW_Coordinate, float>>();
 
 	public bool Polar
 	{
@@ -322,14 +322,13 @@ public class RW_WorldManager : MonoBehaviour
 	public GameObject AddAirElement(RW_Coordinate coord, float altitude, string id, string prefabPath)
 	{
 		GameObject element = CreateElement(WorldPositionFromCoords(coord, altitude), id, prefabPath);
-		m_elementCoords[element.name] = new KeyValuePair<RW_Coordinate, float>(new RW_Coordinate(coord), altitude);
+		m_elementCoords[element] = new KeyValuePair<RW_Coordinate, float>(new RW_Coordinate(coord), altitude);
 		return element;
 	}
 
 	/// <summary>Places an element at a world position, named id.</summary>
 	public GameObject AddAirElement(Vector3 position, string id, string prefabPath)
 	{
-		m_elementCoords.Remove(id);
 		return CreateElement(position, id, prefabPath);
 	}
 
@@ -352,7 +351,6 @@ public class RW_WorldManager : MonoBehaviour
 	/// <summary>Destroys the elements named id.</summary>
 	public void RemoveElement(string id)
 	{
-		m_elementCoords.Remove(id);
 		if (Airs == null)
 		{
 			return;
@@ -367,6 +365,7 @@ public class RW_WorldManager : MonoBehaviour
 		}
 		foreach (GameObject go in found)
 		{
+			m_elementCoords.Remove(go);
 			Destroy(go);
 		}
 	}
@@ -381,7 +380,7 @@ public class RW_WorldManager : MonoBehaviour
 		foreach (Transform child in Airs)
 		{
 			KeyValuePair<RW_Coordinate, float> place;
-			if (m_elementCoords.TryGetValue(child.name, out place))
+			if (m_elementCoords.TryGetValue(child.gameObject, out place))
 			{
 				child.position = WorldPositionFromCoords(place.Key, place.Value);
 			}
