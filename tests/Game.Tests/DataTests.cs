@@ -55,8 +55,7 @@ namespace Game.Tests
 		public void EveryAirportTheMapOffersShowsItsHeader()
 		{
 			TestEngine.StartReturningPlayer();
-			HomeContent home = (HomeContent)ApplicationContext.current.ui.GetContentByName("HomeContent");
-			Field<UIBaseButton>(home, "m_mapButton").onClick.Invoke();
+			TestEngine.Tap(ApplicationContext.current.ui.GetContentByName("HomeContent"), "m_mapButton");
 			EngineHost.Step(60);
 			FlightsContent flights = (FlightsContent)ApplicationContext.current.ui.GetContentByName("FlightsContent");
 			AirportHeaderView header = Field<AirportHeaderView>(flights, "m_airportHeader");
@@ -95,8 +94,7 @@ namespace Game.Tests
 		public void TheChallengePageOpensForASubscribedPlayer()
 		{
 			TestEngine.StartReturningPlayer();
-			HomeContent home = (HomeContent)ApplicationContext.current.ui.GetContentByName("HomeContent");
-			Field<UIBaseButton>(home, "m_mapButton").onClick.Invoke();
+			TestEngine.Tap(ApplicationContext.current.ui.GetContentByName("HomeContent"), "m_mapButton");
 			EngineHost.Step(60);
 			UserTournamentSubscriptionData subscription = ApplicationContext.current.serverPlayFab.playerData.userTournamentSubscriptionData;
 			Assert.True(subscription.isValid);
@@ -126,8 +124,7 @@ namespace Game.Tests
 				account.Root["StatisticDefinitions"] = new JObject { ["Challenge_R1"] = new JObject { ["Version"] = version, ["ResetInterval"] = "Week",
 					["PreviousValues"] = new JObject { [(string)account["PlayFabId"]] = 900, ["PILOT2"] = 400 } } };
 			});
-			HomeContent home = (HomeContent)ApplicationContext.current.ui.GetContentByName("HomeContent");
-			Field<UIBaseButton>(home, "m_mapButton").onClick.Invoke();
+			TestEngine.Tap(ApplicationContext.current.ui.GetContentByName("HomeContent"), "m_mapButton");
 			EngineHost.Step(60);
 
 			ChallengeResultsContent results = (ChallengeResultsContent)ApplicationContext.current.ui.GetContentByName("ChallengeResultsContent");
