@@ -80,12 +80,14 @@ public static class Program
 			new GameObject("InputManager", typeof(InputManager));
 			new GameObject("LevelCache", typeof(LevelCache));
 			new GameObject("RW_WeatherSet", typeof(RW_WeatherSet));
+			new GameObject("TOD_Sky", typeof(TOD_Sky));
 			new GameObject("RW_SkyDome", typeof(RW_SkyDome));
 			new GameObject("RW_WorldManager", typeof(RW_WorldManager));
 			new GameObject("RW_NavigationManager", typeof(RW_NavigationManager));
 			new GameObject("RW_FlightManagerInGame", typeof(RW_FlightManagerInGame));
 			new GameObject("StateManager", typeof(StateManager));
 			new GameObject("TaxiwayManager", typeof(TaxiwayManager));
+			new GameObject("RoadSigns", typeof(RoadSigns));
 			new GameObject("GUI_Alarm_Manager", typeof(GUI_Alarm_Manager));
 			new GameObject("MapInGame", typeof(MapInGame));
 			new GameObject("GUI", typeof(AudioSource), typeof(AudioRadio));
@@ -108,6 +110,7 @@ public static class Program
 			manager.AddComponent<Manager>().AirportMode = true;
 			manager.SetActive(true);
 			new GameObject("RW_WeatherSet", typeof(RW_WeatherSet));
+			new GameObject("TOD_Sky", typeof(TOD_Sky));
 			new GameObject("RW_SkyDome", typeof(RW_SkyDome));
 			new GameObject("RW_WorldManager", typeof(RW_WorldManager));
 			new GameObject("CameraAirport", typeof(Camera), typeof(CameraAirport), typeof(AirportSceneLoader));

@@ -22,7 +22,8 @@ public class ReverseScript : MonoBehaviour
 		if (Mathf.Abs(currentSpeed) < 0.0001f)
 			return;
 
-		if (taxiwayPath != null && nextTargetIndex >= 0 && nextTargetIndex < taxiwayPath.Count)
+		// Braking (a target speed of 0) keeps the heading.
+		if (targetSpeed != 0f && taxiwayPath != null && nextTargetIndex >= 0 && nextTargetIndex < taxiwayPath.Count)
 		{
 			Vector3 toTarget = taxiwayPath[nextTargetIndex] - transform.position;
 			toTarget.y = 0f;

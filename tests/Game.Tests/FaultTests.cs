@@ -119,6 +119,79 @@ namespace Game.Tests
 			Assert.Equal(runwayEnd.eulerAngles.y, aircraft.transform.eulerAngles.y, 1f);
 		}
 
+		[Fact]
+		public void TheTaxiTutorialPushesBackFromItsGateAndStopsForTheCrossingAircraft()
+		{
+			// M003 starts at the last gate of Sao Paulo (SBSP), on the ground there.
+			StartFromTheDebugPage("3");
+			Level_M003 level = Assert.IsType<Level_M003>(Level.ActiveLevel);
+			Aircraft aircraft = level.ActiveAircraft;
+			Assert.Equal(TaxiwayManager.instance.TaxiGates.Last().Position.y + aircraft.HeightFromTerrainAtStart, aircraft.transform.position.y, 1f);
+			// The pushback ends at the path's point 1 and hands back the controls with the taxi ribbon.
+			for (int frame = 0; frame < 600 && level.AircraftStatus == Level_LiveBase.Status.TAXI_START_GATE; frame++)
+				EngineHost.Step(1);
+			Assert.Equal(Level_LiveBase.Status.TAXI_START, level.AircraftStatus);
+			Assert.True(level.taxiwayPathRibbonVisible);
+			Assert.True(Vector3.Distance(level.GetTaxyWayPoint(1), aircraft.transform.position) < 25f);
+
+			// The engines started from the overhead panel, the throttle opened from the main one, up to the crossing step.
+			for (int frame = 0; frame < 3000 && !(level.CurrentStep is LevelStep_TriggerCrossPath); frame++)
+			{
+				EngineHost.Step(1);
+				LevelStep step = level.CurrentStep;
+				if (frame % 10 != 0) continue;
+				if (step is LevelStep_ELChangePanel)
+				{
+					SingleControlManager selector = Manager.instance.getControl("SwitchR");
+					selector.OnPress(true);
+					selector.SendMessage("OnDrag", level.CurrentPanelIndex == 0 ? new Vector2(20f, 0f) : new Vector2(0f, 20f));
+					selector.OnPress(false);
+				}
+				else if (step is LevelStep_EngineOneSwitch || step is LevelStep_EngineOneStart)
+				{
+					int e = aircraft.goEngineManager[0].CurrentEngineState == Engine.EngineState.Started ? 1 : 0;
+					Engine engine = aircraft.goEngineManager[e];
+					if (!InputManager.ActiveInputManager.getEngineSwitch(e)) ((SingleControlManager_Switch)Manager.instance.getControl("1_EngineSwitch" + (e + 1))).OnClick();
+					else if (engine.CurrentEngineState == Engine.EngineState.Off) Manager.instance.getControl("1_EngineStart" + (e + 1)).OnPress(true);
+					else if (engine.currentN1 > 0.42f) Manager.instance.getControl("1_EngineStart" + (e + 1)).OnPress(false);
+				}
+				else if (step is LevelStep_ELThrottleUp)
+				{
+					SingleControlManager throttle = Manager.instance.getControl("0_Throttle");
+					throttle.OnPress(true);
+					throttle.GetComponent<UISlider>().value = 0.5f;
+				}
+			}
+			Assert.IsType<LevelStep_TriggerCrossPath>(level.CurrentStep);
+
+			// The aircraft enters the crossing's trigger: the crossing aircraft drives its path, and M003 goes on
+			// through its crossing steps to the taxi on.
+			CrossPathAINav crossing = Object.FindObjectOfType<CrossPathAINav>();
+			crossing.SendMessage("OnTriggerEnter", aircraft.transform.Find("FuseCollider").GetComponent<Collider>());
+			for (int frame = 0; frame < 1500 && crossing.enabled; frame++)
+				EngineHost.Step(1);
+			Assert.False(crossing.enabled);
+			Assert.Equal((int)Level_M003.Phases.TAXI2, level.CurrentStep.levelPhaseID);
+			Assert.True(Vector3.Distance(crossing.m_crossPath.m_positions.Last(), crossing.AircraftTransform.position) <= 20f);
+		}
+
+		[Fact]
+		public void TheCruiseExamsTerrainFollowsTheAircraftPastTwoTileShifts()
+		{
+			// M043 cruises north at 10,000 m: the terrain's tiles shift under it every 30 km.
+			StartFromTheDebugPage("43");
+			RW_TerrainManager terrain = Object.FindObjectOfType<RW_TerrainManager>();
+			for (int shift = 0; shift < 2; shift++)
+			{
+				float latitude = terrain.CenterCoordinate.Latitude;
+				for (int frame = 0; frame < 3500 && terrain.CenterCoordinate.Latitude == latitude; frame++)
+					EngineHost.Step(1);
+				Assert.NotEqual(latitude, terrain.CenterCoordinate.Latitude);
+				EngineHost.Step(300);
+				Assert.False(terrain.IsLoading);
+			}
+		}
+
 		// The tutorial ID typed into the debug page, then start tapped.
 		static void StartFromTheDebugPage(string tutorialID)
 		{

@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Ray, RaycastHit and Plane (engine module): ray and plane geometry;
-// RaycastHit is what Physics.Raycast fills (it hits nothing here). It is a stand-in written from the game's calls,
+// RaycastHit is what Physics.Raycast fills. It is a stand-in written from the game's calls,
 // not the engine's code.
 using System;
 
@@ -30,6 +30,14 @@ namespace UnityEngine
 		private Vector3 m_Normal;
 		private float m_Distance;
 		private Collider m_Collider;
+
+		internal RaycastHit(Vector3 point, Vector3 normal, float distance, Collider collider)
+		{
+			m_Point = point;
+			m_Normal = normal;
+			m_Distance = distance;
+			m_Collider = collider;
+		}
 
 		public Vector3 point { get { return m_Point; } set { m_Point = value; } }
 		public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }

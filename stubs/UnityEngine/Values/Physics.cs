@@ -1,7 +1,7 @@
 // Stand-in for Unity's physics (engine module): Physics, Rigidbody, colliders, Collision, ContactPoint, JointSpring.
 // Rigidbody really integrates: each fixed step it adds the forces given to it (and gravity) to its velocity,
-// applies drag, moves and turns its transform. Colliders keep their values and detect nothing, and
-// Physics.Raycast hits nothing. It is a stand-in written from the game's calls, not the engine's code.
+// applies drag, moves and turns its transform. Colliders keep their values and raise no contacts or triggers;
+// Physics.Raycast hits box colliders. It is a stand-in written from the game's calls, not the engine's code.
 using System;
 
 namespace UnityEngine
@@ -33,16 +33,30 @@ namespace UnityEngine
 	{
 		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
-		// There is no collision world: a ray hits nothing, and the hit is left empty.
+		// A ray hits the enabled, non-trigger box colliders of active objects on the layers asked for; the nearest
+		// hit is given. Other colliders are not hit.
 		public static bool Raycast(Ray ray, float maxDistance)
 		{
-			return false;
+			RaycastHit hitInfo;
+			return Raycast(ray, out hitInfo, maxDistance, ~(1 << 2));
 		}
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
 		{
 			hitInfo = new RaycastHit();
-			return false;
+			bool hit = false;
+			foreach (BoxCollider box in Object.FindObjectsOfType<BoxCollider>())
+			{
+				if (!box.enabled || box.isTrigger || (layerMask & (1 << box.gameObject.layer)) == 0) continue;
+				Vector3 point, normal;
+				float distance;
+				if (box.Intersect(ray, out point, out normal, out distance) && distance <= maxDistance && (!hit || distance < hitInfo.distance))
+				{
+					hitInfo = new RaycastHit(point, normal, distance, box);
+					hit = true;
+				}
+			}
+			return hit;
 		}
 	}
 
@@ -167,6 +181,43 @@ namespace UnityEngine
 	{
 		public Vector3 center;
 		public Vector3 size = Vector3.one;
+
+		/// <summary>Where the ray first meets the box (slab test in the box's own space), if it does ahead of its origin.</summary>
+		internal bool Intersect(Ray ray, out Vector3 point, out Vector3 normal, out float distance)
+		{
+			point = normal = Vector3.zero;
+			distance = 0f;
+			Transform t = transform;
+			Vector3 o = t.InverseTransformPoint(ray.origin) - center, d = t.InverseTransformVector(ray.direction);
+			float[] origin = { o.x, o.y, o.z }, direction = { d.x, d.y, d.z }, sizes = { size.x, size.y, size.z };
+			float enter = float.NegativeInfinity, exit = float.PositiveInfinity;
+			int axis = -1;
+			for (int i = 0; i < 3; i++)
+			{
+				float half = Mathf.Abs(sizes[i]) * 0.5f;
+				if (Mathf.Abs(direction[i]) < 1e-9f)
+				{
+					if (Mathf.Abs(origin[i]) > half) return false;
+					continue;
+				}
+				float a = (-half - origin[i]) / direction[i], b = (half - origin[i]) / direction[i];
+				if (Mathf.Min(a, b) > enter)
+				{
+					enter = Mathf.Min(a, b);
+					axis = i;
+				}
+				exit = Mathf.Min(exit, Mathf.Max(a, b));
+			}
+			// A ray that starts inside the box, or points away from it, does not hit it.
+			if (axis < 0 || enter < 0f || enter > exit) return false;
+			Vector3 local = o + d * enter;
+			float[] face = new float[3];
+			face[axis] = direction[axis] > 0f ? -1f : 1f;
+			point = t.TransformPoint(local + center);
+			normal = t.TransformDirection(new Vector3(face[0], face[1], face[2]));
+			distance = Vector3.Distance(ray.origin, point);
+			return true;
+		}
 	}
 
 	[Serializable]
