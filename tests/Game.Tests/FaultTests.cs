@@ -141,12 +141,7 @@ namespace Game.Tests
 				LevelStep step = level.CurrentStep;
 				if (frame % 10 != 0) continue;
 				if (step is LevelStep_ELChangePanel)
-				{
-					SingleControlManager selector = Manager.instance.getControl("SwitchR");
-					selector.OnPress(true);
-					selector.SendMessage("OnDrag", level.CurrentPanelIndex == 0 ? new Vector2(20f, 0f) : new Vector2(0f, 20f));
-					selector.OnPress(false);
-				}
+					FlightTests.DragPanelSelector(level.CurrentPanelIndex == 0 ? new Vector2(20f, 0f) : new Vector2(0f, 20f));
 				else if (step is LevelStep_EngineOneSwitch || step is LevelStep_EngineOneStart)
 				{
 					int e = aircraft.goEngineManager[0].CurrentEngineState == Engine.EngineState.Started ? 1 : 0;

@@ -47,10 +47,7 @@ namespace Game.Tests
 			Assert.True(InputManager.ActiveInputManager.getEngineSwitch(0));
 
 			// A sideways drag on the right selector picks its middle panel, the engines'.
-			SingleControlManager selector = Manager.instance.getControl("SwitchR");
-			selector.OnPress(true);
-			selector.SendMessage("OnDrag", new Vector2(20f, 0f));
-			selector.OnPress(false);
+			DragPanelSelector(new Vector2(20f, 0f));
 			EngineHost.Step(1);
 			Assert.Equal(1, level.CurrentPanelIndex);
 			Assert.True(level.ControlPanels[1].activeSelf);
@@ -93,12 +90,7 @@ namespace Game.Tests
 				EngineHost.Step(1);
 				LevelStep step = level.CurrentStep;
 				if (step is LevelStep_ELChangePanel && level.CurrentPanelIndex != 1)
-				{
-					SingleControlManager selector = Manager.instance.getControl("SwitchR");
-					selector.OnPress(true);
-					selector.SendMessage("OnDrag", new Vector2(20f, 0f));
-					selector.OnPress(false);
-				}
+					DragPanelSelector(new Vector2(20f, 0f));
 				else if (step is LevelStep_EngineOneStart && frame % 10 == 0)
 				{
 					// The engine's switch on, then its starter held until N1 passes 0.42.
@@ -134,6 +126,15 @@ namespace Game.Tests
 			EngineHost.Step(300);
 			Assert.True(timer.gameObject.activeInHierarchy);
 			Assert.Equal("01:18", timer.timeLabel.text);
+		}
+
+		// A drag on the cockpit's right panel selector: sideways picks its middle panel, up the first, down the last.
+		internal static void DragPanelSelector(Vector2 drag)
+		{
+			SingleControlManager selector = Manager.instance.getControl("SwitchR");
+			selector.OnPress(true);
+			selector.SendMessage("OnDrag", drag);
+			selector.OnPress(false);
 		}
 
 		// The live take-off of the player's first flight, flown from

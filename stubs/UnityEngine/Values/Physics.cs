@@ -33,12 +33,15 @@ namespace UnityEngine
 	{
 		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 
+		// Every layer but Ignore Raycast (2): what a ray asks for when its caller names no layers.
+		const int DefaultRaycastLayers = ~(1 << 2);
+
 		// A ray hits the enabled, non-trigger box colliders of active objects on the layers asked for; the nearest
 		// hit is given. Other colliders are not hit.
 		public static bool Raycast(Ray ray, float maxDistance)
 		{
 			RaycastHit hitInfo;
-			return Raycast(ray, out hitInfo, maxDistance, ~(1 << 2));
+			return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers);
 		}
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
