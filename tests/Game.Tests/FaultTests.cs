@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -195,7 +194,7 @@ namespace Game.Tests
 			debug.Show();
 			EngineHost.Step(10);
 			((InputField)Field(debug, "m_tutorialID")).text = tutorialID;
-			((IPointerClickHandler)Field(debug, "m_startButton")).OnPointerClick(new PointerEventData(EventSystem.current));
+			TestEngine.Tap(debug, "m_startButton");
 			EngineHost.Step(120);
 		}
 
@@ -218,7 +217,7 @@ namespace Game.Tests
 			Level.ActiveLevel.SetPaused();
 			EngineHost.Step(10);
 			UIContent pause = ApplicationContext.current.ui.GetContentByName("BriefingContent");
-			((IPointerClickHandler)Field(pause, "m_exitButton")).OnPointerClick(new PointerEventData(EventSystem.current));
+			TestEngine.Tap(pause, "m_exitButton");
 			EngineHost.Step(60);
 			Assert.Equal("mainMenu", EngineHost.ActiveSceneName);
 			for (int i = 0; i < 3; i++)

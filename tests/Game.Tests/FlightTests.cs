@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Game.Tests
@@ -177,8 +175,7 @@ namespace Game.Tests
 			init(briefing);
 			briefing.Show();
 			EngineHost.Step(5);
-			UIBaseButton fly = (UIBaseButton)typeof(BriefingContent).GetField("m_easyButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(briefing);
-			((IPointerClickHandler)fly).OnPointerClick(new PointerEventData(EventSystem.current));
+			TestEngine.Tap(briefing, "m_easyButton");
 			for (int frame = 0; frame < 600 && (Level.ActiveLevel == null || !Level.ActiveLevel.Started); frame++)
 				EngineHost.Step(1);
 			Assert.Equal("level1", EngineHost.ActiveSceneName);

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -20,7 +19,7 @@ namespace Game.Tests
 		// A tap on the page's button: what the event system hands it.
 		static void Tap(object page, string button)
 		{
-			((IPointerClickHandler)Field<UIBaseButton>(page, button)).OnPointerClick(null);
+			TestEngine.Tap(page, button);
 			EngineHost.Step(30);
 		}
 

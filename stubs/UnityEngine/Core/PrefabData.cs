@@ -158,7 +158,8 @@ namespace UnityEngine
 				foreach (object e in arr) list.Add(e);
 				return list;
 			}
-			// A type that keeps its data in non-serialized fields (AnimationCurve) is read through its public properties.
+			// A type that keeps its data in non-serialized fields (AnimationCurve) is left to the serializer below,
+			// which reads it through its public properties.
 			if (value is JObject && Serialization.IsPlainSerializable(type) && Serialization.Fields(type).Length > 0)
 			{
 				object plain = Serialization.NewPlain(type);
