@@ -117,6 +117,12 @@ public class FlightActivityView : EnhancedScrollerCellView
 		m_reduceTimeButton.Init(HandleReduceTimeClick);
 		m_bottomBorder.SetActive(m_isLastData);
 
+		// An owned airport's placeholder (NO_ACTIVITY) has a flight with no airports to show.
+		if (m_flightActivity.State == RW_FlightActivityState.NO_ACTIVITY)
+		{
+			return;
+		}
+
 		if (m_flightActivity.isGrindActivity)
 		{
 			m_background.color = m_flightActivity.IsRewardInSoft ? StaticConf.ConstColor.BackgroundGrindSoft : StaticConf.ConstColor.BackgroundGrindPP;

@@ -81,6 +81,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AnOwnedAirportWithNoGrindFlightListsItsPlaceholderAmongTheOtherAirlines()
+		{
+			// No pilot points for a route: the player needs other airlines' flights, and has no slot drawn for them.
+			TestEngine.StartReturningPlayer(account =>
+			{
+				account["VirtualCurrency"]["PP"] = 0;
+				account["UserData"]["Slots"]["Value"] = "[]";
+			});
+			Tap(Page("HomeContent"), "m_mapButton");
+			Tap(Field<AirlineToggleView>(Page("WorldMapContent"), "m_airlineToggleView"), "m_toggle");
+			Assert.True(RW_Main.FlightlistOnlyShowGrinds);
+			FlightsContent flights = (FlightsContent)Page("FlightsContent");
+			flights.HandleAirportClick(RW_Main.GetAirport("LIRF"));
+			RW_FlightActivity placeholder = Assert.Single(Field<System.Collections.Generic.List<RW_FlightActivity>>(flights, "m_flightActivities"));
+			Assert.Equal(RW_FlightActivityState.NO_ACTIVITY, placeholder.State);
+		}
+
+		[Fact]
 		public void TheHangarsRightArrowShowsTheNextAircraftsModel()
 		{
 			TestEngine.StartReturningPlayer(account => account["Statistics"] = new JObject { ["Level"] = 20 });
