@@ -12,6 +12,8 @@ namespace Game.Tests
 	{
 		const string Patents = "[{\"LicenseID\":\"L2_0\",\"AirplaneID\":\"E140\",\"ExamStatus\":2},{\"LicenseID\":\"L2_1\",\"AirplaneID\":\"E140\",\"ExamStatus\":2},"
 			+ "{\"LicenseID\":\"L2_2\",\"AirplaneID\":\"E140\",\"ExamStatus\":2},{\"LicenseID\":\"L2_3\",\"AirplaneID\":\"E140\",\"ExamStatus\":2}]";
+		// Those and the taxi licence (of the CRJ9), which opens the cockpit's panel selectors in a live flight.
+		static readonly string PatentsWithTaxi = Patents.TrimEnd(']') + ",{\"LicenseID\":\"L4_3\",\"AirplaneID\":\"CRJ9\",\"ExamStatus\":2}]";
 
 		[Fact]
 		public void LiveTakeOffFromTheMapStartsOnTheRunwayAndLeavesTheGround()
@@ -126,6 +128,47 @@ namespace Game.Tests
 			Assert.Equal("01:18", timer.timeLabel.text);
 		}
 
+		[Fact]
+		public void AfterSkipTaxiTheAircraftTaxisOnUnderThrust()
+		{
+			// A full flight to London starts at a gate of Rome with its engines off; the skip button waits for them.
+			Level_LiveBase level = (Level_LiveBase)FlyLive(RW_FlightActivityType.FLIGHT_COMPLETE, "EGLL", PatentsWithTaxi);
+			Aircraft aircraft = level.ActiveAircraft;
+			GameObject skipButton = Manager.instance.SkipButton.gameObject;
+			Assert.False(skipButton.activeSelf);
+			for (int frame = 0; frame < 1000 && level.AircraftStatus == Level_LiveBase.Status.TAXI_START_GATE; frame++)
+				EngineHost.Step(1);
+
+			// Each engine started from the engine panel: its switch on, its starter held until N1 passes 0.42.
+			DragPanelSelector(new Vector2(20f, 0f));
+			for (int frame = 0; frame < 3000 && !skipButton.activeSelf; frame++)
+			{
+				EngineHost.Step(1);
+				int e = Array.FindIndex(aircraft.goEngineManager.engines, engine => engine.CurrentEngineState != Engine.EngineState.Started);
+				if (frame % 10 != 0 || e < 0) continue;
+				if (!InputManager.ActiveInputManager.getEngineSwitch(e)) ((SingleControlManager_Switch)Manager.instance.getControl("1_EngineSwitch" + (e + 1))).OnClick();
+				else if (aircraft.goEngineManager[e].CurrentEngineState == Engine.EngineState.Off) Manager.instance.getControl("1_EngineStart" + (e + 1)).OnPress(true);
+				else if (aircraft.goEngineManager[e].currentN1 > 0.42f) Manager.instance.getControl("1_EngineStart" + (e + 1)).OnPress(false);
+			}
+			Assert.True(skipButton.activeSelf);
+
+			// Back on the main panel, skip, confirmed: the aircraft is put on its taxi path, and moves off from there
+			// once the throttle opens.
+			DragPanelSelector(new Vector2(0f, 20f));
+			level.SkipTaxi();
+			EngineHost.Step(10);
+			TestEngine.Tap(UnityEngine.Object.FindObjectOfType<UIPopupContent>(), "m_positiveButton");
+			EngineHost.Step(90);
+			Assert.True(level.SkippedTaxi);
+			Assert.False(skipButton.activeSelf);
+			Vector3 placed = aircraft.transform.position;
+			SingleControlManager throttle = Manager.instance.getControl("0_Throttle");
+			throttle.OnPress(true);
+			throttle.GetComponent<UISlider>().value = 0.5f;
+			EngineHost.Step(300);
+			Assert.True(Vector3.Distance(placed, aircraft.transform.position) > 10f, "moved " + Vector3.Distance(placed, aircraft.transform.position) + " m at " + aircraft.Velocita + " m/s");
+		}
+
 		// A drag on the cockpit's right panel selector: sideways picks its middle panel, up the first, down the last.
 		internal static void DragPanelSelector(Vector2 drag)
 		{
@@ -139,7 +182,12 @@ namespace Game.Tests
 		// the map's flight through the briefing's fly button.
 		static Level FlyLiveTakeOff()
 		{
-			Start();
+			return FlyLive(RW_FlightActivityType.TAKEOFF, "LFPG", Patents);
+		}
+
+		static Level FlyLive(RW_FlightActivityType type, string otherAirport, string patents)
+		{
+			Start(type, otherAirport, patents);
 			RW_FlightActivity activity = ApplicationContext.current.serverPlayFab.playerData.userSlots[0].Activity;
 			((FlightsContent)ApplicationContext.current.ui.GetContentByName("FlightsContent")).HandleSingleFlightClick(activity.Flight);
 			return Fly(briefing => briefing.InitWith(activity));
@@ -154,15 +202,15 @@ namespace Game.Tests
 		}
 
 		// The shared start to the home page, then the device held as a player holds it (the level calibrates to it). The
-		// player's first flight is a take-off from the hub to Paris in 20 minutes.
-		static void Start()
+		// player's first flight is a take-off from the hub to Paris in 20 minutes, or the flight of the type and airport given.
+		static void Start(RW_FlightActivityType type = RW_FlightActivityType.TAKEOFF, string otherAirport = "LFPG", string patents = Patents)
 		{
 			TestEngine.StartReturningPlayer(account =>
 			{
-				account["UserReadOnlyData"]["Patents"]["Value"] = Patents;
+				account["UserReadOnlyData"]["Patents"]["Value"] = patents;
 				JArray slots = JArray.Parse((string)account["UserData"]["Slots"]["Value"]);
-				slots[0] = new JObject { ["SlotID"] = 1, ["AirplaneID"] = "E140", ["ActivityType"] = (int)RW_FlightActivityType.TAKEOFF, ["FlightID"] = "G1_T",
-					["FlightNumber"] = "318", ["CarrierID"] = "AZ", ["AirportID"] = "LIRF", ["OtherAirportID"] = "LFPG", ["AirportTZOffset"] = 1, ["OtherAirportTZOffset"] = 1,
+				slots[0] = new JObject { ["SlotID"] = 1, ["AirplaneID"] = "E140", ["ActivityType"] = (int)type, ["FlightID"] = "G1_T",
+					["FlightNumber"] = "318", ["CarrierID"] = "AZ", ["AirportID"] = "LIRF", ["OtherAirportID"] = otherAirport, ["AirportTZOffset"] = 1, ["OtherAirportTZOffset"] = 1,
 					["ExpireDate"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 1200 };
 				account["UserData"]["Slots"]["Value"] = slots.ToString();
 			});
