@@ -45,6 +45,10 @@ public static class Program
 		Placement.SetValues<LeaderboardContent>("m_topCount", 10, "m_aroundPlayerCount", 5);
 		foreach (string slider in new[] { "m_redColorSlider", "m_greenColorSlider", "m_blueColorSlider" })
 			Placement.SetValues<AirlineSettingsContent>(slider + ".minValue", 0f, slider + ".maxValue", 255f, slider + ".wholeNumbers", true);
+		// A UI animator (the debrief's reward, the top bar's level-up, ...) tells its scheduler, a quarter second after it
+		// starts, that the scheduler's next group may start; a dialogue's lines wait for the player's tap instead.
+		Placement.SetValues<UIMonoAnimator>("m_schedulingTimeSecs", 0.25f);
+		Placement.SetValues<DialoguesContent>("m_leftDialogueAnimation.m_schedulingTimeSecs", -1f, "m_rightDialogueAnimation.m_schedulingTimeSecs", -1f);
 
 		// The hangar aircraft's camera shot (Menu_aircrafts/<ID>_Menu): it also plays while the livery is edited, for
 		// some seconds, before the shots loop.

@@ -11,7 +11,7 @@ namespace CJM
 	public static class CommonJobs
 	{
 		/// <summary>
-		/// Calls an action once, after a delay in seconds of scaled game time.
+		/// Calls an action once, after a delay in seconds of real time, so it also runs while Time.timeScale is 0.
 		/// </summary>
 		public static class DeferredExecutionJob
 		{
@@ -23,7 +23,7 @@ namespace CJM
 			private static IEnumerator Run(float delay, Action action)
 			{
 				if(delay > 0f) {
-					yield return new WaitForSeconds(delay);
+					yield return new WaitForSecondsRealtime(delay);
 				}
 				action.InvokeSafe();
 			}

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
@@ -26,18 +27,33 @@ namespace Game.Tests
 				&& Mathf.Abs(ils.transform.position.z - start.z) < 1f && Mathf.Abs(Mathf.DeltaAngle(ils.transform.eulerAngles.y, aircraft.transform.eulerAngles.y)) < 1f);
 			Assert.Equal(eAereoState.ATERRA, aircraft.Stato);
 
-			// The throttle lever pushed fully forward, then the device tilted back past the rotation speed.
-			SingleControlManager throttle = Manager.instance.getControl("0_Throttle");
-			throttle.OnPress(true);
-			throttle.GetComponent<UISlider>().value = 1f;
-			for (int frame = 0; frame < 1500 && aircraft.Stato != eAereoState.INVOLO; frame++)
-			{
-				if (aircraft.Velocita > aircraft.VR) Input.acceleration = new Vector3(0f, -0.866f, -0.5f);
-				EngineHost.Step(1);
-			}
+			TakeOff(aircraft);
 			Assert.Equal(1f, InputManager.ActiveInputManager.Potenza);
 			Assert.Equal(eAereoState.INVOLO, aircraft.Stato);
 			Assert.True(aircraft.Altitude > 10f, "altitude " + aircraft.Altitude);
+		}
+
+		[Fact]
+		public void AWonFlightsDebriefCreditsItsRewardToThePlayersCurrencies()
+		{
+			Level level = FlyLiveTakeOff();
+			TakeOff(level.ActiveAircraft);
+			Currencies currency = ApplicationContext.current.serverPlayFab.playerData.userCurrency;
+			int before = currency.SoftCurrency + currency.PilotPointCurrency;
+
+			// The level's end once its steps are done: the debrief plays its reward while the game is stopped.
+			level.Win();
+			EngineHost.Step(600);
+			MissionEndContent debrief = (MissionEndContent)ApplicationContext.current.ui.GetContentByName("MissionEndContent");
+			// The reward it sends with EndFlightActivity, in flight points or in soft currency.
+			Func<string, int> achieved = name => (int)typeof(MissionEndContent).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(debrief);
+			int reward = achieved("m_achievedFPReward") + achieved("m_achievedSoftReward");
+			Assert.True(reward > 0);
+			Assert.Equal(before + reward, currency.SoftCurrency + currency.PilotPointCurrency);
+
+			TestEngine.Tap(debrief, "m_continueButton");
+			EngineHost.Step(120);
+			Assert.Equal("mainMenu", EngineHost.ActiveSceneName);
 		}
 
 		[Fact]
@@ -176,6 +192,19 @@ namespace Game.Tests
 			selector.OnPress(true);
 			selector.SendMessage("OnDrag", drag);
 			selector.OnPress(false);
+		}
+
+		// The throttle lever pushed fully forward, then the device tilted back past the rotation speed.
+		static void TakeOff(Aircraft aircraft)
+		{
+			SingleControlManager throttle = Manager.instance.getControl("0_Throttle");
+			throttle.OnPress(true);
+			throttle.GetComponent<UISlider>().value = 1f;
+			for (int frame = 0; frame < 1500 && aircraft.Stato != eAereoState.INVOLO; frame++)
+			{
+				if (aircraft.Velocita > aircraft.VR) Input.acceleration = new Vector3(0f, -0.866f, -0.5f);
+				EngineHost.Step(1);
+			}
 		}
 
 		// The live take-off of the player's first flight, flown from
