@@ -142,13 +142,7 @@ namespace Game.Tests
 				if (step is LevelStep_ELChangePanel)
 					FlightTests.DragPanelSelector(level.CurrentPanelIndex == 0 ? new Vector2(20f, 0f) : new Vector2(0f, 20f));
 				else if (step is LevelStep_EngineOneSwitch || step is LevelStep_EngineOneStart)
-				{
-					int e = aircraft.goEngineManager[0].CurrentEngineState == Engine.EngineState.Started ? 1 : 0;
-					Engine engine = aircraft.goEngineManager[e];
-					if (!InputManager.ActiveInputManager.getEngineSwitch(e)) ((SingleControlManager_Switch)Manager.instance.getControl("1_EngineSwitch" + (e + 1))).OnClick();
-					else if (engine.CurrentEngineState == Engine.EngineState.Off) Manager.instance.getControl("1_EngineStart" + (e + 1)).OnPress(true);
-					else if (engine.currentN1 > 0.42f) Manager.instance.getControl("1_EngineStart" + (e + 1)).OnPress(false);
-				}
+					FlightTests.StartTheNextEngine(aircraft);
 				else if (step is LevelStep_ELThrottleUp)
 				{
 					SingleControlManager throttle = Manager.instance.getControl("0_Throttle");

@@ -155,16 +155,12 @@ namespace Game.Tests
 			for (int frame = 0; frame < 1000 && level.AircraftStatus == Level_LiveBase.Status.TAXI_START_GATE; frame++)
 				EngineHost.Step(1);
 
-			// Each engine started from the engine panel: its switch on, its starter held until N1 passes 0.42.
+			// Each engine started from the engine panel.
 			DragPanelSelector(new Vector2(20f, 0f));
 			for (int frame = 0; frame < 3000 && !skipButton.activeSelf; frame++)
 			{
 				EngineHost.Step(1);
-				int e = Array.FindIndex(aircraft.goEngineManager.engines, engine => engine.CurrentEngineState != Engine.EngineState.Started);
-				if (frame % 10 != 0 || e < 0) continue;
-				if (!InputManager.ActiveInputManager.getEngineSwitch(e)) ((SingleControlManager_Switch)Manager.instance.getControl("1_EngineSwitch" + (e + 1))).OnClick();
-				else if (aircraft.goEngineManager[e].CurrentEngineState == Engine.EngineState.Off) Manager.instance.getControl("1_EngineStart" + (e + 1)).OnPress(true);
-				else if (aircraft.goEngineManager[e].currentN1 > 0.42f) Manager.instance.getControl("1_EngineStart" + (e + 1)).OnPress(false);
+				if (frame % 10 == 0) StartTheNextEngine(aircraft);
 			}
 			Assert.True(skipButton.activeSelf);
 
@@ -183,6 +179,17 @@ namespace Game.Tests
 			throttle.GetComponent<UISlider>().value = 0.5f;
 			EngineHost.Step(300);
 			Assert.True(Vector3.Distance(placed, aircraft.transform.position) > 10f, "moved " + Vector3.Distance(placed, aircraft.transform.position) + " m at " + aircraft.Velocita + " m/s");
+		}
+
+		// One touch on the engine panel for the first engine not running: its switch on, else its starter held until
+		// N1 passes 0.42.
+		internal static void StartTheNextEngine(Aircraft aircraft)
+		{
+			int e = Array.FindIndex(aircraft.goEngineManager.engines, engine => engine.CurrentEngineState != Engine.EngineState.Started);
+			if (e < 0) return;
+			if (!InputManager.ActiveInputManager.getEngineSwitch(e)) ((SingleControlManager_Switch)Manager.instance.getControl("1_EngineSwitch" + (e + 1))).OnClick();
+			else if (aircraft.goEngineManager[e].CurrentEngineState == Engine.EngineState.Off) Manager.instance.getControl("1_EngineStart" + (e + 1)).OnPress(true);
+			else if (aircraft.goEngineManager[e].currentN1 > 0.42f) Manager.instance.getControl("1_EngineStart" + (e + 1)).OnPress(false);
 		}
 
 		// A drag on the cockpit's right panel selector: sideways picks its middle panel, up the first, down the last.
