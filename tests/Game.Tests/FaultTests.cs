@@ -144,11 +144,7 @@ namespace Game.Tests
 				else if (step is LevelStep_EngineOneSwitch || step is LevelStep_EngineOneStart)
 					FlightTests.StartTheNextEngine(aircraft);
 				else if (step is LevelStep_ELThrottleUp)
-				{
-					SingleControlManager throttle = Manager.instance.getControl("0_Throttle");
-					throttle.OnPress(true);
-					throttle.GetComponent<UISlider>().value = 0.5f;
-				}
+					FlightTests.PushThrottle(0.5f);
 			}
 			Assert.IsType<LevelStep_TriggerCrossPath>(level.CurrentStep);
 

@@ -174,9 +174,7 @@ namespace Game.Tests
 			Assert.True(level.SkippedTaxi);
 			Assert.False(skipButton.activeSelf);
 			Vector3 placed = aircraft.transform.position;
-			SingleControlManager throttle = Manager.instance.getControl("0_Throttle");
-			throttle.OnPress(true);
-			throttle.GetComponent<UISlider>().value = 0.5f;
+			PushThrottle(0.5f);
 			EngineHost.Step(300);
 			Assert.True(Vector3.Distance(placed, aircraft.transform.position) > 10f, "moved " + Vector3.Distance(placed, aircraft.transform.position) + " m at " + aircraft.Velocita + " m/s");
 		}
@@ -201,12 +199,18 @@ namespace Game.Tests
 			selector.OnPress(false);
 		}
 
-		// The throttle lever pushed fully forward, then the device tilted back past the rotation speed.
-		static void TakeOff(Aircraft aircraft)
+		// The main panel's throttle lever pressed and pushed to the value.
+		internal static void PushThrottle(float value)
 		{
 			SingleControlManager throttle = Manager.instance.getControl("0_Throttle");
 			throttle.OnPress(true);
-			throttle.GetComponent<UISlider>().value = 1f;
+			throttle.GetComponent<UISlider>().value = value;
+		}
+
+		// The throttle lever pushed fully forward, then the device tilted back past the rotation speed.
+		static void TakeOff(Aircraft aircraft)
+		{
+			PushThrottle(1f);
 			for (int frame = 0; frame < 1500 && aircraft.Stato != eAereoState.INVOLO; frame++)
 			{
 				if (aircraft.Velocita > aircraft.VR) Input.acceleration = new Vector3(0f, -0.866f, -0.5f);
