@@ -152,31 +152,95 @@ namespace Game.Tests
 			Aircraft aircraft = level.ActiveAircraft;
 			GameObject skipButton = Manager.instance.SkipButton.gameObject;
 			Assert.False(skipButton.activeSelf);
-			for (int frame = 0; frame < 1000 && level.AircraftStatus == Level_LiveBase.Status.TAXI_START_GATE; frame++)
-				EngineHost.Step(1);
-
-			// Each engine started from the engine panel.
-			DragPanelSelector(new Vector2(20f, 0f));
-			for (int frame = 0; frame < 3000 && !skipButton.activeSelf; frame++)
-			{
-				EngineHost.Step(1);
-				if (frame % 10 == 0) StartTheNextEngine(aircraft);
-			}
+			StartTheEnginesAtTheGate(level);
 			Assert.True(skipButton.activeSelf);
 
-			// Back on the main panel, skip, confirmed: the aircraft is put on its taxi path, and moves off from there
-			// once the throttle opens.
-			DragPanelSelector(new Vector2(0f, 20f));
-			level.SkipTaxi();
-			EngineHost.Step(10);
-			TestEngine.Tap(UnityEngine.Object.FindObjectOfType<UIPopupContent>(), "m_positiveButton");
-			EngineHost.Step(90);
+			// Skip, confirmed: the aircraft is put on its taxi path, and moves off from there once the throttle opens.
+			ConfirmSkip(level.SkipTaxi);
 			Assert.True(level.SkippedTaxi);
 			Assert.False(skipButton.activeSelf);
 			Vector3 placed = aircraft.transform.position;
 			PushThrottle(0.5f);
 			EngineHost.Step(300);
 			Assert.True(Vector3.Distance(placed, aircraft.transform.position) > 10f, "moved " + Vector3.Distance(placed, aircraft.transform.position) + " m at " + aircraft.Velocita + " m/s");
+		}
+
+		[Fact]
+		public void AfterSkipCruiseTheAircraftFliesOnFromTheFlightsLivePosition()
+		{
+			// The full flight to London, its taxi skipped: the last two taxi points at walking pace, a turn onto the
+			// runway's heading, the take-off and a steady climb until the skip button shows again in cruise.
+			Level_LiveBase level = (Level_LiveBase)FlyLive(RW_FlightActivityType.FLIGHT_COMPLETE, "EGLL", PatentsWithTaxi);
+			Aircraft aircraft = level.ActiveAircraft;
+			GameObject skipButton = Manager.instance.SkipButton.gameObject;
+			StartTheEnginesAtTheGate(level);
+			ConfirmSkip(level.SkipTaxi);
+			Vector3 runway = RW_ILS.AllILSs.First(ils => ils.runwayIdent == RW_Main.Flight.AssignedTakeoffRunway).transform.forward;
+			Vector3[] points = { level.GetTaxyWayPoint(-1), level.GetLastTaxiWayPoint() };
+			bool rolling = false;
+			for (int frame = 0, point = 0; frame < 12000 && !skipButton.activeSelf && Master.GameState == eGameState.PLAYING; frame++)
+			{
+				Vector3 to = point < points.Length ? points[point] - aircraft.transform.position : runway;
+				to.y = 0f;
+				if (point < points.Length && to.magnitude < 30f)
+				{
+					point++;
+					continue;
+				}
+				float turn = Mathf.DeltaAngle(aircraft.transform.eulerAngles.y, Quaternion.LookRotation(to).eulerAngles.y);
+				rolling |= point == points.Length && Mathf.Abs(turn) < 1f;
+				PushThrottle(rolling ? 1f : aircraft.Velocita < 8f ? 0.4f : 0f);
+				// Banked toward the heading wanted (on the ground: the nose wheel steered), the nose raised past the
+				// rotation speed, then held to a climb of 8 m/s.
+				float bank = Mathf.DeltaAngle(0f, aircraft.transform.eulerAngles.z);
+				float pitch = aircraft.Velocita < aircraft.VR ? 0f : aircraft.Stato == eAereoState.INVOLO ? Mathf.Clamp((8f - aircraft.Velocity.y) * 2f, -20f, 20f) : 30f;
+				Tilt(Mathf.Clamp((bank + Mathf.Clamp(turn, -20f, 20f)) / 30f, -0.5f, 0.5f), pitch);
+				EngineHost.Step(1);
+			}
+			Assert.True(skipButton.activeSelf, "step " + level.CurrentStep + ", " + aircraft.Stato);
+
+			// Skip, confirmed: London is a managed airport, so the clock stands 60 s and the activity's added time
+			// before the arrival, and the aircraft flies on from the flight's live position.
+			ConfirmSkip(level.SkipFlightComplete);
+			Assert.True(level.SkippedFlightComplete);
+			Assert.False(skipButton.activeSelf);
+			Assert.InRange((RW_Main.Flight.arrivalDate - RW_Main.TimeUtc).TotalSeconds, 50 + RW_Main.Activity.AddictiveTimeSec, 60 + RW_Main.Activity.AddictiveTimeSec);
+			Assert.InRange(aircraft.Altitude, RW_Main.Flight.altitude - 50f, RW_Main.Flight.altitude + 50f);
+			Vector3 placed = aircraft.transform.position;
+			EngineHost.Step(120);
+			Assert.Equal(eAereoState.INVOLO, aircraft.Stato);
+			Assert.True(Vector3.Distance(placed, aircraft.transform.position) > 100f, "moved " + Vector3.Distance(placed, aircraft.transform.position) + " m at " + aircraft.Velocita + " m/s");
+		}
+
+		// From the pushback's end at the gate, each engine started from the engine panel until the skip button shows,
+		// then back on the main panel.
+		static void StartTheEnginesAtTheGate(Level_LiveBase level)
+		{
+			for (int frame = 0; frame < 1000 && level.AircraftStatus == Level_LiveBase.Status.TAXI_START_GATE; frame++)
+				EngineHost.Step(1);
+			DragPanelSelector(new Vector2(20f, 0f));
+			for (int frame = 0; frame < 3000 && !Manager.instance.SkipButton.gameObject.activeSelf; frame++)
+			{
+				EngineHost.Step(1);
+				if (frame % 10 == 0) StartTheNextEngine(level.ActiveAircraft);
+			}
+			DragPanelSelector(new Vector2(0f, 20f));
+		}
+
+		// The level's skip, confirmed on its popup.
+		static void ConfirmSkip(Action skip)
+		{
+			skip();
+			EngineHost.Step(10);
+			TestEngine.Tap(UnityEngine.Object.FindObjectOfType<UIPopupContent>(), "m_positiveButton");
+			EngineHost.Step(90);
+		}
+
+		// The device tilted sideways by roll (in g) and back by pitch degrees from the way it was held at the start.
+		static void Tilt(float roll, float pitch)
+		{
+			float angle = (-30f - pitch) * Mathf.Deg2Rad;
+			Input.acceleration = new Vector3(roll, Mathf.Sin(angle), -Mathf.Cos(angle));
 		}
 
 		// One touch on the engine panel for the first engine not running: its switch on, else its starter held until
