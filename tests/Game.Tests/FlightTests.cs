@@ -83,7 +83,7 @@ namespace Game.Tests
 			Input.SetKey(InputKeys.getKeyCodeOf("KeyThrottleUp"), true);
 			for (int frame = 0; frame < 1500 && aircraft.Stato != eAereoState.INVOLO; frame++)
 			{
-				if (aircraft.Velocita > aircraft.VR) Input.acceleration = new Vector3(0f, -0.866f, -0.5f);
+				if (aircraft.Velocita > aircraft.VR) Tilt(0f, 30f);
 				EngineHost.Step(1);
 			}
 			Assert.Equal(1f, InputManager.ActiveInputManager.Potenza);
@@ -277,7 +277,7 @@ namespace Game.Tests
 			PushThrottle(1f);
 			for (int frame = 0; frame < 1500 && aircraft.Stato != eAereoState.INVOLO; frame++)
 			{
-				if (aircraft.Velocita > aircraft.VR) Input.acceleration = new Vector3(0f, -0.866f, -0.5f);
+				if (aircraft.Velocita > aircraft.VR) Tilt(0f, 30f);
 				EngineHost.Step(1);
 			}
 		}
@@ -318,7 +318,7 @@ namespace Game.Tests
 					["ExpireDate"] = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + 1200 };
 				account["UserData"]["Slots"]["Value"] = slots.ToString();
 			});
-			Input.acceleration = new Vector3(0f, -0.5f, -0.866f);
+			Tilt(0f, 0f);
 		}
 
 		static Level Fly(Action<BriefingContent> init)
