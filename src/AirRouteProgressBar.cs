@@ -376,6 +376,10 @@ public class AirRouteProgressBar : MonoBehaviour
                         this.AnimationEnded.InvokeSafe();
                     }
                 }
+                else
+                {
+                    this.AnimationEnded.InvokeSafe();
+                }
             }
         }
     }
