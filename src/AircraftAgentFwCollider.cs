@@ -37,7 +37,7 @@ public class AircraftAgentFwCollider : MonoBehaviour
 		AircraftAgentFwCollider other_fw_collider_agent = other.gameObject.GetComponent<AircraftAgentFwCollider> ();
 		if (other_fw_collider_agent != null) {
 			//Solo uno stoppa lo Stop è una condizione di agent NON agent collider, ed all'interno l'agent1 ferma se stesso e l'agent2 continua
-			if (agent.gameObject.GetInstanceID () < other_fw_collider_agent.agent.GetInstanceID ()) {
+			if (agent.gameObject.GetInstanceID () < other_fw_collider_agent.agent.gameObject.GetInstanceID ()) {
 				agent.StopTaxi ();
 			}
 			return;

@@ -207,7 +207,7 @@ public class CrossPathAINav : MonoBehaviour
             {
                 // When two agents meet, only the one whose GameObject has the lower instance ID
                 // pauses, so both do not stall.
-                if (gameObject.GetInstanceID() < colliderInfo.agent.GetInstanceID())
+                if (gameObject.GetInstanceID() < colliderInfo.agent.gameObject.GetInstanceID())
                 {
                     PauseNav();
                 }
