@@ -273,6 +273,7 @@ public class AirportArmIk : MonoBehaviour
 			// and stops once the offset stops shrinking. Needs at least two arm parts.
 			while (Mathf.Abs(verticalOffset) < Mathf.Abs(previousVerticalOffset))
 			{
+				if (m_ikAnimInPlaying == false) yield break;
 				verticalRot.x += -1f * signOfVerticalOffset * m_movingArmSlerpIncrement * 5f;
 				
 				m_armParts[1].localRotation = Quaternion.Euler(verticalRot);
@@ -444,6 +445,9 @@ public class AirportArmIk : MonoBehaviour
 		m_door.localRotation = Quaternion.identity;
 		m_wheelSupport.localScale = Vector3.one;
 		UpdateNullObjects();
+		// During extension and tilt the state still reads COMPRESSED, so it is forced to EXTENDED
+		// for the compressed pose to be applied.
+		if (m_ikAnimInPlaying && m_movingArmState == MOVING_ARM_STATE.COMPRESSED) m_movingArmState = MOVING_ARM_STATE.EXTENDED;
 
 		SetMovingArm(MOVING_ARM_STATE.COMPRESSED);
 		
