@@ -153,7 +153,7 @@ public class ApplicationContext
 
         ui.FlushAllQueues();
 
-        if (notificationsManager.isInitialized)
+        if (notificationsManager != null && notificationsManager.isInitialized)
         {
             notificationsManager.CancelAllInAppNotifications();
         }
