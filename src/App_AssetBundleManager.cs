@@ -67,8 +67,8 @@ public class App_AssetBundleManager : AssetBundleManager
             {
                 RConsole.Log(assetBundleUrl + " cached, load it", DebugTags.DEBUG_ASSET_BUNDLES);
                 m_assetBundleInLoadingCount++;
-                // A URI that was already requested makes the base class invoke the loaded callback
-                // at once, which keeps the counter balanced.
+                // A URI that was already requested makes the base class call back once the first
+                // request has finished (at once if it has), which keeps the counter balanced.
                 LoadAssetBundle(assetBundleUrl, assetBundleData.Version, OnAssetBundleLoaded, OnAssetBundleLoaded);
             }
         }

@@ -23,6 +23,7 @@ public class AssetBundleManager : MonoBehaviour
     /// manager.
     /// </summary>
     protected HashSet<string> m_requestedAssetBundlesURI = new HashSet<string>();
+    private HashSet<string> m_pendingAssetBundlesURI = new HashSet<string>();
 
     public virtual void Initialize()
     {
@@ -85,16 +86,17 @@ public class AssetBundleManager : MonoBehaviour
 
     public void LoadAssetBundle(string assetBundleUri, int version, int crc, Action onAssetBundleLoaded, Action onAssetBundleLoadFailed)
     {
-        // A repeated URI starts no download; its loaded callback fires at once, even if the first
-        // request is still running or has failed.
+        // A repeated URI starts no download; its callbacks fire once the first request has
+        // finished, according to whether a bundle is stored.
         if (m_requestedAssetBundlesURI.Contains(assetBundleUri) == false)
         {
             m_requestedAssetBundlesURI.Add(assetBundleUri);
+            m_pendingAssetBundlesURI.Add(assetBundleUri);
             StartCoroutine(LoadAssetBundleCoroutine(assetBundleUri, version, crc, onAssetBundleLoaded, onAssetBundleLoadFailed));
         }
         else
         {
-            onAssetBundleLoaded.InvokeSafe();
+            StartCoroutine(WaitForAssetBundleCoroutine(assetBundleUri, onAssetBundleLoaded, onAssetBundleLoadFailed));
         }
     }
 
@@ -132,6 +134,8 @@ public class AssetBundleManager : MonoBehaviour
         {
             yield return uwr.SendWebRequest();
 
+            m_pendingAssetBundlesURI.Remove(assetBundleUri);
+
             if (uwr.isNetworkError || uwr.isHttpError)
             {
                 Debug.LogError("assetBundle download error: " + uwr.error + " assetBundle uri " + assetBundleUri);
@@ -160,6 +164,23 @@ public class AssetBundleManager : MonoBehaviour
 
                 onAssetBundleLoaded.InvokeSafe();
             }
+        }
+    }
+
+    private IEnumerator WaitForAssetBundleCoroutine(string assetBundleUri, Action onAssetBundleLoaded, Action onAssetBundleLoadFailed)
+    {
+        while (m_pendingAssetBundlesURI.Contains(assetBundleUri))
+        {
+            yield return null;
+        }
+
+        if (m_assetBundles.ContainsKey(GetAssetBundleNameFromUri(assetBundleUri)))
+        {
+            onAssetBundleLoaded.InvokeSafe();
+        }
+        else
+        {
+            onAssetBundleLoadFailed.InvokeSafe();
         }
     }
 
