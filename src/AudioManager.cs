@@ -36,11 +36,15 @@ public class AudioManager : MonoBehaviour
         // Fades step once per target frame. At 60 fps each step waits about 16.7 ms of real time.
         m_waitForSeconds = new WaitForSecondsRealtime(1.0f / Application.targetFrameRate);
 
-        // Each later call sets the enabled flags of the same sources again, so the last call
-        // decides each source's state.
+        // Each later call sets the enabled flags of the same sources again, so master off is
+        // applied once more at the end to keep every source disabled.
         SetMasterAudioActive(RPlayerSettings.MasterAudioEnabled);
         SetFxActive(RPlayerSettings.Sfx);
         SetMusicActive(RPlayerSettings.MusicEnabled);
+        if (!isMasterAudioActive)
+        {
+            SetMasterAudioActive(false);
+        }
     }
 
     public void SetMasterAudioActive(bool active)
@@ -173,7 +177,7 @@ public class AudioManager : MonoBehaviour
 
         while (time < m_fadeTimeSec)
         {
-            time += Time.deltaTime;
+            time += Time.unscaledDeltaTime;
 
             source.volume = Mathf.Lerp(from, to, m_fadeCurve.Evaluate(time / m_fadeTimeSec));
 

@@ -38,6 +38,10 @@ namespace Game.Tests
 			Assert.Equal(UIContent.TransitionState.HIDDEN, settings.transitionState);
 			foreach (string key in new[] { "audio_master", "music", "radio", "subtitle" })
 				Assert.True(PlayerPrefs.GetInt(key, 1) == 0, key);
+
+			// With the sound effects left on, master off still silences them at the next start.
+			TestEngine.Restart();
+			Assert.False(Field<AudioSource>(ApplicationContext.current.audioManager, "m_fxAudioSource").enabled);
 		}
 
 		[Fact]

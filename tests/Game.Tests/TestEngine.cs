@@ -46,6 +46,14 @@ namespace Game.Tests
 			File.WriteAllText(Path.Combine(seeded, "PlayFabStandIn.json"), store.ToString());
 			Environment.SetEnvironmentVariable("GAME_DATA_PATH", seeded);
 			Environment.SetEnvironmentVariable("GAME_DOWNLOADS", WorldDataTests.DownloadsFolder());
+			Restart();
+			return playFabId;
+		}
+
+		/// <summary>The README's start on the data folder in use, as when the player opens the game again; runs to
+		/// the home page.</summary>
+		public static void Restart()
+		{
 			EngineHost.Reset();
 			// Master's statics outlive a start in this process: this start asks for its first scene anew.
 			typeof(Master).GetField("m_lastSceneRequested", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, string.Empty);
@@ -62,7 +70,6 @@ namespace Game.Tests
 				EngineHost.Step();
 				System.Threading.Thread.Sleep(1);
 			}
-			return playFabId;
 		}
 
 		/// <summary>A tap on the button that the page keeps in the named field.</summary>
