@@ -75,7 +75,7 @@ public class AudioRadio : MonoBehaviour
 		{
 			if (String.IsNullOrEmpty(SecondaryMessage))
 			{
-				commAudioSource.volume = commAudioSourceVolume;
+				commAudioSource.volume = BackgroundMusicManager.AudioRadioEnabled ? commAudioSourceVolume : 0f;
 				enabled = false;
 			}
 			else
@@ -100,7 +100,7 @@ public class AudioRadio : MonoBehaviour
 			GetComponent<AudioSource>().clip = (AudioClip)Resources.Load("Audio/{0}".Format(message));
 			GetComponent<AudioSource>().Play();
 			// Radio chatter is ducked while the voice plays. Update restores it.
-			commAudioSource.volume = 0.1f;
+			commAudioSource.volume = BackgroundMusicManager.AudioRadioEnabled ? 0.1f : 0f;
 			enabled = true;
 		}
 	}
@@ -117,7 +117,7 @@ public class AudioRadio : MonoBehaviour
 			Debug.Log("Play audio:" + "Audio/{0}".Format(message));
 			audioSource.clip = (AudioClip)Resources.Load("Audio/{0}".Format(message));
 			audioSource.Play();
-			commAudioSource.volume = 0.1f;
+			commAudioSource.volume = BackgroundMusicManager.AudioRadioEnabled ? 0.1f : 0f;
 			enabled = true;
 		}
 	}
