@@ -121,7 +121,7 @@ public class CameraAirport : MonoBehaviour
         } 
         else 
         {
-            transform.LookAt((initialPosition.y - 400f)* Vector3.up);
+            transform.LookAt(new Vector3(initialPosition.x, initialPosition.y - 400f, initialPosition.z));
             refCamera.fieldOfView = Mathf.Clamp(view + currentFieldOfView - currentFieldOfView * Easing.EaseOut(Mathf.Min(Vector3.Distance(transform.position, initialPosition), 1000f) / 1000f, EasingType.Cubic), 20f, 60f);
             refCamera.nearClipPlane = Mathf.Max(2f, -600 + Mathf.Min(Vector3.Distance(transform.position, this.initialPosition), 1000f));
         }
