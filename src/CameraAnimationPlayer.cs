@@ -49,6 +49,7 @@ public class CameraAnimationPlayer : MonoBehaviour
 	private IEnumerator PlayCoroutine(CameraAnimationDatas cameraAnimationDatas, bool editTarget)
 	{
 		var animationIndices = new int[cameraAnimationDatas.cameraAnimationDatas.Length];
+		bool playedAnyShot = false;
 
 		for(int i = 0; i < animationIndices.Length; i++)
 		{
@@ -72,6 +73,8 @@ public class CameraAnimationPlayer : MonoBehaviour
 			{
 				continue;
 			}
+
+			playedAnyShot = true;
 
 			// Only the first slot of the order fades in gradually; later shots use the immediate
 			// variant.
@@ -114,6 +117,12 @@ public class CameraAnimationPlayer : MonoBehaviour
 
 		if(cameraAnimationDatas.looping)
 		{
+			// A pass that played no shot waits one frame before the next pass starts.
+			if(!playedAnyShot)
+			{
+				yield return null;
+			}
+
 			// Each loop starts a fresh pass and stores its handle, so Stop cancels the current
 			// pass.
 			m_playCoroutine = CoroutineJobManager.Instance.GetDefaultPersistentRunner().StartCoroutine(PlayCoroutine(cameraAnimationDatas, editTarget));
