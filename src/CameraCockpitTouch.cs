@@ -150,6 +150,7 @@ public class CameraCockpitTouch : MonoBehaviour
                                 break;
                             }
                         case TouchPhase.Ended:
+                        case TouchPhase.Canceled:
                             {
                                 if (touch.fingerId == this.fingerId1)
                                 {
