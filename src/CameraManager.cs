@@ -76,6 +76,7 @@ public class CameraManager : MonoBehaviour
 		if(m_activeCameraBehaviour != null && m_activeCameraBehaviour.id == id)
 		{
 			m_activeCameraBehaviour.Stop();
+			m_activeCameraBehaviour = null;
 		}
 
 		m_cameraBehaviours.Remove(id);
@@ -91,6 +92,7 @@ public class CameraManager : MonoBehaviour
 		if(m_activeCameraBehaviour != null)
 		{
 			m_activeCameraBehaviour.Stop();
+			m_activeCameraBehaviour = null;
 		}
 		m_cameraBehaviours.Clear();
 	}
