@@ -148,7 +148,7 @@ public class CameraTouch : MonoBehaviour
                         }
 
                     }
-                    else if (touch.phase == TouchPhase.Ended)
+                    else if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
                     {
                         #region Stop Drag
                         if (touch.fingerId == fingerId1)
