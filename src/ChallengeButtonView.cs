@@ -99,7 +99,7 @@ public class ChallengeButtonView : MonoBehaviour {
                     {
                         m_stateText.SetKey("worlmap_challengebutton_start");
                     }
-                    else if (entry.StatValue > configData.Min)
+                    else if (entry != null && entry.StatValue > configData.Min)
                     {
                         // Leaderboard positions start at zero, so position 0 displays as 1.
                         m_stateText.SetText(StringExt.Format(Localization.Get("position_in_list_format"),entry.Position + 1));

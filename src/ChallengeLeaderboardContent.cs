@@ -154,8 +154,8 @@ public class ChallengeLeaderboardContent : UIContent {
         // Save the leaderboard in the player data
         appContext.serverPlayFab.playerData.lastPlayerChallengeLeaderboard = aroundPlayer;
 
-        // playerEntry.Position is read below, so the player must appear in the around-player
-        // results.
+        // A player without a score is missing from the around-player results and counts as in no
+        // bracket.
         PlayerLeaderboardEntry playerEntry = aroundPlayer.Leaderboard.Find(e => e.PlayFabId == ApplicationContext.current.serverPlayFab.getUserPlayFabId());
         ChallengeData challengeData = appContext.serverPlayFab.playerData.GetCurrentChallengeData();
         // The leaderboard version's parity picks one of two reward tables. For example, version 7
@@ -166,7 +166,7 @@ public class ChallengeLeaderboardContent : UIContent {
         // player is in no bracket, the target is the last one; if in the first bracket, there is
         // no target. Example: brackets 0–0, 1–4, 5–9 and position 6 give index 2, so the target is
         // 1–4.
-        int nextRewardPosition = rewardData.FindIndex(r => playerEntry.Position >= r.From && playerEntry.Position <= r.To);
+        int nextRewardPosition = rewardData.FindIndex(r => playerEntry != null && playerEntry.Position >= r.From && playerEntry.Position <= r.To);
         ChallengeRewardData nextReward = null;
 
         if (nextRewardPosition == -1) {

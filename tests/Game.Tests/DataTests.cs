@@ -108,6 +108,32 @@ namespace Game.Tests
 			Assert.Equal(ApplicationContext.current.serverPlayFab.playerData.rank, ApplicationContext.current.serverPlayFab.playerData.GetCurrentChallengeData().Rank);
 		}
 
+		/// <summary>A player who has tried this week's challenge and has no score on its board reads retry at the
+		/// map's challenge button, and a tap on it opens the challenge page.</summary>
+		[Fact]
+		public void AChallengeTriedWithoutAScoreReadsRetryAndItsPageOpens()
+		{
+			TestEngine.StartReturningPlayer(account =>
+			{
+				int version = -1;
+				PlayFabClientAPI.GetLeaderboard(new GetLeaderboardRequest { StatisticName = "Challenge_R1" }, r => version = r.Version, e => { });
+				EngineHost.Step(2);
+				((JArray)account.Parent).Add(new JObject { ["PlayFabId"] = "PILOT2", ["DisplayName"] = "Pilot 2", ["Statistics"] = new JObject { ["Challenge_R1"] = 400 } });
+				account["UserData"]["TournamentSubscription"] = new JObject { ["Value"] = new JObject { ["LeaderboardID"] = "Challenge_R1", ["ChallengeID"] = 100, ["Version"] = version, ["NumberOfTries"] = 1 }.ToString() };
+			});
+			TestEngine.Tap(ApplicationContext.current.ui.GetContentByName("HomeContent"), "m_mapButton");
+			// The page fetches its board only once a minute has passed since the start.
+			EngineHost.Step(3660);
+
+			ChallengeButtonView button = Field<ChallengeButtonView>(ApplicationContext.current.ui.GetContentByName("WorldMapContent"), "m_challengeButtonView");
+			Assert.Equal(Localization.instance.GetText("worlmap_challengebutton_retry"), Field<TextLocalized>(button, "m_stateText").text);
+			typeof(ChallengeButtonView).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(button, null);
+			EngineHost.Step(30);
+			UIContent page = ApplicationContext.current.ui.GetContentByName("ChallengeLeaderboardContent");
+			Assert.Equal(UIContent.TargetState.VISIBLE, page.currentTargetState);
+			Assert.True(Field<UIBaseButton>(page, "m_startRetryButton").gameObject.activeSelf);
+		}
+
 		/// <summary>A player who ended first in last week's challenge is shown the first place's reward at the map, and a
 		/// tap on collect gives it to the player on the server too.</summary>
 		[Fact]
