@@ -309,6 +309,7 @@ public class ContractsGenerator
 
         // Only flown routes are marked here. Server contract routes are added after the check, so
         // the route test below compares against flown routes only.
+        m_usedRoute.Clear();
         AddCurrentRoutes();
 
         ServerPlayFab server = ApplicationContext.current.serverPlayFab;
