@@ -143,7 +143,7 @@ public class ContractView : EnhancedScrollerCellView
 		if (ApplicationContext.current.serverPlayFab.playerData.userContracts.Count > 0)
 		{
 			string airplaneName = ApplicationContext.current.serverPlayFab.datasets.GetAirplane(ApplicationContext.current.serverPlayFab.playerData.userContracts.First().AirplaneID).AirplaneName;
-			m_lockedText.SetKey(StringExt.Format(Localization.Get("flightlist_contract_lockedbyothercontract"), airplaneName));
+			m_lockedText.SetText(StringExt.Format(Localization.Get("flightlist_contract_lockedbyothercontract"), airplaneName));
 			m_buttonWhenLockedObj.SetActive(true);
 		}
 		else if (!ApplicationContext.current.serverPlayFab.playerData.CanOpenAirRoute())

@@ -13,7 +13,7 @@ public class DifficultyView : MonoBehaviour
 
 	private void Awake()
 	{
-		m_difficultyText.SetKey(Localization.instance.GetText("flightlist_emergency"));
+		m_difficultyText.SetKey("flightlist_emergency");
 	}
 
 	/// <summary>

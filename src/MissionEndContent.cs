@@ -408,7 +408,7 @@ public class MissionEndContent : UIContent
 		AirplaneData airplaneDataForChallenge = ApplicationContext.current.serverPlayFab.datasets.GetAirplane(m_flightActivity.Flight.AircraftID);
 		string airplaneName = airplaneDataForChallenge != null ? airplaneDataForChallenge.AirplaneName : m_flightActivity.Flight.Aircraft.title;
 		m_chAirplaneName.text = airplaneName;
-		m_challengeTitle.SetKey(Localization.Get("mission_end_challengetitle"));
+		m_challengeTitle.SetKey("mission_end_challengetitle");
 		m_chAirport.text = string.Format("<b>{0}</b> {1}", m_flightActivity.ActivtyAirport.IataCode, m_flightActivity.ActivtyAirport.City);
 		m_chTime.text = string.Format("{0:HH:mm}", m_flightActivity.ActivityDateLocal);
 
