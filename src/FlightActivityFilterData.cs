@@ -6,8 +6,8 @@ using UnityEngine;
 public struct FlightActivityFilterData {
 
 	/// <summary>
-	/// The airplane selection passes when obj contains every index of other. For example, {1,2} ==
-	/// {1} is true but {1} == {1,2} is false. Both lists must be non-null.
+	/// The airplane selection passes when each list contains every index of the other. For example,
+	/// {1,2} == {1} and {1} == {1,2} are both false. Both lists must be non-null.
 	/// </summary>
 	public static bool operator == (FlightActivityFilterData obj, FlightActivityFilterData other) {
 		return
@@ -25,6 +25,7 @@ public struct FlightActivityFilterData {
 			obj.activityCustomFlightMaxDurationMins == other.activityCustomFlightMaxDurationMins &&
 			
 			obj.filtersSelectedAirplanesIdxs.ContainsAll(other.filtersSelectedAirplanesIdxs.ToArray()) &&
+			other.filtersSelectedAirplanesIdxs.ContainsAll(obj.filtersSelectedAirplanesIdxs.ToArray()) &&
 			obj.filtersAvailableFlights == other.filtersAvailableFlights &&
 			obj.filtersBookableFlights == other.filtersBookableFlights &&
 			
