@@ -44,7 +44,7 @@ public class GUI_FlapsSlider_NGUI : MonoBehaviour
 		// num is the inverted slider position. For example, slider 0.7 gives num 0.3, which falls
 		// in the 10-degree band.
 		float num = 1f - this.slider.value;
-		if (num < 0.1f)
+		if (num < 0.125f)
 		{
 			this.requestedFlapsAngle = 0f;
 		}
