@@ -53,14 +53,13 @@ public class GUI_PFD_ILS : MonoBehaviour
 				// A new clip plays only if none is playing, so quick toggles do not cut each other
 				// off.
 				if (!base.GetComponent<AudioSource> ().isPlaying) {
-					// currentIsInRange still holds the previous frame's value here.
-					base.GetComponent<AudioSource> ().clip = ((!this.currentIsInRange) ? this.IlsOffClip : this.IlsOnClip);
+					base.GetComponent<AudioSource> ().clip = ((!state.isInRange) ? this.IlsOffClip : this.IlsOnClip);
 					base.GetComponent<AudioSource> ().Play ();
 				}
 			}
 			if (state.isInRange) {
-				// The label is rebuilt only when TO/FROM or alignment changes.
-				if (this.currentIsTo != state.isTo || currentIsAlignedForLanding != state.isAlignedForLanding) {
+				// The label is rebuilt only when range, TO/FROM or alignment changes.
+				if (state.isInRange != this.currentIsInRange || this.currentIsTo != state.isTo || currentIsAlignedForLanding != state.isAlignedForLanding) {
 					this.label.text = "ILS " + ((!state.isTo) ? "FROM" : "TO") + (state.isAlignedForLanding ? " ALIGN" : string.Empty);
 				}
 				// Deviations are clamped to ±1 and eased at rate 2, so the needles stay within the
