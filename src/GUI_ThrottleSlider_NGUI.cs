@@ -70,15 +70,16 @@ public class GUI_ThrottleSlider_NGUI : MonoBehaviour
 		}
 		if (this.slider.SecondaryZoneValue > 0f)
 		{
-			// Unlike the single-engine lever, Inversori takes the reverse depth even when the
-			// reverser cannot be used; only power drops to 0.
-			InputManager.ActiveInputManager.Inversori = this.slider.SecondaryZoneValue;
+			// Like the single-engine lever, Inversori takes the reverse depth only when the
+			// reverser can be used; otherwise it and power stay at 0.
 			if (Level.ActiveLevel.ActiveAircraft.canUseInversor())
 			{
+				InputManager.ActiveInputManager.Inversori = this.slider.SecondaryZoneValue;
 				this.Potenza = Level.ActiveLevel.ActiveAircraft.PotenzaInversori * this.slider.SecondaryZoneValue;
 			}
 			else
 			{
+				InputManager.ActiveInputManager.Inversori = 0f;
 				this.Potenza = 0f;
 			}
 		}
