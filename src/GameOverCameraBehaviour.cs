@@ -68,6 +68,7 @@ public class GameOverCameraBehaviour : CameraBehaviour
 	private void StartAction()
 	{
 		m_executionTime = 0.0f;
+		fadeStarted = false;
 
 		// Speed and heading are captured once, so the drift ignores later aircraft motion.
 		m_startFollowSpeed = m_params.aircraft.Velocita;
