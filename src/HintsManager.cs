@@ -228,7 +228,7 @@ public class HintsManager
 				}				
 				else if (dist == NEXT_RANK_HINT_2) {
 					string firstmsg = StringExt.Format(Localization.Get("hint_home_next_objective"),dist, objective.value2);
-					messages.Add(Localization.Get(firstmsg));	
+					messages.Add(firstmsg);	
 				}
 			}
 		}
@@ -238,7 +238,7 @@ public class HintsManager
 	private void	OnRankupDialogueShowCompleted(UIContent dialoguesContent)
 	{
 		// Unsubscribes itself so the rank-up animation starts once per dialogue.
-		dialoguesContent.OnShowStarted -= OnRankupDialogueShowCompleted;
+		dialoguesContent.OnShowCompleted -= OnRankupDialogueShowCompleted;
 
 		WorldMapContent	worldMapContent = ApplicationContext.current.ui.GetContentByName("WorldMapContent") as WorldMapContent;
 
