@@ -9,8 +9,8 @@ public class HitPointPlaneScript : MonoBehaviour {
 	private LevelStep_Challenge levelStep;
 	// Use this for initialization
 	void Start () {
-		// Shared material: the alpha change reaches every renderer that uses it.
-		arrowMaterial = arrowPlaneTransform.GetComponent<MeshRenderer> ().sharedMaterial;
+		// Instanced material: the alpha change reaches only this renderer.
+		arrowMaterial = arrowPlaneTransform.GetComponent<MeshRenderer> ().material;
 	}
 	
 	// Update is called once per frame
