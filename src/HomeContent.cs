@@ -296,7 +296,7 @@ public class HomeContent : UIContent
 		{
 			// Game Center and Google Play avatars are not loaded by URL. Google Play takes the
 			// image from Social.localUser instead.
-			flag = (this.appContext.serverPlayFab.userLogin.UserInfo.m_socialLoginType == AbsPlayFabLogin.SocialLoginType.GAMECENTER || this.appContext.serverPlayFab.userLogin.UserInfo.m_socialLoginType == AbsPlayFabLogin.SocialLoginType.GOOGLEPLAYGAMES);
+			flag = (this.appContext.serverPlayFab.userLogin != null && (this.appContext.serverPlayFab.userLogin.UserInfo.m_socialLoginType == AbsPlayFabLogin.SocialLoginType.GAMECENTER || this.appContext.serverPlayFab.userLogin.UserInfo.m_socialLoginType == AbsPlayFabLogin.SocialLoginType.GOOGLEPLAYGAMES));
 			if (this.appContext.serverPlayFab.userLogin != null && !string.IsNullOrEmpty(this.appContext.serverPlayFab.userLogin.UserInfo.m_avatarURL) && !flag)
 			{
 				this.StartCoroutine(this.LoadPlayerImageFrom(this.appContext.serverPlayFab.userLogin.UserInfo.m_avatarURL));
