@@ -306,9 +306,9 @@ public class KeyBinder : MonoBehaviour
                         if (Input.GetButtonDown(k.KeyCodeString))
                         {
                             if (k.value > 0f)
-                                k.slider.value = Mathf.Clamp01(k.slider.value + (1.0f / (float)k.slider.numberOfSteps));
+                                k.slider.value = Mathf.Clamp01(k.slider.value + (1.0f / (float)(k.slider.numberOfSteps - 1)));
                             else
-                                k.slider.value = Mathf.Clamp01(k.slider.value - (1.0f / (float)k.slider.numberOfSteps));
+                                k.slider.value = Mathf.Clamp01(k.slider.value - (1.0f / (float)(k.slider.numberOfSteps - 1)));
                         }
 
                     }
