@@ -27,7 +27,7 @@ public class LevelStep_AlignNextFlightPoint : LevelStep {
 	public override bool isAccomplished()
 	{
 		// The heading is wrapped into 0..360, the same range Unity reports for eulerAngles.y.
-		float deltaAngle = Mathf.Abs(Level.ActiveLevel.ActiveAircraft.transform.eulerAngles.y - Mathf.Repeat(RW_NavigationManager.instance.NavigationState.Heading, 360f));
+		float deltaAngle = Mathf.Abs(Mathf.DeltaAngle(Level.ActiveLevel.ActiveAircraft.transform.eulerAngles.y, Mathf.Repeat(RW_NavigationManager.instance.NavigationState.Heading, 360f)));
 		
 		return deltaAngle <= tollerance;
 	}
