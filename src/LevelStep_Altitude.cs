@@ -222,7 +222,7 @@ public class LevelStep_ReachAltitudeInTime : LevelStep
 
 /// <summary>
 /// Passes when autopilot ALT is on, its value equals the rounded target exactly, and the aircraft
-/// is within 50. Heading and speed are checked only when their inputs are above -1.
+/// is within 50. Altitude, heading and speed are checked only when their inputs are above -1.
 /// </summary>
 public class LevelStep_ReachAutopilot : LevelStep
 {
@@ -320,9 +320,9 @@ public class LevelStep_ReachAutopilot : LevelStep
             Level.ActiveLevel.GameOver(Localization.Get("mission_fail_autopilotfail"));
 
         // Exact float equality, so the ALT setting must match the rounded target exactly.
-        if (InputManager.ActiveInputManager.isAutoPilot_ALT_On
+        if (!(altitudeDelta > -1) || (InputManager.ActiveInputManager.isAutoPilot_ALT_On
             && InputManager.ActiveInputManager.autoPilot_ALT_Value == targetAltitude
-            && Mathf.Abs(StateManager.ActiveStateManager.Altitude - targetAltitude) <= 50)
+            && Mathf.Abs(StateManager.ActiveStateManager.Altitude - targetAltitude) <= 50))
         {
             if (headingDelta > -1)
             {
