@@ -48,7 +48,7 @@ public class LevelStep_FastTakeoff : LevelStep_Challenge
 		if (started) {
 			Result = Time.time - startTime;
 			// Needs INVOLO as well as the climb, so height gained on the ground does not count.
-			if (aircraft.Stato == eAereoState.INVOLO && StateManager.ActiveStateManager.AircraftPosition.y - startY >= targetFeetAltitude) {
+			if (aircraft.Stato == eAereoState.INVOLO && StateManager.ActiveStateManager.AircraftPosition.y - startY >= targetFeetAltitude * Conversions.FeetToMeters) {
 				IsCompleted = true;
 			}
 		}
