@@ -47,7 +47,7 @@ public class LevelStep_ReachLastTaxiPoint : LevelStep
 
     public override void checkForOtherSolicitMessage()
     {
-        if (StateManager.ActiveStateManager.Speed >= Level.ActiveLevel.ActiveAircraft.groundWarningSpeed)
+        if (tooSpeed != null && StateManager.ActiveStateManager.Speed >= Level.ActiveLevel.ActiveAircraft.groundWarningSpeed)
             tooSpeed.ShowIfCan();
     }
 }
