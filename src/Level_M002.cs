@@ -157,6 +157,7 @@ public class Level_M002 : Level_Mission
 			if(ActiveAircraft.Stato == eAereoState.ATERRA || ActiveAircraft.Stato == eAereoState.ATTERRATO)
 			{
 				CurrentStep.Stop();
+				InputManager.ActiveInputManager.setAutoPilot_SPD_On(false);
 				Steps = new System.Collections.Generic.List<LevelStep>();
 				Steps.AddRange(stopping);
 				SetStep(0);
