@@ -118,7 +118,7 @@ public class Level_M008 : Level_Mission
         if (CurrentStep.levelPhaseID > (int)Phases.ALLINEAMENTO)
         {
             // Past the alignment phase, a lost alignment restarts the lesson. The rebuilt list
-            // holds only the alignment and finish phases.
+            // holds the alignment, landing, stopping and finish phases.
             if (!stepAllineamento.isAccomplished())
             {
                 CurrentStep.Stop();
@@ -127,6 +127,8 @@ public class Level_M008 : Level_Mission
                 // later pass through this step.
                 stepAllineamento.message = TextMessageEntity.CreateLocalized("msg_mss_02_align_new");
                 Steps.AddRange(allineamento);
+                Steps.AddRange(atterragio);
+                Steps.AddRange(stopping);
                 Steps.AddRange(finish);
                 // The rebuilt list always starts from its first step.
                 SetStep(0);
