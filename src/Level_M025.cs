@@ -58,7 +58,9 @@ public class Level_M025 : Level_Mission
         // ChangeRunway because the new ident exists only then.
         mainevent.Add(new LevelStep_Do(ChangeRunway));
 
-        stopStep = stopping.Add(new LevelStep_ELLandingStopTutorial(null, RW_Main.Airport.Ident));
+        // STOPPING never ends by itself: LateUpdate polls stopStep and checks the runway first.
+        stopStep = new LevelStep_ELLandingStopTutorial(null, RW_Main.Airport.Ident);
+        stopping.Add(new LevelStep_NeverEnd());
         finishOk.Add(new LevelStep_Success(TextMessageEntity.CreateLocalized("m025_msg_06")));
         finishFail.Add(new LevelStep(TextMessageEntity.CreateLocalized("m025_msg_wrong_runway")));
         finishFail.Add(new LevelStep_Do(delegate() { GameOver(Localization.Get("mission_fail_wrongrunway")); }));
@@ -113,6 +115,7 @@ public class Level_M025 : Level_Mission
             // GOAROUND is included because the aircraft can stop while the go-around steps are
             // still playing.
             case Phases.GOAROUND:
+            case Phases.STOPPING:
                 if (stopStep.isAccomplished())
                 {
                     CurrentStep.Stop();
