@@ -213,11 +213,11 @@ public class Level_Replay : Level
         Dictionary<GameObject, ObjectFrame> objectFrames = this.replayFrames[this.replayIndex].ObjectFrames;
         // Assumes the active aircraft is recorded in every frame, otherwise the lookup throws.
         ObjectFrameAircraft objectFrameAircraft = (ObjectFrameAircraft)objectFrames[this.ActiveAircraft.gameObject];
-        // Seeking onto an exploded aircraft retries with index - 1. Lerp clamps a negative index,
-        // so this lands on frame 0, and the rest of this call then uses frame 0.
+        // Seeking onto an exploded aircraft falls back to frame 0, and the rest of this call then
+        // uses frame 0.
         if (objectFrameAircraft.StatoAereo == eAereoState.ESPLOSO && index > 0f)
         {
-            this.InitReplay(index - 1f);
+            this.replayIndex = 0;
         }
         foreach (GameObject gameObject in this.ReplayObjectList)
         {
@@ -384,7 +384,7 @@ public class Level_Replay : Level
             {
                 if (num < 6000f || replayCamera.AlwaysInclude)
                 {
-                    Ray ray = new Ray(replayCamera.transform.position, replayCamera.transform.position - this.replayFrames[this.replayIndex].ObjectFrames[this.ActiveAircraft.gameObject].Position);
+                    Ray ray = new Ray(replayCamera.transform.position, this.replayFrames[this.replayIndex].ObjectFrames[this.ActiveAircraft.gameObject].Position - replayCamera.transform.position);
                     RaycastHit raycastHit;
                     // Within 100 units no line-of-sight test is done.
                     if (num < 100f || !Physics.Raycast(ray, out raycastHit, num, layerMask))
