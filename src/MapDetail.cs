@@ -80,8 +80,9 @@ public class MapDetail : MonoBehaviour
         {
             // A new timestamp makes any running LoadDetail stop at its next check.
             loadRequestReference = Time.time;
-            // old_quadro is only updated when a load starts, so a change seen while moving is
-            // retried on the next call.
+            old_quadroX = old_quadroY = -100;
+            // old_quadro is cleared here and set again only when a load starts, so a change seen
+            // while moving is retried on the next call.
             if (!isMoving && cameraRef.orthographicSize < 0.1f)
             {
                 // For example, section (28, 19) places the detail at (-2/64, 0). The shifts below
@@ -104,6 +105,11 @@ public class MapDetail : MonoBehaviour
             {
                 GetComponent<Renderer>().enabled = false;
             }
+        }
+        else if (!isMoving && cameraRef.orthographicSize < 0.1f && textured_QuadroX == quadro_x && textured_QuadroY == quadro_y)
+        {
+            // The texture for this section is already complete, so it only needs showing again.
+            GetComponent<Renderer>().enabled = true;
         }
 
         if (cameraRef.orthographicSize >= 0.04f)
@@ -247,8 +253,10 @@ public class MapDetail : MonoBehaviour
                     if (asset == null)
                         asset = emptyElevationMap;
 
-                    assetCache.Add(path, asset);
+                    assetCache[path] = asset;
                 }
+                if (reference != loadRequestReference)
+                    break;
                 WritePixel(asset, x, y);
             }
         }
@@ -307,8 +315,10 @@ public class MapDetail : MonoBehaviour
                     if (asset == null)
                         asset = emptyElevationMap;
 
-                    assetCache.Add(path, asset);
+                    assetCache[path] = asset;
                 }
+                if (reference != loadRequestReference)
+                    break;
                 WritePixel(asset, x, y);
             }
         }
@@ -357,8 +367,10 @@ public class MapDetail : MonoBehaviour
                         if (asset == null)
                             asset = emptyElevationMap;
 
-                        assetCache.Add(path, asset);
+                        assetCache[path] = asset;
                     }
+                    if (reference != loadRequestReference)
+                        break;
                     WritePixel(asset, x, y);
                 }
             }
