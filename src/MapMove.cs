@@ -298,6 +298,12 @@ public class MapMove : MonoBehaviour {
 					}
 				}
 
+				// A finger held still ends the move, so the map stops and refreshes for the view.
+				if (Input.touches [0].phase == TouchPhase.Stationary && beganOccur && deltaPos != Vector2.zero) {
+					SendMessage ("Map_EndMove", SendMessageOptions.DontRequireReceiver);
+					deltaPos = Vector2.zero;
+				}
+
 				if (Input.touches [0].phase == TouchPhase.Ended && beganOccur) {
 					beganOccur = false;
 					// A touch that moved less than 0.03 of the screen in total counts as a tap.
@@ -357,6 +363,9 @@ public class MapMove : MonoBehaviour {
 							this.lastDistance = num;
 						}
 					}
+				}
+				if (Input.touches [0].phase == TouchPhase.Stationary && Input.touches [1].phase == TouchPhase.Stationary && beganTwoOccur) {
+					deltaPos = Vector2.zero;
 				}
 				if (Input.touches [0].phase == TouchPhase.Ended || Input.touches [1].phase == TouchPhase.Ended) {
 					if (beganTwoOccur) {
