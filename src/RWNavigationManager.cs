@@ -61,7 +61,8 @@ public class RW_NavigationManager : UpdateEveryBase
                     }
                 }
                 // currentIls is set only on a runway match. Otherwise each read rebuilds the list
-                // and indexes it with the existing ilsIndex.
+                // and indexes it with the existing ilsIndex, wrapped to 0 when out of range.
+                if (this.ilsIndex >= filteredILS.Count) { this.ilsIndex = 0; }
                 return filteredILS[this.ilsIndex];
             }
             return null;
@@ -247,6 +248,7 @@ public class RW_NavigationManager : UpdateEveryBase
         List<RW_ILS> filteredILS = RW_ILS.AllILSs.Where(a => a.ILS_ID.Contains(airportID)).ToList();
         if (filteredILS.Count > 0)
         {
+            currentIls = null;
             if (ILSIndex < (filteredILS.Count - 1))
             {
                 ilsRunwayIdent = String.Empty;
