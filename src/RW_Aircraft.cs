@@ -208,6 +208,8 @@ public class RW_Aircraft
             });
         }
 
+        // Failure skills stay only where the flags above left them in res; other classes stay.
+        skills.RemoveAll(s => s.ClassEnum == SkillData.SkillClass.Failure && !res.Contains(s));
         return skills;
     }
 
