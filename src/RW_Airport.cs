@@ -172,9 +172,10 @@ public class RW_Airport : RW_Waypoint
                             // A STAR listing "All" serves every runway.
                             if (star.Runways.Contains(approach.Runway) || star.Runways.Contains("All"))
                             {
-                                // First() and Last() throw if the STAR or transition has no
-                                // procedure points.
-                                if (star.ProcedurePoints.Last().Waypoint.Ident == transition.ProcedurePoints.First().Waypoint.Ident &&
+                                // First() and Last() throw on an empty point list, so STARs
+                                // with no procedure points are skipped.
+                                if (star.ProcedurePoints.Count > 0 &&
+                                    star.ProcedurePoints.Last().Waypoint.Ident == transition.ProcedurePoints.First().Waypoint.Ident &&
                                     star.ProcedurePoints.First().Waypoint.Ident == entrypoint)
                                 {
                                     foundRoute.Star = star;
@@ -192,7 +193,7 @@ public class RW_Airport : RW_Waypoint
                 {
                     if (star.Runways.Contains(approach.Runway) || star.Runways.Contains("All"))
                     {
-                        if (star.EndInVector && star.ProcedurePoints.First().Waypoint.Ident == entrypoint)
+                        if (star.EndInVector && star.ProcedurePoints.Count > 0 && star.ProcedurePoints.First().Waypoint.Ident == entrypoint)
                         {
                             foundRoute.Star = star;
                             foundRoute.Approach = approach;
@@ -207,7 +208,7 @@ public class RW_Airport : RW_Waypoint
                 {
                     if (star.Runways.Contains(approach.Runway) || star.Runways.Contains("All"))
                     {
-                        if (!star.EndInVector && star.ProcedurePoints.First().Waypoint.Ident == entrypoint)
+                        if (!star.EndInVector && star.ProcedurePoints.Count > 0 && star.ProcedurePoints.First().Waypoint.Ident == entrypoint)
                         {
                             foundRoute.Star = star;
                             foundRoute.Approach = approach;
