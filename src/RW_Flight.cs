@@ -932,7 +932,7 @@ public class RW_Flight : RW_Coordinate, System.IComparable<RW_Flight> {
 
     /// <summary>
     /// Flights with an activity sort before those without. When both have one, the state comparison
-    /// (higher state first) is added to the flightID comparison.
+    /// (higher state first) decides, and the flightID comparison breaks ties.
     /// </summary>
     public int CompareTo( RW_Flight obj ) {
         if ( obj == null )
@@ -950,7 +950,8 @@ public class RW_Flight : RW_Coordinate, System.IComparable<RW_Flight> {
 
         int aState = (int)FlightActivity.State;
         int bState = (int)obj.FlightActivity.State;
-        return bState.CompareTo( aState ) + result;
+        int stateResult = bState.CompareTo( aState );
+        return stateResult != 0 ? stateResult : result;
     }
 
     public static IComparer<RW_Flight> StateAscending() {
@@ -1004,13 +1005,13 @@ public class RW_Flight : RW_Coordinate, System.IComparable<RW_Flight> {
 
 		if (!FlightPath[FlightPath.Count - 1].IsProcedure)
 		{
-			float newEndPointBearing = bearing( FlightPath[FlightPath.Count - 1], FlightPath[FlightPath.Count - 2] );
+			float newEndPointBearing = bearing( FlightPath[FlightPath.Count - 2], FlightPath[FlightPath.Count - 1] );
 			float newEndPointDistance = 15000;
-			Vector2 newEndPoint = pointFromDistanceAndBearing(FlightPath[FlightPath.Count - 2], newEndPointBearing, newEndPointDistance );
+			Vector2 newEndPoint = pointFromDistanceAndBearing(FlightPath[FlightPath.Count - 1], newEndPointBearing, newEndPointDistance );
 			RW_FlightPoint newFlightPoint2 = new RW_FlightPoint(newEndPoint);
 
 			newFlightPoint2.FlightDistance = 15000;
-			FlightPath.Insert( FlightPath.Count - 2, newFlightPoint2 );
+			FlightPath.Insert( FlightPath.Count - 1, newFlightPoint2 );
 		}
 
 		float totalDistance = 0;
@@ -1113,7 +1114,8 @@ public class RW_Flight : RW_Coordinate, System.IComparable<RW_Flight> {
 
 				int aState = (int)fa.FlightActivity.State;
 				int bState = (int)fb.FlightActivity.State;
-				return bState.CompareTo( aState ) + result;
+				int stateResult = bState.CompareTo( aState );
+				return stateResult != 0 ? stateResult : result;
 			}
 			else {
 				if ( fa == null )
