@@ -147,6 +147,9 @@ public class RW_FlightManager : MonoBehaviour
         if(m_refreshActiveFlightsRoutine!=null)
             StopCoroutine(m_refreshActiveFlightsRoutine);
 
+        toAdd.Clear();
+        indexesToRemove.Clear();
+
         // These lists are shared through RW_Main and are emptied for every reader.
         RW_Main.ActiveFlights.Clear();
         RW_Main.VisibleFlights.Clear();
@@ -187,16 +190,13 @@ public class RW_FlightManager : MonoBehaviour
         // wraps to 0 at the end of the list.
         int startIdx = index + FlightsToCheckOnRefresh;    
 
-        toAdd.Clear();
-        indexesToRemove.Clear();
-
         while (index < Mathf.Min(startIdx,RW_Main.Flights.Count))
         {
             RW_Flight wRW_Flight = RW_Main.Flights[index];
             wRW_Flight.RefreshFlightStatus();
 
-            // Acts only on transitions. Newly INFLIGHT flights are initialized and queued for
-            // ActiveFlights. Newly LANDED ones are queued for removal from Flights.
+            // Newly INFLIGHT flights are initialized and queued for ActiveFlights. LANDED ones are
+            // queued for removal from Flights, also when another check already took the change.
             if (wRW_Flight.status != wRW_Flight.updatedStatus)
             {
                 if (wRW_Flight.status == RW_FlightState.INFLIGHT)
@@ -211,6 +211,10 @@ public class RW_FlightManager : MonoBehaviour
                 }
 
                 wRW_Flight.updatedStatus = wRW_Flight.status;
+            }
+            else if (wRW_Flight.status == RW_FlightState.LANDED)
+            {
+                indexesToRemove.Add(index);
             }
             index++;
 
@@ -251,6 +255,9 @@ public class RW_FlightManager : MonoBehaviour
                 i--;
             }
         }
+
+        toAdd.Clear();
+        indexesToRemove.Clear();
 
         if (RW_Main.Flight != null)
         {
