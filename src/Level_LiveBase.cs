@@ -2054,7 +2054,7 @@ public class Level_LiveBase : Level_Replay
             if (otherAirplane.Removed)
             {
 
-                Destroy(otherAirplane);
+                Destroy(otherAirplane.gameObject);
                 // i is decremented after RemoveAt so the entry that moved into this slot is not
                 // skipped.
                 OtherAirplanes.RemoveAt(i);

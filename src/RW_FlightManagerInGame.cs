@@ -78,7 +78,7 @@ public class RW_FlightManagerInGame : MonoBehaviour
 		{
 			RW_OtherAirplane rW_OtherAirplane = Level.ActiveLevel.OtherAirplanes[i];
 			rW_OtherAirplane.Remove();
-			UnityEngine.Object.Destroy(rW_OtherAirplane);
+			UnityEngine.Object.Destroy(rW_OtherAirplane.gameObject);
 		}
 		Level.ActiveLevel.OtherAirplanes.Clear();
 		firstTime = true;
