@@ -211,6 +211,7 @@ public partial class RW_Main
     {
         FlightStatsFallbackText.Append((Resources.Load("rworld/data/flights") as TextAsset).text);
         ParseFlights();
+        Flights = LoadedFlights.Values.ToList();
     }
 
     /// <summary>
@@ -402,10 +403,11 @@ public partial class RW_Main
         {
             return null;
         }
-        RW_Airport airport = AirportStaticData.AirportsIataDictionary[iataCode];
+        RW_Airport airport = AirportStaticData.AirportsIataDictionary.ContainsKey(iataCode) ? AirportStaticData.AirportsIataDictionary[iataCode] : null;
         if (airport == null)
         {
             Debug.LogError("Airport {0} not found.".Format(iataCode));
+            return null;
         }
         airport.LoadDetail();
         return airport;
