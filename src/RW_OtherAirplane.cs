@@ -415,6 +415,8 @@ public class RW_OtherAirplane : MonoBehaviour
 
 			var next = flight.FlightPath[_nextFlightPointIndex];
 			nextposition = RW_WorldManager.instance.WorldPositionFromCoords(next.Latitude, next.Longitude, next.Altitude);
+			if (accurateLastPoint && ils != null && _nextFlightPointIndex == flight.FlightPath.Count - 1)
+				nextposition = ils.transform.position;
 		}
 	}
 
@@ -493,7 +495,7 @@ public class RW_OtherAirplane : MonoBehaviour
 				{
 					// While the runway is busy and the player aircraft is ahead (positive dot
 					// product with forward), the roll restarts from standstill.
-					if (ils != null && ils.IsRunwayBusy && Vector3.Dot(Level.ActiveLevel.ActiveAircraft.transform.position - transform.position, transform.forward) > 0)
+					if (ils != null && ils.IsRunwayBusy && Level.ActiveLevel.ActiveAircraft != null && Vector3.Dot(Level.ActiveLevel.ActiveAircraft.transform.position - transform.position, transform.forward) > 0)
 					{
 						ramptime = 0;
 						currentSpeed = 0;
