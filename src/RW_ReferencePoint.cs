@@ -61,7 +61,7 @@ public class RW_ReferencePoint : UpdateEveryBase
     }
 
     /// <summary>
-    /// Takes the first ILS in AllILSs whose runwayIdent equals runway exactly.
+    /// Takes the first ILS in AllILSs of the given airport whose runwayIdent equals runway exactly.
     /// </summary>
     public static Transform CreateLinkedToILS(string AirportIdent, string runway, Vector3 offset, Vector3 angleOffset, string _scope)
     {
@@ -69,7 +69,7 @@ public class RW_ReferencePoint : UpdateEveryBase
         RW_ReferencePoint rp = txo.AddComponent<RW_ReferencePoint>();
         rp.updateEvery = 0.5f;
         txo.transform.parent = RW_WorldManager.instance.Airs;
-        RW_ILS targetILS = RW_ILS.AllILSs.FirstOrDefault(a => a.runwayIdent == runway);
+        RW_ILS targetILS = RW_ILS.AllILSs.FirstOrDefault(a => a.ILS_ID.StartsWith("{0}_".Format(AirportIdent)) && a.runwayIdent == runway);
         if (targetILS != null)
         {
             rp.ILS_ID_Target = targetILS.ILS_ID;
