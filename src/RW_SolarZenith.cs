@@ -62,11 +62,11 @@ public class RW_SolarZenith
 			year--;
 		}
 
-		float JD = (Date.Hour/24.0f) + day +
+		double JD = (Date.Hour/24.0) + day +
 		           ((153*month) - 457)/5 +
 		           365*year + year/4 - year/100 + year/400 +
-		           1721118.5f;
+		           1721118.5;
 
-		return JD - 2451545f;
+		return (float)(JD - 2451545.0);
 	}
 }
