@@ -184,8 +184,8 @@ public class RW_TerrainManagerHD : MonoBehaviour{
                                 // HDE's origin before it moves under loaded_prefabs; reparenting
                                 // keeps its world placement.
                                 Vector3 p_0 = child.localPosition + Vector3.up;
-                                Vector3 p_f = HDE.TransformDirection(child.forward);
-                                Vector3 p_1 = HDE.TransformDirection(child.right);
+                                Vector3 p_f = HDE.InverseTransformDirection(child.forward);
+                                Vector3 p_1 = HDE.InverseTransformDirection(child.right);
                                 grandHalo.Add(new CyvavanHaloGenerator.CyvavanHaloDef(p_0 + p_f * i + p_1 * width, 1f, Color.white));
                                 grandHalo.Add(new CyvavanHaloGenerator.CyvavanHaloDef(p_0 + p_f * i - p_1 * width, 1f, Color.white));
                                 grandHalo.Add(new CyvavanHaloGenerator.CyvavanHaloDef(p_0 - p_f * i + p_1 * width, 1f, Color.white));
