@@ -26,11 +26,18 @@ public class RadialClusterizedFadeAnimator : UIMonoAnimator
 
 
    /// <summary>
-   /// Cell count and cells per frame are fixed here, from the duration and frame time at
-   /// construction. For example, 100 cells over 1 s at 0.02 s per frame gives 50 frames, so 2 cells
+   /// Cell count and cells per frame are fixed in Awake, from the duration and frame time at
+   /// Awake. For example, 100 cells over 1 s at 0.02 s per frame gives 50 frames, so 2 cells
    /// per frame.
    /// </summary>
    private RadialClusterizedFadeAnimator()
+   {
+   }
+
+
+
+
+   private void Awake()
    {
       m_animProgressShaderNameID = Shader.PropertyToID("_AnimationProgress");
       m_progressTextureShaderNameID = Shader.PropertyToID("_ProgressTexture");
