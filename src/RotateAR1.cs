@@ -138,6 +138,7 @@ public class RotateAR1 : MonoBehaviour
 					}
 					break;
 				case TouchPhase.Ended:
+				case TouchPhase.Canceled:
 					if(touch.fingerId == fingerId1)
 					{
 						if(!dragging)
