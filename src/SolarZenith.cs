@@ -56,11 +56,11 @@ public class SolarZenith
         }
 
         // Integer division is intended in the month and leap-year terms.
-        float julianDate = ((float)Date.Hour / 24) + DayOfMonth + ((153 * Month - 457) / 5) +
-            365 * Year + (Year / 4) - (Year / 100) + (Year / 400) + 1721119;
+        double julianDate = ((double)Date.Hour / 24) + DayOfMonth + ((153 * Month - 457) / 5) +
+            365 * Year + (Year / 4) - (Year / 100) + (Year / 400) + 1721118.5;
 
         julianDate = julianDate - 2451545;
 
-        return julianDate;
+        return (float)julianDate;
     }
 }
