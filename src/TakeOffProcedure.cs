@@ -125,6 +125,12 @@ public class TakeOffProcedure : MonoBehaviour
             }
             return;
         }
+        else if (m_takeOffStatus == TAKE_OFF_PROCEDURE.ZeroSpeed)
+        {
+            // Moving again restarts the wait on the next stop.
+            m_takeOffStatus = TAKE_OFF_PROCEDURE.Idle;
+            return;
+        }
         else if(m_takeOffStatus == TAKE_OFF_PROCEDURE.Ready && aircraftSpeed == 0)
         {
             float wind = Level.ActiveLevel.WindWorldDirection;
