@@ -93,6 +93,7 @@ public class TaxiwayPathRibbon : MonoBehaviour
 		GetComponent<MeshFilter>().mesh = taxiwayMesh;
 
 		IsActive = true;
+		accomplished = false;
 
         float _previousDistance = 0.0f;
         // Cumulative distance from the start to each curved point, with the first entry 0.
@@ -185,7 +186,7 @@ public class TaxiwayPathRibbon : MonoBehaviour
 	/// </summary>
 	public Vector3 GetPointOnPath(float lengthFromStart, out Vector3 dir)
 	{
-		int i = 0;
+		int i = 1;
 		while (i < curvedLenghts.Count && lengthFromStart > curvedLenghts[i])
 		{
 			i ++;
