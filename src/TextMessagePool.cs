@@ -41,13 +41,13 @@ public class TextMessagePool
 		else
 		{
 			int nextIndex = nextMessageIndex + 1;
-			bool validMessage = repeat || nextIndex < messages.Length;
+			bool validMessage = repeat || nextMessageIndex < messages.Length;
 			
 			if (validMessage)
 			{
 				this.messages[this.nextMessageIndex].Show();
 				// With repeat, the index wraps to 0 after the last message.
-				this.nextMessageIndex = nextIndex % this.messages.Length;
+				this.nextMessageIndex = repeat ? nextIndex % this.messages.Length : nextIndex;
 				this.nextValidTimeToShowMessage = Time.time + this.minSecondsBetweenMessage;
 			}
 			
