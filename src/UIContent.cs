@@ -1057,6 +1057,7 @@ public class UIContent : MonoBehaviour
         // the timer is reset.
         if (m_hasTimeout)
         {
+            StopUpdate();
             currentUpdateFunc = UpdateTimeout;
         }
         else
