@@ -79,7 +79,8 @@ IEndDragHandler {
             DraggingHorizontally(eventData);
         }
 
-        else if (DraggingVertically != null && dy > dx) {
+        else if (m_draggingState == DraggingState.DRAGGING_VERTICALLY
+                && DraggingVertically != null && dy > dx) {
             DraggingVertically(eventData);
         }
     }
@@ -94,7 +95,8 @@ IEndDragHandler {
             HorizontalDragEnded(eventData);
         }
 
-        else if (VerticalDragEnded != null) {
+        else if (m_draggingState == DraggingState.DRAGGING_VERTICALLY
+                && VerticalDragEnded != null) {
             VerticalDragEnded(eventData);
         }
 
