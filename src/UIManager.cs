@@ -339,12 +339,12 @@ public class UIManager : MonoBehaviour
         for (int i = 0; i < m_canvasTransformsForScaled.Length; i++)
         {
             m_canvasTransformsForScaled[i].sizeDelta = safeArea.size - screenSize;
-            m_canvasTransformsForScaled[i].anchoredPosition = safeArea.position;
+            m_canvasTransformsForScaled[i].anchoredPosition = safeArea.center - screenSize * 0.5f;
         }
         for (int i = 0; i < m_canvasTransformsForNonScaled.Length; i++)
         {
             m_canvasTransformsForNonScaled[i].sizeDelta = safeArea.size - screenSize;
-            m_canvasTransformsForNonScaled[i].anchoredPosition = safeArea.position;
+            m_canvasTransformsForNonScaled[i].anchoredPosition = safeArea.center - screenSize * 0.5f;
         }
     }
 
