@@ -50,6 +50,7 @@ public abstract class UIMonoAnimator : MonoBehaviour {
     protected bool m_isInverted;
     private CoroutineJob m_invokeDelay;
     private bool m_isFirstPlay = true;
+    private bool m_isLoopRestart = false;
 
     #region Reference
     public float schedulingTimeSecs {
@@ -109,7 +110,7 @@ public abstract class UIMonoAnimator : MonoBehaviour {
         }
 
         // Schedule scheduling event
-        if(m_schedulingTimeSecs >= 0) {
+        if(m_schedulingTimeSecs >= 0 && !m_isLoopRestart) {
             // Only one pending scheduling callback exists per animator.
             if(m_invokeDelay != null) {
                 m_invokeDelay.Kill();
@@ -153,15 +154,15 @@ public abstract class UIMonoAnimator : MonoBehaviour {
     }
 
     private void InterruptAnimation(bool resetToBeginning) {
-        // Undoes the inversion first, so OnAnimationStop's begin and end refer to the original
-        // orientation.
+        // Set animation in toEnd status if desired
+        OnAnimationStop(resetToBeginning);
+
+        // Undoes the inversion after the stop, so OnAnimationStop's begin and end refer to the
+        // orientation that was played.
         if(m_isInverted) {
             OnAnimationInvert();
             m_isInverted = false;
         }
-
-        // Set animation in toEnd status if desired
-        OnAnimationStop(resetToBeginning);
 
         // Events fire only if the animator was playing. Stopping an idle animator only repositions
         // it.
@@ -224,7 +225,9 @@ public abstract class UIMonoAnimator : MonoBehaviour {
             // Looping runs restart and drop the overshoot. They never set m_hasPlayedFully, so
             // Completed never fires for them.
             if(m_loopType != LoopType.NONE) {
+                m_isLoopRestart = true;
                 StartAnimation();
+                m_isLoopRestart = false;
             } else {
                 m_hasPlayedFully = true;
                 InterruptAnimation(false);
