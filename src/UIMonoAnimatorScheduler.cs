@@ -59,6 +59,7 @@ public class UIMonoAnimatorScheduler : MonoBehaviour {
         // this call.
         Reset();
         m_animatorsGroups = animatorsGroups;
+        m_playingReverse = false;
     }
 
     /// <summary>
@@ -109,7 +110,9 @@ public class UIMonoAnimatorScheduler : MonoBehaviour {
         // Stops every animator in every group, not only the current one.
         for(int i = m_animatorsGroups.Length - 1; i >= 0; i--) {
             for(int j = m_animatorsGroups[i].animations.Length - 1; j >= 0; j--) {
-                m_animatorsGroups[i].animations[j].StopAnimation(reset);
+                if(m_animatorsGroups[i].animations[j] != null) {
+                    m_animatorsGroups[i].animations[j].StopAnimation(reset);
+                }
             }
         }
         isRunning = false;
@@ -127,9 +130,13 @@ public class UIMonoAnimatorScheduler : MonoBehaviour {
 
     public void SkipCurrentAnimationGroup() {
         // The index is re-checked on each pass, because skipping the last member can advance it.
-        for(int i = 0; m_currentAnimGroupIdx < m_animatorsGroups.Length
+        int groupIdx = m_currentAnimGroupIdx;
+        for(int i = 0; m_currentAnimGroupIdx == groupIdx && m_currentAnimGroupIdx < m_animatorsGroups.Length
                         && i < m_animatorsGroups[m_currentAnimGroupIdx].animations.Length; ++i) {
-            m_animatorsGroups[m_currentAnimGroupIdx].animations[i].Skip();
+            UIMonoAnimator anim = m_animatorsGroups[m_currentAnimGroupIdx].animations[i];
+            if(anim != null) {
+                anim.Skip();
+            }
         }
     }
 
