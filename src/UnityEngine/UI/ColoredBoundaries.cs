@@ -124,15 +124,15 @@ namespace UnityEngine.UI
             List<UIVertex> verts = new List<UIVertex>();
             vh.GetUIVertexStream(verts);
 
-            // end is twice the starting count while the list grows by one per pass, so copies
-            // appended early are processed too. The untouched copies end up last in the stream.
+            // end is the starting count, so only the original vertices are processed while the
+            // list grows by one per pass. The untouched copies end up last in the stream.
             int neededCpacity = verts.Count * 2;
             // Reserves room up front so the appends in the loop reallocate less often.
             if (verts.Capacity < neededCpacity)
                 verts.Capacity = neededCpacity;
 
             int start = 0;
-            int end = neededCpacity;
+            int end = verts.Count;
             
             ApplyColoredBoundaries(verts, effectColor, start, end, m_BottomLeftDistance.x, m_BottomLeftDistance.y, m_TopRightDistance.x, m_TopRightDistance.y);
             vh.Clear();

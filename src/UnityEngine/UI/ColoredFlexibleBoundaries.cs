@@ -129,14 +129,14 @@ namespace UnityEngine.UI
             List<UIVertex> verts = new List<UIVertex>();
             vh.GetUIVertexStream(verts);
 
-            // As in ColoredBoundaries, the loop runs to twice the starting count over a growing
-            // list. Appended copies are processed too, and the untouched originals end up last.
+            // As in ColoredBoundaries, end is the starting count, so only the original vertices
+            // are processed while the list grows. The untouched copies end up last.
             int neededCpacity = verts.Count * 2;
             if (verts.Capacity < neededCpacity)
                 verts.Capacity = neededCpacity;
 
             int start = 0;
-            int end = neededCpacity;
+            int end = verts.Count;
 
             ApplyColoredBoundaries(verts, start, end);
             vh.Clear();
