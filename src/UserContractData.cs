@@ -240,6 +240,7 @@ public class UserContractData
             UserSlotData slot = slotsCopy[i];
             if (!string.IsNullOrEmpty(slot.ContractID) && slot.ContractID == ContractID)
             {
+                slot.ActivityCompleted += HandleActivityCompleted;
                 m_slotActivities.Add(slot);
                 if (!string.IsNullOrEmpty(slot.OtherAirportID) && !string.IsNullOrEmpty(slot.FlightID))
                 {
