@@ -83,7 +83,7 @@ public class UserAirlineData
 
     public override int GetHashCode()
     {
-        return base.GetHashCode();
+        return (Name + "|" + C1 + "|" + C2 + "|" + C3).GetHashCode();
     }
 
     public override string ToString()
