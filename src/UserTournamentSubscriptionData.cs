@@ -205,7 +205,7 @@ public class UserTournamentSubscriptionData
     public void UpdateObject(String JsonData) {
         if (!String.IsNullOrEmpty(JsonData)) {
             var userData = PlayFabSimpleJson.DeserializeObject<UserTournamentSubscriptionData>(JsonData);
-            started = userData.Version > 0;
+            started = userData.Version > -1;
             ChallengeID = userData.ChallengeID;
             LeaderboardID = userData.LeaderboardID;
             Version = userData.Version;
