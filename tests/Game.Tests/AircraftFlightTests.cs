@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 9: the flight model takes an aircraft placed by a level off the runway and up.</summary>
+	/// <summary>The flight model takes an aircraft placed by a level off the runway and up.</summary>
 	public class AircraftFlightTests
 	{
 		[Fact]

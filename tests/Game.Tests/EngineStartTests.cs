@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>Issue 10: starting an engine from the cockpit's switch and start button, its gauges, and fuel.</summary>
+	/// <summary>Starting an engine from the cockpit's switch and start button, its gauges, and fuel.</summary>
 	public class EngineStartTests
 	{
 		Aircraft aircraft;
