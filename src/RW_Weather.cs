@@ -12,8 +12,6 @@ using UnityEngine;
 [Serializable]
 public class RW_Weather
 {
-	private const float KNOTS_TO_MS = 0.514444f;
-	private const float FEET_TO_METERS = 0.3048f;
 	private const float STATUTE_MILE_TO_METERS = 1609.344f;
 	private const float INHG_TO_HPA = 33.8639f;
 	// Weather without a cloud layer keeps its clouds high, out of the way.
@@ -238,7 +236,7 @@ public class RW_Weather
 	{
 		float factor;
 		string body;
-		if (t.EndsWith("KT")) { factor = KNOTS_TO_MS; body = t.Substring(0, t.Length - 2); }
+		if (t.EndsWith("KT")) { factor = Conversions.KtsToMpsRatio; body = t.Substring(0, t.Length - 2); }
 		else if (t.EndsWith("MPS")) { factor = 1f; body = t.Substring(0, t.Length - 3); }
 		else if (t.EndsWith("KMH")) { factor = 1f / 3.6f; body = t.Substring(0, t.Length - 3); }
 		else return false;
@@ -387,7 +385,7 @@ public class RW_Weather
 			return false;
 		}
 		// Hundreds of feet above the station.
-		baseMeters = int.Parse(height, CultureInfo.InvariantCulture) * 100f * FEET_TO_METERS;
+		baseMeters = int.Parse(height, CultureInfo.InvariantCulture) * 100f * Conversions.FeetToMeters;
 		return true;
 	}
 

@@ -78,13 +78,13 @@ namespace Game.Tests
 			RW_Weather weather = RW_Main.GetNearestWeather(fiumicino.Latitude, fiumicino.Longitude);
 			Assert.Equal("LIRF", weather.Ident);
 			Assert.Equal(250f, weather.WindDirection);
-			Assert.Equal(12f * 0.514444f, weather.Wind, 2);
-			Assert.Equal(10f * 0.514444f, weather.WindVariation, 2);
+			Assert.Equal(12f * Conversions.KtsToMpsRatio, weather.Wind, 2);
+			Assert.Equal(10f * Conversions.KtsToMpsRatio, weather.WindVariation, 2);
 			Assert.Equal(40f, weather.WindDirectionVariation);
 			Assert.Equal(800f, weather.Visibility);
 			Assert.Equal(RW_WeatherType.Storm, weather.WeatherType);
 			Assert.Equal(RW_CloudType.Broken, weather.CloudType);
-			Assert.Equal(1500f * 0.3048f + fiumicino.Elevation, weather.CloudsBase, 0);
+			Assert.Equal(1500f * Conversions.FeetToMeters + fiumicino.Elevation, weather.CloudsBase, 0);
 			Assert.Equal(18f, weather.Temperature);
 			Assert.Equal(1009f, weather.Pressure);
 
