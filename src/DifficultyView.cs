@@ -26,15 +26,15 @@ public class DifficultyView : MonoBehaviour
 		m_difficultyBar.fillAmount = Mathf.Clamp01(normalizedValue);
 		int colorIndex = StaticConf.ConstColor.DifficultyBarColors.Length - 2;
 		float t = 0f;
-		if (normalizedValue > 0.3f)
+		if (normalizedValue > KMiddleColorPos)
 		{
 			colorIndex = StaticConf.ConstColor.DifficultyBarColors.Length - 1;
-			t = Mathf.InverseLerp(0.3f, 1f, normalizedValue);
+			t = Mathf.InverseLerp(KMiddleColorPos, 1f, normalizedValue);
 		}
 		else
 		{
 			colorIndex = StaticConf.ConstColor.DifficultyBarColors.Length - 2;
-			t = Mathf.InverseLerp(0f, 0.3f, normalizedValue);
+			t = Mathf.InverseLerp(0f, KMiddleColorPos, normalizedValue);
 		}
 		m_difficultyBar.color = Color.Lerp(StaticConf.ConstColor.DifficultyBarColors[colorIndex - 1], StaticConf.ConstColor.DifficultyBarColors[colorIndex], t);
 	}

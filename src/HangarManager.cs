@@ -165,7 +165,7 @@ public class HangarManager : MonoBehaviour
 		}
 		else if (m_fadeCameraEffect.state != FadeCameraEffect.State.FADING_OUT)
 		{
-			m_fadeCameraEffect.FadeOut(0.4f);
+			m_fadeCameraEffect.FadeOut(SWITCH_AIRCAFT_FADE_OUT_TIME);
 		}
 	}
 

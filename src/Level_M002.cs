@@ -83,7 +83,7 @@ public class Level_M002 : Level_Mission
 		intro.Add(new LevelStep(TextMessageEntity.CreateLocalized("m002_msg_03", 5f), "0_Radar", "Radar"));
 		intro.Add(new LevelStep_Wait(2f));
 		intro.Add(new LevelStep(TextMessageEntity.CreateLocalized("m002_msg_04"), "0_Speed", "Value"));
-		intro.Add(new LevelStep_ELThrottleDown(TextMessageEntity.CreateLocalized("m002_msg_05", _hideAtEnd: true), 0.6f, new TextMessagePool(14f, new TextMessageEntity[3]
+		intro.Add(new LevelStep_ELThrottleDown(TextMessageEntity.CreateLocalized("m002_msg_05", _hideAtEnd: true), kTargetApproachPower, new TextMessagePool(14f, new TextMessageEntity[3]
 		{
 			TextMessageEntity.CreateLocalized("msg_mss_00_powerdown_sol_a"),
 			TextMessageEntity.CreateLocalized("msg_mss_00_powerdown_sol_b"),

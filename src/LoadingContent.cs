@@ -116,7 +116,7 @@ public class LoadingContent : UIContent, IUpdateProgress
 		if (m_progressImageAnimator != null)
 		{
 			// Values above 0.99 snap to full instead of animating.
-			if (normalizedValue > 0.99f)
+			if (normalizedValue > COMPLETED_PROGRESS)
 			{
 				m_progressImageAnimator.StopAnimation(false);
 				m_progressImageAnimator.SetCurrentFillAmount(1f);
