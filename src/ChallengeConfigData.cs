@@ -34,7 +34,7 @@ public class ChallengeConfigData
     public string ConvertLeaderboardScore(int score)
     {
         float factor = Factor != 0f ? Factor : 1f;
-        float result = (float)score / factor;
+        float result = score / factor;
         return result.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture);
     }
 

@@ -113,7 +113,7 @@ public class lzip
 
 	private static ZipArchive Open(string zipArchive, byte[] buffer)
 	{
-		Stream stream = zipArchive != null ? (Stream)File.OpenRead(zipArchive) : new MemoryStream(buffer ?? new byte[0], false);
+		Stream stream = zipArchive != null ? File.OpenRead(zipArchive) : new MemoryStream(buffer ?? new byte[0], false);
 		try
 		{
 			return new ZipArchive(stream, ZipArchiveMode.Read, false);

@@ -45,7 +45,7 @@ namespace UnityEngine
 			GameObject prefab = (GameObject)Resources.Load(path, typeof(GameObject));
 			bool active = prefab.m_activeSelf;
 			prefab.m_activeSelf = false;
-			GameObject go = (GameObject)Object.Instantiate(prefab);
+			GameObject go = Object.Instantiate(prefab);
 			prefab.m_activeSelf = active;
 			go.name = prefab.name;
 			go.SetActive(active);

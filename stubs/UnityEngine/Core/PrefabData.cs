@@ -98,7 +98,7 @@ namespace UnityEngine
 				if (f.GetValue(target) != null || ft.IsAbstract || IsSceneType(ft)) continue;
 				Type et = Serialization.ElementType(ft);
 				if (et != null)
-					f.SetValue(target, ft.IsArray ? (object)Array.CreateInstance(et, 0) : Activator.CreateInstance(ft));
+					f.SetValue(target, ft.IsArray ? Array.CreateInstance(et, 0) : Activator.CreateInstance(ft));
 				else if (typeof(Object).IsAssignableFrom(ft) && ft.Assembly == typeof(Object).Assembly && !typeof(ScriptableObject).IsAssignableFrom(ft) && ft != typeof(TextAsset) && ft != typeof(Object))
 					f.SetValue(target, Resources.Blank(ft));
 				else if (Serialization.IsUnityEvent(ft)) f.SetValue(target, Serialization.NewPlain(ft));

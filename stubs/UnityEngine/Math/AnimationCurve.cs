@@ -74,8 +74,7 @@ namespace UnityEngine
 		public int MoveKey(int index, Keyframe key)
 		{
 			m_Keys.RemoveAt(index);
-			int i = AddKey(key);
-			return i;
+			return AddKey(key);
 		}
 
 		public float Evaluate(float time)
