@@ -41,22 +41,22 @@ public class GUI_FlapsSlider_NGUI : MonoBehaviour
 
 	private void OnSlideChange()
 	{
-		// num is the inverted slider position. For example, slider 0.7 gives num 0.3, which falls
+		// invertedPosition is the inverted slider position. For example, slider 0.7 gives invertedPosition 0.3, which falls
 		// in the 10-degree band.
-		float num = 1f - this.slider.value;
-		if (num < 0.125f)
+		float invertedPosition = 1f - this.slider.value;
+		if (invertedPosition < 0.125f)
 		{
 			this.requestedFlapsAngle = 0f;
 		}
-		else if (num >= 0.125f && num < 0.375f)
+		else if (invertedPosition >= 0.125f && invertedPosition < 0.375f)
 		{
 			this.requestedFlapsAngle = 10f;
 		}
-		else if (num >= 0.375f && num < 0.625f)
+		else if (invertedPosition >= 0.375f && invertedPosition < 0.625f)
 		{
 			this.requestedFlapsAngle = 15f;
 		}
-		else if (num >= 0.625f && num < 0.785f)
+		else if (invertedPosition >= 0.625f && invertedPosition < 0.785f)
 		{
 			this.requestedFlapsAngle = 25f;
 		}

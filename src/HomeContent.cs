@@ -91,10 +91,10 @@ public class HomeContent : UIContent
 			Tuple<int, string> nextObjective = this.appContext.serverPlayFab.playerData.GetNextObjective();
 			// Routes still missing for the next objective. The hint is skipped when the objective
 			// is already reached or has no name.
-			int num = nextObjective.value1 - this.appContext.serverPlayFab.playerData.routes;
-			if (num > 0 && !string.IsNullOrEmpty(nextObjective.value2))
+			int missingRoutes = nextObjective.value1 - this.appContext.serverPlayFab.playerData.routes;
+			if (missingRoutes > 0 && !string.IsNullOrEmpty(nextObjective.value2))
 			{
-				string dialog = StringExt.Format(Localization.Get("hint_home_next_objective"), num, nextObjective.value2);
+				string dialog = StringExt.Format(Localization.Get("hint_home_next_objective"), missingRoutes, nextObjective.value2);
 				this.uiManager.ShowDialogues(new string[]
 				{
 					dialog
@@ -234,8 +234,8 @@ public class HomeContent : UIContent
 		// Bar fill is (level - lower) / (upper - lower). For limits 10..20 at level 15, the fill
 		// is 0.5 and the text reads 5 of 10.
 		Tuple<int, int> levelCountLimits = this.appContext.serverPlayFab.playerData.GetLevelCountLimits(this.appContext.serverPlayFab.playerData.rank);
-		float num = (float)(levelCountLimits.value2 - levelCountLimits.value1);
-		float fillAmount = (float)(this.appContext.serverPlayFab.playerData.level - levelCountLimits.value1) / num;
+		float levelSpan = (float)(levelCountLimits.value2 - levelCountLimits.value1);
+		float fillAmount = (float)(this.appContext.serverPlayFab.playerData.level - levelCountLimits.value1) / levelSpan;
 		this.m_playerRankProgressImage.fillAmount = fillAmount;
 		this.m_playerRankProgressText.SetText(StringExt.Format(Localization.instance.GetText("profile_to_next_rank"), this.appContext.serverPlayFab.playerData.level - levelCountLimits.value1, levelCountLimits.value2 - levelCountLimits.value1));
 		string text = StringExt.Format("{0} {1}", Localization.instance.GetText("profile_lvl"), this.appContext.serverPlayFab.playerData.level);
@@ -243,8 +243,8 @@ public class HomeContent : UIContent
 		// Same scheme for routes within the current level. For limits 4..8 with 6 routes, the fill
 		// is 0.5.
 		Tuple<int, int> routeCountLimits = this.appContext.serverPlayFab.playerData.GetRouteCountLimits(this.appContext.serverPlayFab.playerData.level);
-		float num2 = (float)(routeCountLimits.value2 - routeCountLimits.value1);
-		float fillAmount2 = (float)(this.appContext.serverPlayFab.playerData.routes - routeCountLimits.value1) / num2;
+		float routeSpan = (float)(routeCountLimits.value2 - routeCountLimits.value1);
+		float fillAmount2 = (float)(this.appContext.serverPlayFab.playerData.routes - routeCountLimits.value1) / routeSpan;
 		this.m_playerLevelProgressImage.fillAmount = fillAmount2;
 		this.m_playerLevelProgressText.SetText(StringExt.Format(Localization.instance.GetText("profile_to_next_level"), this.appContext.serverPlayFab.playerData.routes - routeCountLimits.value1, routeCountLimits.value2 - routeCountLimits.value1));
 	}
@@ -254,19 +254,19 @@ public class HomeContent : UIContent
 		string currencyFormattedTranslatedText = StaticConf.DialogFormatting.GetCurrencyFormattedTranslatedText("home_flight_info");
 		currencyFormattedTranslatedText = StringExt.Format(currencyFormattedTranslatedText, this.appContext.serverPlayFab.playerData.userAirRoutes.Count, AppUtils.FormatPrettyCurrencies(this.appContext.serverPlayFab.playerData.HourReward));
 		this.m_mapButtonInfo.SetText(currencyFormattedTranslatedText);
-		int num = 0;
+		int inProgressLicenseCount = 0;
 		// An in-progress licence is shown in its own item view and taken out of the earned count
 		// below.
 		LicenseData inProgressLicense = this.appContext.serverPlayFab.playerData.GetInProgressLicense();
 		this.m_licenseItemView.gameObject.SetActive(inProgressLicense != null);
 		if (inProgressLicense != null)
 		{
-			num = 1;
+			inProgressLicenseCount = 1;
 			this.m_licenseItemView.SetData(this.atlas, inProgressLicense);
 		}
 		int count = this.appContext.serverPlayFab.playerData.GetAvailableAirplaneIndexes().Count;
 		int count2 = this.appContext.serverPlayFab.datasets.airplanesData.Count;
-		int num2 = this.appContext.serverPlayFab.playerData.patentsData.Count - num;
+		int earnedLicenseCount = this.appContext.serverPlayFab.playerData.patentsData.Count - inProgressLicenseCount;
 		int count3 = this.appContext.serverPlayFab.datasets.licenseData.Count;
 		string text = Localization.instance.GetText("home_licenses_info");
 		// Argument order must match the key: available airplanes, all airplanes, earned licences,
@@ -275,7 +275,7 @@ public class HomeContent : UIContent
 		{
 			count,
 			count2,
-			num2,
+			earnedLicenseCount,
 			count3
 		});
 		this.m_licensesButtonInfo.SetText(text);
@@ -290,14 +290,14 @@ public class HomeContent : UIContent
 	private void UpdatePlayerInfo()
 	{
 		this.m_playerName.text = this.appContext.serverPlayFab.playerData.userDisplayName;
-		bool flag = false;
+		bool isGameCenterOrGooglePlay = false;
 		// No avatar is fetched during the tutorial.
 		if (!this.appContext.serverPlayFab.isTutorial)
 		{
 			// Game Center and Google Play avatars are not loaded by URL. Google Play takes the
 			// image from Social.localUser instead.
-			flag = (this.appContext.serverPlayFab.userLogin != null && (this.appContext.serverPlayFab.userLogin.UserInfo.m_socialLoginType == AbsPlayFabLogin.SocialLoginType.GAMECENTER || this.appContext.serverPlayFab.userLogin.UserInfo.m_socialLoginType == AbsPlayFabLogin.SocialLoginType.GOOGLEPLAYGAMES));
-			if (this.appContext.serverPlayFab.userLogin != null && !string.IsNullOrEmpty(this.appContext.serverPlayFab.userLogin.UserInfo.m_avatarURL) && !flag)
+			isGameCenterOrGooglePlay = (this.appContext.serverPlayFab.userLogin != null && (this.appContext.serverPlayFab.userLogin.UserInfo.m_socialLoginType == AbsPlayFabLogin.SocialLoginType.GAMECENTER || this.appContext.serverPlayFab.userLogin.UserInfo.m_socialLoginType == AbsPlayFabLogin.SocialLoginType.GOOGLEPLAYGAMES));
+			if (this.appContext.serverPlayFab.userLogin != null && !string.IsNullOrEmpty(this.appContext.serverPlayFab.userLogin.UserInfo.m_avatarURL) && !isGameCenterOrGooglePlay)
 			{
 				this.StartCoroutine(this.LoadPlayerImageFrom(this.appContext.serverPlayFab.userLogin.UserInfo.m_avatarURL));
 			}

@@ -157,55 +157,55 @@ public class HudPinFlightPoint : HudPinBase
 			if(this.flightPointTarget.PointIndex == Level_LiveBase.NextFlightPointIndex)
 			{
 				Vector3 pointInViewportPoint = Level.ActiveLevel.currentMainCamera.WorldToViewportPoint(flightPointTarget.transform.position);
-				Vector2 vector2 = new Vector2(pointInViewportPoint.x - 0.5f, pointInViewportPoint.y - 0.5f);
+				Vector2 offsetFromCenter = new Vector2(pointInViewportPoint.x - 0.5f, pointInViewportPoint.y - 0.5f);
 				// Once the next point is more than 0.45 off centre, the pin is clamped to the
 				// viewport edge instead.
-				if (Mathf.Abs(vector2.x) > 0.45f || Mathf.Abs(vector2.y) > 0.45f)
+				if (Mathf.Abs(offsetFromCenter.x) > 0.45f || Mathf.Abs(offsetFromCenter.y) > 0.45f)
 				{
-					float num;
+					float angle;
 					if (pointInViewportPoint.z > 0f)
 					{
 						// Points behind the camera flip the direction by adding the offset instead
 						// of subtracting it.
-						num = Mathf.Atan2(vector2.x, vector2.y) - 1.5705f;
+						angle = Mathf.Atan2(offsetFromCenter.x, offsetFromCenter.y) - 1.5705f;
 					}
 					else
 					{
-						num = Mathf.Atan2(vector2.x, vector2.y) + 1.5705f;
+						angle = Mathf.Atan2(offsetFromCenter.x, offsetFromCenter.y) + 1.5705f;
 					}
-					float num2 = Mathf.Cos(num);
-					float num3 = Mathf.Sin(num);
+					float cos = Mathf.Cos(angle);
+					float sin = Mathf.Sin(angle);
 					// These are the distances at which a ray from the centre along (cos, -sin)
 					// meets each border. Dividing by zero gives infinity, which then drops out.
-					float num4 = -0.5f / num2;
-					float num5 = 0.5f / num2;
-					float num6 = -0.5f / num3;
-					float num7 = 0.5f / num3;
-					float num8 = Mathf.Max(0f, num4);
-					num8 = Mathf.Max(num8, num5);
-					num8 = Mathf.Max(num8, num6);
-					num8 = Mathf.Max(num8, num7);
-					// num8 ends as the nearest positive border hit. For example, pointing straight
+					float distanceToLeft = -0.5f / cos;
+					float distanceToRight = 0.5f / cos;
+					float distanceToTop = -0.5f / sin;
+					float distanceToBottom = 0.5f / sin;
+					float edgeDistance = Mathf.Max(0f, distanceToLeft);
+					edgeDistance = Mathf.Max(edgeDistance, distanceToRight);
+					edgeDistance = Mathf.Max(edgeDistance, distanceToTop);
+					edgeDistance = Mathf.Max(edgeDistance, distanceToBottom);
+					// edgeDistance ends as the nearest positive border hit. For example, pointing straight
 					// right gives 0.5, so x = 0.5 + 0.5·0.9 = 0.95.
-					if (num4 > 0f)
+					if (distanceToLeft > 0f)
 					{
-						num8 = Mathf.Min(num8, num4);
+						edgeDistance = Mathf.Min(edgeDistance, distanceToLeft);
 					}
-					if (num5 > 0f)
+					if (distanceToRight > 0f)
 					{
-						num8 = Mathf.Min(num8, num5);
+						edgeDistance = Mathf.Min(edgeDistance, distanceToRight);
 					}
-					if (num6 > 0f)
+					if (distanceToTop > 0f)
 					{
-						num8 = Mathf.Min(num8, num6);
+						edgeDistance = Mathf.Min(edgeDistance, distanceToTop);
 					}
-					if (num7 > 0f)
+					if (distanceToBottom > 0f)
 					{
-						num8 = Mathf.Min(num8, num7);
+						edgeDistance = Mathf.Min(edgeDistance, distanceToBottom);
 					}
 					// The 0.9 factor keeps the pin just inside the edge, placed 1000 in front of
 					// the camera.
-					this.transform.position = Level.ActiveLevel.currentMainCamera.ViewportToWorldPoint(new Vector3(0.5f + num8 * num2 * 0.9f, 0.5f - num8 * num3 * 0.9f, 1000f));
+					this.transform.position = Level.ActiveLevel.currentMainCamera.ViewportToWorldPoint(new Vector3(0.5f + edgeDistance * cos * 0.9f, 0.5f - edgeDistance * sin * 0.9f, 1000f));
 				}
 			}
 		}

@@ -19,67 +19,67 @@ public class HudPinTaxiwayPoint : HudPinBase
 		if (this.taxiwayPointTarget != null)
 		{
 			base.transform.position = this.taxiwayPointTarget.transform.position + Vector3.up * this.verticalOffset;
-			bool flag = false;
+			bool isEdgePinned = false;
 			// Only the next point and the one after it get pinned to the screen edge when
 			// off-view.
 			if (this.taxiwayPointTarget.PointIndex == Level_LiveBase.NextTaxiwayPointIndex || this.taxiwayPointTarget.PointIndex == Level_LiveBase.NextTaxiwayPointIndex + 1)
 			{
-				Vector3 vector = Level.ActiveLevel.currentMainCamera.WorldToViewportPoint(base.transform.position);
-				Vector2 a = new Vector2(vector.x - 0.5f, vector.y - 0.5f);
+				Vector3 viewportPoint = Level.ActiveLevel.currentMainCamera.WorldToViewportPoint(base.transform.position);
+				Vector2 a = new Vector2(viewportPoint.x - 0.5f, viewportPoint.y - 0.5f);
 				// Offsets are from the viewport centre, so anything outside the 0.05 to 0.95 band
 				// counts as off-view.
 				if (Mathf.Abs(a.x) > 0.45f || Mathf.Abs(a.y) > 0.45f)
 				{
-					float num;
+					float angle;
 					// Behind the camera (z <= 0) the viewport position is mirrored, so the angle
 					// offset flips sign.
-					if (vector.z > 0f)
+					if (viewportPoint.z > 0f)
 					{
-						num = Mathf.Atan2(a.x, a.y) - 1.5705f;
+						angle = Mathf.Atan2(a.x, a.y) - 1.5705f;
 					}
 					else
 					{
-						num = Mathf.Atan2(a.x, a.y) + 1.5705f;
+						angle = Mathf.Atan2(a.x, a.y) + 1.5705f;
 					}
-					// num8 becomes the smallest positive step along (cos, sin) that reaches the
+					// edgeDistance becomes the smallest positive step along (cos, sin) that reaches the
 					// ±0.5 square. With cos = 1 and sin = 0 the sine terms are ±infinity, so the
 					// result is 0.5.
-					float num2 = Mathf.Cos(num);
-					float num3 = Mathf.Sin(num);
-					float num4 = -0.5f / num2;
-					float num5 = 0.5f / num2;
-					float num6 = -0.5f / num3;
-					float num7 = 0.5f / num3;
-					float num8 = Mathf.Max(0f, num4);
-					num8 = Mathf.Max(num8, num5);
-					num8 = Mathf.Max(num8, num6);
-					num8 = Mathf.Max(num8, num7);
-					if (num4 > 0f)
+					float cos = Mathf.Cos(angle);
+					float sin = Mathf.Sin(angle);
+					float distanceToLeft = -0.5f / cos;
+					float distanceToRight = 0.5f / cos;
+					float distanceToTop = -0.5f / sin;
+					float distanceToBottom = 0.5f / sin;
+					float edgeDistance = Mathf.Max(0f, distanceToLeft);
+					edgeDistance = Mathf.Max(edgeDistance, distanceToRight);
+					edgeDistance = Mathf.Max(edgeDistance, distanceToTop);
+					edgeDistance = Mathf.Max(edgeDistance, distanceToBottom);
+					if (distanceToLeft > 0f)
 					{
-						num8 = Mathf.Min(num8, num4);
+						edgeDistance = Mathf.Min(edgeDistance, distanceToLeft);
 					}
-					if (num5 > 0f)
+					if (distanceToRight > 0f)
 					{
-						num8 = Mathf.Min(num8, num5);
+						edgeDistance = Mathf.Min(edgeDistance, distanceToRight);
 					}
-					if (num6 > 0f)
+					if (distanceToTop > 0f)
 					{
-						num8 = Mathf.Min(num8, num6);
+						edgeDistance = Mathf.Min(edgeDistance, distanceToTop);
 					}
-					if (num7 > 0f)
+					if (distanceToBottom > 0f)
 					{
-						num8 = Mathf.Min(num8, num7);
+						edgeDistance = Mathf.Min(edgeDistance, distanceToBottom);
 					}
 					// Scaling by 0.9 keeps the pin just inside the edge. It is placed 5 units past
 					// the near clip plane.
-					base.transform.position = Level.ActiveLevel.currentMainCamera.ViewportToWorldPoint(new Vector3(0.5f + num8 * num2 * 0.9f, 0.5f - num8 * num3 * 0.9f, Level.ActiveLevel.currentMainCamera.nearClipPlane + 5f));
-					flag = true;
+					base.transform.position = Level.ActiveLevel.currentMainCamera.ViewportToWorldPoint(new Vector3(0.5f + edgeDistance * cos * 0.9f, 0.5f - edgeDistance * sin * 0.9f, Level.ActiveLevel.currentMainCamera.nearClipPlane + 5f));
+					isEdgePinned = true;
 				}
 			}
 			if (this.taxiwayPointTarget.PointIndex == Level_LiveBase.NextTaxiwayPointIndex)
 			{
 				// The next point is shown when it is farther than 50 or when it is edge-pinned.
-				if (this.taxiwayPointTarget.Distance > 50f || flag)
+				if (this.taxiwayPointTarget.Distance > 50f || isEdgePinned)
 				{
 					this.targetAlpha = 1f;
 				}
@@ -89,7 +89,7 @@ public class HudPinTaxiwayPoint : HudPinBase
 				}
 				this.targetColor = this.NextColor;
 				// Arrows appear only within 300 and never while the pin is edge-pinned.
-				if (this.taxiwayPointTarget.Distance < 300f && !flag)
+				if (this.taxiwayPointTarget.Distance < 300f && !isEdgePinned)
 				{
 					this.targetArrowsAlpha = this.targetAlpha;
 				}

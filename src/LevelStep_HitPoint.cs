@@ -24,9 +24,9 @@ public class LevelStep_HitPoint : LevelStep_Challenge
 			// The midpoint of the two wheels is taken in the target's local space. Only the
 			// distance along its z axis is scored.
 			Vector3 position = (this.aircraft.goWheelLeft.transform.position + this.aircraft.goWheelRight.transform.position) / 2f;
-			Vector3 vector = this.m_targetHitPoint.transform.InverseTransformPoint(position);
-			float num = Mathf.Abs(vector.z);
-			this.Result = num;
+			Vector3 localPoint = this.m_targetHitPoint.transform.InverseTransformPoint(position);
+			float distanceAlongZ = Mathf.Abs(localPoint.z);
+			this.Result = distanceAlongZ;
 			// The result freezes at the first ATERRA, and OnResultSettled fires once. Completion
 			// waits for ATTERRATOFERMO.
 			if (this.aircraft.Stato == eAereoState.ATERRA)

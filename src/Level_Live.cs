@@ -163,12 +163,12 @@ public class Level_Live : Level_LiveBase {
 		// The failure clock advances only while this is true: during the takeoff FlyFor step, or
 		// during the landing steps once the arrival airport is loaded. In FLIGHT_COMPLETE the
 		// takeoff part never counts.
-		bool flag = false;
+		bool isFailureClockRunning = false;
 		switch (RW_Main.Activity.Type) {
 			case RW_FlightActivityType.TAKEOFF:
 			case RW_FlightActivityType.TAKEOFF_COMPLETE:
 				if (this.CurrentStep is LevelStep_FlyFor) {
-					flag = true;
+					isFailureClockRunning = true;
 				}
 				break;
 			case RW_FlightActivityType.FLIGHT_COMPLETE:
@@ -176,12 +176,12 @@ public class Level_Live : Level_LiveBase {
 			case RW_FlightActivityType.LANDING_COMPLETE:
 				if (this.CurrentStep is LevelStep_LiveLandingGate || this.CurrentStep is LevelStep_LiveLanding) {
 					if (RW_WorldManager.instance.LoadedAirports.Contains(RW_Main.Activity.Flight.arrivalAirport)) {
-						flag = true;
+						isFailureClockRunning = true;
 					}
 				}
 				break;
 		}
-		if (Master.GameState == eGameState.PLAYING && !Master.Paused && flag) {
+		if (Master.GameState == eGameState.PLAYING && !Master.Paused && isFailureClockRunning) {
 			if (this.inFlightTime < this.timeFailure) {
 				this.inFlightTime += Time.deltaTime;
 			}
@@ -291,16 +291,16 @@ public class Level_Live : Level_LiveBase {
 				weather.WindDuration = 0.1f;
 				weather.WindStrenght = 0.1f;
 				list.Add(new LevelStep_WeatherChange(null, weather));
-				int num = 5;
-				int num2 = 5;
+				int baseCycleLimit = 5;
+				int cycleLimit = 5;
 				if (ApplicationContext.current.isServerPlayfabInitialized) {
 					// Scales the cycle limit with player progress. Example: level 10 of a maximum
 					// 20 gives ceil(2.5) = 3.
-					num2 = Mathf.CeilToInt((float)ApplicationContext.current.serverPlayFab.playerData.level / (float)ApplicationContext.current.serverPlayFab.datasets.GetMaxLevel() * num);
+					cycleLimit = Mathf.CeilToInt((float)ApplicationContext.current.serverPlayFab.playerData.level / (float)ApplicationContext.current.serverPlayFab.datasets.GetMaxLevel() * baseCycleLimit);
 				}
-				// Integer Range excludes the upper bound, so cycles run from 1 to num2 minus 1.
+				// Integer Range excludes the upper bound, so cycles run from 1 to cycleLimit minus 1.
 				// Without PlayFab that is 1 to 4.
-				int cycle = UnityEngine.Random.Range(1, num2);
+				int cycle = UnityEngine.Random.Range(1, cycleLimit);
 				list.Add(new LevelStep_WeatherMicroburst(null, cycle));
 				list.Add(new LevelStep_Wait(1f));
 				list.Add(new LevelStep_Do(flightPathRibbon.Hide));

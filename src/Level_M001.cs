@@ -92,8 +92,8 @@ public class Level_M001 : Level_Mission
 		string tutorial = null;
 		// The calibration dialogue and the pitch/rotate highlights are added only when this is
 		// true. Otherwise the help strings stay null, but the steps that use them are never added.
-		bool flag = ApplicationContext.current.isServerPlayfabInitialized && ApplicationContext.current.serverPlayFab.isTutorial;
-		if (flag)
+		bool isTutorial = ApplicationContext.current.isServerPlayfabInitialized && ApplicationContext.current.serverPlayFab.isTutorial;
+		if (isTutorial)
 		{
 			tutorial = "Tutorial_Roll_And_Pitch";
 			str_pitch_help = "pitch_help";
@@ -124,7 +124,7 @@ public class Level_M001 : Level_Mission
 		{
 			arg
 		}), ActiveAircraft.VR, "0_Speed", "pulse"));
-		if (flag)
+		if (isTutorial)
 		{
 			Steps.Add(new LevelStep_Do(delegate
 			{
@@ -146,7 +146,7 @@ public class Level_M001 : Level_Mission
 		Steps.Add(new LevelStep_GearUp(TextMessageEntity.CreateLocalized("m001_msg_08", _hideAtEnd: true), "0_Gear_And_AirBrakeBR", "gear"));
 		Steps.Add(new LevelStep_Wait(3f));
 		Steps.Add(new LevelStep(TextMessageEntity.CreateLocalized("m001_msg_09", 7f), "0_Radar", "Radar"));
-		if (flag)
+		if (isTutorial)
 		{
 			Steps.Add(new LevelStep_Do(delegate
 			{

@@ -373,30 +373,30 @@ public class Level_Replay : Level
         {
             return;
         }
-        bool flag = false;
+        bool cameraFound = false;
         for (int i = this.replayCameraIndex + 1; i < this.replayCameras.Count; i++)
         {
             ReplayCamera replayCamera = this.replayCameras[i];
             Debug.Log(replayCamera.ReplayCameraName);
-            float num = Vector3.Distance(replayCamera.transform.position, this.replayFrames[this.replayIndex].ObjectFrames[this.ActiveAircraft.gameObject].Position);
-            Debug.Log(num);
+            float distanceToAircraft = Vector3.Distance(replayCamera.transform.position, this.replayFrames[this.replayIndex].ObjectFrames[this.ActiveAircraft.gameObject].Position);
+            Debug.Log(distanceToAircraft);
             if (replayCamera != null)
             {
-                if (num < 6000f || replayCamera.AlwaysInclude)
+                if (distanceToAircraft < 6000f || replayCamera.AlwaysInclude)
                 {
                     Ray ray = new Ray(replayCamera.transform.position, this.replayFrames[this.replayIndex].ObjectFrames[this.ActiveAircraft.gameObject].Position - replayCamera.transform.position);
                     RaycastHit raycastHit;
                     // Within 100 units no line-of-sight test is done.
-                    if (num < 100f || !Physics.Raycast(ray, out raycastHit, num, layerMask))
+                    if (distanceToAircraft < 100f || !Physics.Raycast(ray, out raycastHit, distanceToAircraft, layerMask))
                     {
                         this.SetReplayCamera(i);
-                        flag = true;
+                        cameraFound = true;
                         break;
                     }
                 }
             }
         }
-        if (!flag)
+        if (!cameraFound)
         {
             this.SetReplayCamera(-1);
         }

@@ -82,12 +82,12 @@ public class Manager : MonoBehaviour
                 {
                     // Landing missions start 60 s + AddictiveTimeSec before arrival, plus 30 s if
                     // difficulty > 0. Example: 15 and 0.5 give 105 s.
-                    int num = 60 + RW_Main.Activity.AddictiveTimeSec;
+                    int secondsBeforeArrival = 60 + RW_Main.Activity.AddictiveTimeSec;
                     if (RW_Main.Activity.NormalizedDifficulty > 0f)
                     {
-                        num += 30;
+                        secondsBeforeArrival += 30;
                     }
-                    RW_Main.UpdateTimeUtc(RW_Main.Activity.Flight.arrivalDate.AddSeconds((double)(-(double)num)));
+                    RW_Main.UpdateTimeUtc(RW_Main.Activity.Flight.arrivalDate.AddSeconds((double)(-(double)secondsBeforeArrival)));
                 }
                 else
                 {

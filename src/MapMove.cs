@@ -337,30 +337,30 @@ public class MapMove : MonoBehaviour {
 						if (beganTwoOccur) {
 							dragging = true;
 							deltaPos = (new Vector2 (Input.touches [0].deltaPosition.x / Screen.width, Input.touches [0].deltaPosition.y / Screen.height) + new Vector2 (Input.touches [1].deltaPosition.x / Screen.width, Input.touches [1].deltaPosition.y / Screen.height)) / 2f;
-							float num = Vector2.Distance (new Vector2 (Input.touches [0].position.x / Screen.width, Input.touches [0].position.y / Screen.height), new Vector2 (Input.touches [1].position.x / Screen.width, Input.touches [1].position.y / Screen.height));
+							float pinchDistance = Vector2.Distance (new Vector2 (Input.touches [0].position.x / Screen.width, Input.touches [0].position.y / Screen.height), new Vector2 (Input.touches [1].position.x / Screen.width, Input.touches [1].position.y / Screen.height));
 
 							touchCenter = new Vector2 ((Input.touches [0].position.x + Input.touches [1].position.x) / 2f / Screen.width - 0.5f, (Input.touches [0].position.y + Input.touches [1].position.y) / 2f / Screen.height - 0.5f);
 
 							// Pinch zoom: the new size is the old one divided by the
 							// finger-distance ratio, then clamped. Spreading the fingers from 0.2
 							// to 0.4 of the screen takes size 600 to 300.
-							float num3 = Mathf.Clamp (refCamera.orthographicSize / (num / this.lastDistance), this.MinCameraSize_runtime, this.MaxCameraSize);
+							float newOrthoSize = Mathf.Clamp (refCamera.orthographicSize / (pinchDistance / this.lastDistance), this.MinCameraSize_runtime, this.MaxCameraSize);
 							// Relative size change, negative when zooming in. Going from 600 to
 							// 300 gives (300 - 600) / 300 = -1.
-							float num4 = (num3 - refCamera.orthographicSize) / num3;
+							float relativeSizeChange = (newOrthoSize - refCamera.orthographicSize) / newOrthoSize;
 
 							// Adds a pan toward the pinch center, scaled by the size change, so
 							// the area under the fingers stays roughly in view while zooming. The
 							// center is an offset from the screen center in -0.5..0.5.
-							deltaPos += new Vector2 (touchCenter.x * num4, touchCenter.y * num4);
+							deltaPos += new Vector2 (touchCenter.x * relativeSizeChange, touchCenter.y * relativeSizeChange);
 
-							refCamera.orthographicSize = num3;
+							refCamera.orthographicSize = newOrthoSize;
 
 							BroadcastMessage ("MapChanged", SendMessageOptions.DontRequireReceiver);
 
 							this.UpdateBounds ();
 
-							this.lastDistance = num;
+							this.lastDistance = pinchDistance;
 						}
 					}
 				}
@@ -380,28 +380,28 @@ public class MapMove : MonoBehaviour {
 				}
 			}
 
-			Vector2 vector3 = Vector2.zero;
+			Vector2 panOffset = Vector2.zero;
 			if (dragging) {
 				SendMessage ("Map_StartMove", SendMessageOptions.DontRequireReceiver);
 				// Turns a screen-fraction delta into map-local units. The visible height is 2 *
 				// orthographicSize and the visible width is that times width/height; each is
 				// divided by the map scale. SetOffset multiplies by the scale again to get world
 				// units.
-				vector3 += new Vector2 (deltaPos.x * Screen.width / Screen.height / Map1.transform.localScale.x * 2f, deltaPos.y * 2f / Map1.transform.localScale.y) * this.refCamera.orthographicSize;
+				panOffset += new Vector2 (deltaPos.x * Screen.width / Screen.height / Map1.transform.localScale.x * 2f, deltaPos.y * 2f / Map1.transform.localScale.y) * this.refCamera.orthographicSize;
 			} else if (deltaPos.magnitude > DRAG_TRESHOLD) {
 				// Inertia after release. The Lerp factor is the real seconds since the last frame,
 				// so a 16 ms frame keeps about 98% of the velocity. A gap of 1 s or more zeroes
 				// it.
 				deltaPos = Vector2.Lerp (deltaPos, Vector2.zero, Time.realtimeSinceStartup - lastTime);
-				vector3 += new Vector2 (deltaPos.x * Screen.width / Screen.height / Map1.transform.localScale.x * 2f, deltaPos.y * 2f / Map1.transform.localScale.y) * this.refCamera.orthographicSize;
+				panOffset += new Vector2 (deltaPos.x * Screen.width / Screen.height / Map1.transform.localScale.x * 2f, deltaPos.y * 2f / Map1.transform.localScale.y) * this.refCamera.orthographicSize;
 			} else {
 				if (deltaPos != Vector2.zero) {
 					SendMessage ("Map_EndMove", SendMessageOptions.DontRequireReceiver);
 					deltaPos = Vector2.zero;
 				}
 			}
-			if (vector3.magnitude > 0f) {
-				SetOffset (vector3);
+			if (panOffset.magnitude > 0f) {
+				SetOffset (panOffset);
 			}
 
 		} else {
@@ -461,30 +461,30 @@ public class MapMove : MonoBehaviour {
 					// Right-drag zoom: moving left enlarges the view and moving right shrinks it.
 					// A full screen width changes the size by scaleFactor, so 0.1 of the screen at
 					// scaleFactor 1000 is 100 units.
-					float num3 = Mathf.Clamp (this.refCamera.orthographicSize + (lastPos.x - Input.mousePosition.x / Screen.width) * this.scaleFactor, this.MinCameraSize_runtime, this.MaxCameraSize);
-					float num4 = (num3 - this.refCamera.orthographicSize) / num3;
-					deltaPos = new Vector2 (this.touchCenter.x * num4, this.touchCenter.y * num4);
-					this.refCamera.orthographicSize = num3;
+					float newOrthoSize = Mathf.Clamp (this.refCamera.orthographicSize + (lastPos.x - Input.mousePosition.x / Screen.width) * this.scaleFactor, this.MinCameraSize_runtime, this.MaxCameraSize);
+					float relativeSizeChange = (newOrthoSize - this.refCamera.orthographicSize) / newOrthoSize;
+					deltaPos = new Vector2 (this.touchCenter.x * relativeSizeChange, this.touchCenter.y * relativeSizeChange);
+					this.refCamera.orthographicSize = newOrthoSize;
 					this.BroadcastMessage ("MapChanged", SendMessageOptions.DontRequireReceiver);
 					this.UpdateBounds ();
 				}
 				lastPos = new Vector2 (Input.mousePosition.x / Screen.width, Input.mousePosition.y / Screen.height);
 			}
-			Vector2 vector3 = Vector2.zero;
+			Vector2 panOffset = Vector2.zero;
 			if (dragging) {
 				SendMessage ("Map_StartMove", SendMessageOptions.DontRequireReceiver);
-				vector3 += new Vector2 (deltaPos.x * Screen.width / Screen.height / Map1.transform.localScale.x * 2f, deltaPos.y * 2f / Map1.transform.localScale.y) * this.refCamera.orthographicSize;
+				panOffset += new Vector2 (deltaPos.x * Screen.width / Screen.height / Map1.transform.localScale.x * 2f, deltaPos.y * 2f / Map1.transform.localScale.y) * this.refCamera.orthographicSize;
 			} else if (deltaPos.magnitude > DRAG_TRESHOLD) {
 				deltaPos = Vector2.Lerp (deltaPos, Vector2.zero, Time.realtimeSinceStartup - lastTime);
-				vector3 += new Vector2 (deltaPos.x * Screen.width / Screen.height / Map1.transform.localScale.x * 2f, deltaPos.y * 2f / Map1.transform.localScale.y) * this.refCamera.orthographicSize;
+				panOffset += new Vector2 (deltaPos.x * Screen.width / Screen.height / Map1.transform.localScale.x * 2f, deltaPos.y * 2f / Map1.transform.localScale.y) * this.refCamera.orthographicSize;
 			} else {
 				if (deltaPos != Vector2.zero) {
 					SendMessage ("Map_EndMove", SendMessageOptions.DontRequireReceiver);
 					deltaPos = Vector2.zero;
 				}
 			}
-			if (vector3.magnitude > 0f) {
-				SetOffset (vector3);
+			if (panOffset.magnitude > 0f) {
+				SetOffset (panOffset);
 			}
 		}
 		// lastTime feeds the inertia decay in the next frame.
@@ -522,7 +522,7 @@ public class MapMove : MonoBehaviour {
 
 	public virtual void SetOffset (Vector2 offset)
 	{
-		Vector3 vector = this.refCamera.transform.position;
+		Vector3 previousCameraPosition = this.refCamera.transform.position;
 		if (offset.magnitude > 0f) {
 			offset = new Vector2 (offset.x, Mathf.Clamp (offset.y, -(this.scaleFactor / 2f - this.refCamera.orthographicSize), this.scaleFactor / 2f - this.refCamera.orthographicSize));
 			this.refCamera.transform.Translate (new Vector2 (-offset.x * this.Map1.transform.localScale.x, -offset.y * this.Map1.transform.localScale.y));
@@ -548,7 +548,7 @@ public class MapMove : MonoBehaviour {
 		// Zoom factor relative to START_MIN_CAMERA_SIZE; a size of 500 reports 0.5.
 		float zoom = START_MIN_CAMERA_SIZE / refCamera.orthographicSize;
 
-		Vector3 moveOffset = refCamera.transform.position - vector;
+		Vector3 moveOffset = refCamera.transform.position - previousCameraPosition;
 
 		BroadcastMessage ("MapMovingOrZooming", new Vector3 (moveOffset.x, moveOffset.y, zoom), SendMessageOptions.DontRequireReceiver);
 
@@ -560,17 +560,17 @@ public class MapMove : MonoBehaviour {
 		// Edges of the view in map coordinates. The half-width is orthographicSize * width/height
 		// and the half-height is orthographicSize. P1 is the west/south corner and P2 the
 		// east/north one.
-		float num = MapUtils.ReformAngle (this.LongitudeFromMapX (this.AspectRatio / 2f * this.scaleFactor + this.refCamera.transform.position.x - (float)Screen.width / (float)Screen.height * this.refCamera.orthographicSize));
-		float num2 = MapUtils.ReformAngle (this.LongitudeFromMapX (this.AspectRatio / 2f * this.scaleFactor + this.refCamera.transform.position.x + (float)Screen.width / (float)Screen.height * this.refCamera.orthographicSize));
-		float num3 = MapUtils.ReformAngle (this.LongitudeFromMapX (this.AspectRatio / 2f * this.scaleFactor + this.refCamera.transform.position.x));
-		float num4 = this.LatitudeFromMapY (this.scaleFactor / 2f + this.refCamera.transform.position.y - this.refCamera.orthographicSize);
-		float num5 = this.LatitudeFromMapY (this.scaleFactor / 2f + this.refCamera.transform.position.y + this.refCamera.orthographicSize);
-		float num6 = this.LatitudeFromMapY (this.scaleFactor / 2f + this.refCamera.transform.position.y);
-		CurrentBoundP1 = new Vector2 (num, num4);
-		CurrentBoundP2 = new Vector2 (num2, num5);
-		CurrentCenter = new Vector2 (num3, num6);
+		float westLongitude = MapUtils.ReformAngle (this.LongitudeFromMapX (this.AspectRatio / 2f * this.scaleFactor + this.refCamera.transform.position.x - (float)Screen.width / (float)Screen.height * this.refCamera.orthographicSize));
+		float eastLongitude = MapUtils.ReformAngle (this.LongitudeFromMapX (this.AspectRatio / 2f * this.scaleFactor + this.refCamera.transform.position.x + (float)Screen.width / (float)Screen.height * this.refCamera.orthographicSize));
+		float centerLongitude = MapUtils.ReformAngle (this.LongitudeFromMapX (this.AspectRatio / 2f * this.scaleFactor + this.refCamera.transform.position.x));
+		float southLatitude = this.LatitudeFromMapY (this.scaleFactor / 2f + this.refCamera.transform.position.y - this.refCamera.orthographicSize);
+		float northLatitude = this.LatitudeFromMapY (this.scaleFactor / 2f + this.refCamera.transform.position.y + this.refCamera.orthographicSize);
+		float centerLatitude = this.LatitudeFromMapY (this.scaleFactor / 2f + this.refCamera.transform.position.y);
+		CurrentBoundP1 = new Vector2 (westLongitude, southLatitude);
+		CurrentBoundP2 = new Vector2 (eastLongitude, northLatitude);
+		CurrentCenter = new Vector2 (centerLongitude, centerLatitude);
 		// Height of the view, measured along its western edge.
-		MapHeightExtension = MapUtils.Distance (num4, num, num5, num);
+		MapHeightExtension = MapUtils.Distance (southLatitude, westLongitude, northLatitude, westLongitude);
 		if (this.IsWorld) {
 			// Subtracting 0.01 degree before flooring puts a center lying exactly on a tile edge
 			// into the lower tile.
@@ -652,8 +652,8 @@ public class MapMove : MonoBehaviour {
 	public virtual float GetMapYFromLatitude (float latitude)
 	{
 		if (this.IsWorld) {
-			float num = this.AspectRatio * 0.15915494f * Mathf.Log ((1f + Mathf.Sin (latitude * 0.017453292f)) / Mathf.Cos (latitude * 0.017453292f)) * this.scaleFactor;
-			return num;
+			float mapY = this.AspectRatio * 0.15915494f * Mathf.Log ((1f + Mathf.Sin (latitude * 0.017453292f)) / Mathf.Cos (latitude * 0.017453292f)) * this.scaleFactor;
+			return mapY;
 		}
 		return -scaleFactor / 2f + (21f + 10.185916f * Mathf.Log ((1f + Mathf.Sin (latitude * 0.0174532924f)) / Mathf.Cos (latitude * 0.0174532924f)) - (float)QuadroY) * 0.5f * scaleFactor;
 	}
@@ -661,8 +661,8 @@ public class MapMove : MonoBehaviour {
 	public virtual float GetMapXFromLongitude (float longitude)
 	{
 		if (this.IsWorld) {
-			float num = -this.AspectRatio * this.scaleFactor / 2f + (180f + longitude) / 360f * this.AspectRatio * this.scaleFactor;
-			return num;
+			float mapX = -this.AspectRatio * this.scaleFactor / 2f + (180f + longitude) / 360f * this.AspectRatio * this.scaleFactor;
+			return mapX;
 		}
 		// Regional maps are two tiles wide. Each tile spans half of scaleFactor, and the map's
 		// left edge is the left edge of column QuadroX.
@@ -671,29 +671,29 @@ public class MapMove : MonoBehaviour {
 
 	public virtual float LatitudeFromMapY (float y)
 	{
-		float num = 0f;
+		float latitudeRadians = 0f;
 		y /= this.scaleFactor;
 		if (this.IsWorld) {
 			// Inverse Mercator: asin(tanh(m)) turns the projected value back into an angle. Here y
 			// is measured from the map's bottom edge.
-			num = Mathf.Asin ((float)System.Math.Tanh ((y - 0.5f) / (this.AspectRatio / (double)6.28318548f)));
+			latitudeRadians = Mathf.Asin ((float)System.Math.Tanh ((y - 0.5f) / (this.AspectRatio / (double)6.28318548f)));
 		} else {
-			num = Mathf.Asin ((float)System.Math.Tanh (((float)QuadroY + y * 2f - 21d) / 10.185916f));
+			latitudeRadians = Mathf.Asin ((float)System.Math.Tanh (((float)QuadroY + y * 2f - 21d) / 10.185916f));
 		}
-		return num * 180f / 3.14159274f;
+		return latitudeRadians * 180f / 3.14159274f;
 	}
 
 	public virtual float LongitudeFromMapX (float x)
 	{
 		x /= this.scaleFactor;
-		float num = 0f;
+		float longitude = 0f;
 		if (this.IsWorld) {
-			num = -180f + x / this.AspectRatio * 360f;
+			longitude = -180f + x / this.AspectRatio * 360f;
 		} else {
 			// Inverse of GetMapXFromLongitude. Here x is measured from the map's left edge, which
 			// is why UpdateBounds adds half the map width first.
-			num = -180f + ((float)QuadroX + x * 2f) / 64f * 360f;
+			longitude = -180f + ((float)QuadroX + x * 2f) / 64f * 360f;
 		}
-		return MapUtils.ReformAngle (num);
+		return MapUtils.ReformAngle (longitude);
 	}
 }

@@ -111,24 +111,24 @@ public class MissionHelper
 		{
 			if (landingsPer10Mins > 0)
 			{
-				float num = 600f / (float)landingsPer10Mins;
+				float landingInterval = 600f / (float)landingsPer10Mins;
 				// Only flights already loaded that arrive at this airport are used as templates.
 				List<RW_Flight> list2 = RW_Main.LoadedFlights.Values.ToList<RW_Flight>().FindAll((RW_Flight a) => a.arrivalAirport.Ident == Airport);
 				if (list2.Count > 0)
 				{
-					int num2 = 0;
+					int landingSourceIndex = 0;
 					for (int i = 0; i < Minutes10; i++)
 					{
 						for (int j = 0; j < landingsPer10Mins; j++)
 						{
-							DateTime dateTimeUTC = DateTimeUTC.AddMinutes((double)(i * 10)).AddSeconds((double)(num * (float)j));
-							list.Add(MissionHelper.CopyShiftFlight(list2[num2], dateTimeUTC, true));
-							num2++;
+							DateTime dateTimeUTC = DateTimeUTC.AddMinutes((double)(i * 10)).AddSeconds((double)(landingInterval * (float)j));
+							list.Add(MissionHelper.CopyShiftFlight(list2[landingSourceIndex], dateTimeUTC, true));
+							landingSourceIndex++;
 							// Cycles round-robin, so a few source flights are reused to fill every
 							// slot.
-							if (num2 == list2.Count)
+							if (landingSourceIndex == list2.Count)
 							{
-								num2 = 0;
+								landingSourceIndex = 0;
 							}
 						}
 					}
@@ -136,21 +136,21 @@ public class MissionHelper
 			}
 			if (takeoffPer10Mins > 0)
 			{
-				float num3 = 600f / (float)takeoffPer10Mins;
+				float takeoffInterval = 600f / (float)takeoffPer10Mins;
 				List<RW_Flight> list3 = RW_Main.LoadedFlights.Values.ToList<RW_Flight>().FindAll((RW_Flight a) => a.departureAirport.Ident == Airport);
 				if (list3.Count > 0)
 				{
-					int num4 = 0;
+					int takeoffSourceIndex = 0;
 					for (int k = 0; k < Minutes10; k++)
 					{
 						for (int l = 0; l < takeoffPer10Mins; l++)
 						{
-							DateTime dateTimeUTC2 = DateTimeUTC.AddMinutes((double)(k * 10)).AddSeconds((double)(num3 * (float)l));
-							list.Add(MissionHelper.CopyShiftFlight(list3[num4], dateTimeUTC2, false));
-							num4++;
-							if (num4 == list3.Count)
+							DateTime dateTimeUTC2 = DateTimeUTC.AddMinutes((double)(k * 10)).AddSeconds((double)(takeoffInterval * (float)l));
+							list.Add(MissionHelper.CopyShiftFlight(list3[takeoffSourceIndex], dateTimeUTC2, false));
+							takeoffSourceIndex++;
+							if (takeoffSourceIndex == list3.Count)
 							{
-								num4 = 0;
+								takeoffSourceIndex = 0;
 							}
 						}
 					}
@@ -253,20 +253,20 @@ public class MissionHelper
 		RW_Flight rw_Flight = null;
 		RW_FlightActivity rw_FlightActivity = null;
 		SkillData skill = licenseData.Skill;
-		int num = licenseData.GetLicenseTutorialID();
+		int tutorialId = licenseData.GetLicenseTutorialID();
 		if (ApplicationContext.current.isServerPlayfabInitialized)
 		{
 			UserLicenseData firstLicenseCompleted = ApplicationContext.current.serverPlayFab.playerData.GetFirstLicenseCompleted(skill);
-			bool flag = firstLicenseCompleted != null;
-			if (flag && firstLicenseCompleted.License != licenseData)
+			bool hasCompletedLicense = firstLicenseCompleted != null;
+			if (hasCompletedLicense && firstLicenseCompleted.License != licenseData)
 			{
 				// A value of -1 means no tutorial applies, which selects the random branch below.
-				num = -1;
+				tutorialId = -1;
 			}
 		}
-		if (num != -1)
+		if (tutorialId != -1)
 		{
-			TutorialConfig tutorialConfig = TutorialConfigs.GetTutorialConfig(num);
+			TutorialConfig tutorialConfig = TutorialConfigs.GetTutorialConfig(tutorialId);
 			rw_Flight = MissionHelper.CreateFlight(licenseData.AirplaneID, tutorialConfig.departureAirportIcao, tutorialConfig.arrivalAirportIcao, tutorialConfig.actvityUtcTime, tutorialConfig.isLanding);
 			rw_Flight.landingRunwayIndex = tutorialConfig.landingRunwayIndex;
 			rw_Flight.takeoffRunwayIndex = tutorialConfig.takeoffRunwayIndex;

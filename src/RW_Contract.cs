@@ -92,8 +92,8 @@ public class RW_Contract
 		System.Random random = new System.Random(this.ContractID.GetHashCode());
 		for (int i = 0; i < this.Activities.Count; i++)
 		{
-			float num = 1f + serverPlayFab.datasets.GetFlightMultiplierByDifficultyNormalized(this.Activities[i].NormalizedDifficulty);
-			this.Reward += global::UnityEngine.Mathf.RoundToInt((float)license.GetReward(this.Activities[i].Type, this.Activities[i].IsChallenge) * num);
+			float difficultyMultiplier = 1f + serverPlayFab.datasets.GetFlightMultiplierByDifficultyNormalized(this.Activities[i].NormalizedDifficulty);
+			this.Reward += global::UnityEngine.Mathf.RoundToInt((float)license.GetReward(this.Activities[i].Type, this.Activities[i].IsChallenge) * difficultyMultiplier);
 			if (this.Activities[i].Type == RW_FlightActivityType.FLIGHT_COMPLETE)
 			{
 				RW_Airport airport = RW_Main.GetAirport(this.Activities[i].AirportID);
@@ -103,8 +103,8 @@ public class RW_Contract
 				RW_Airport airport2 = RW_Main.GetAirport(icao);
 				RW_Aircraft aircraftDataFromID = RW_Main.AircraftStaticData.GetAircraftDataFromID(this.AirplaneID);
 				// Estimated time is distance / maxSpeed * 0.9.
-				float num2 = ((RW_Coordinate)airport - (RW_Coordinate)airport2) / aircraftDataFromID.maxSpeed * 0.9f;
-				this.Reward += license.GetFlightTimeReward(num2);
+				float estimatedFlightTime = ((RW_Coordinate)airport - (RW_Coordinate)airport2) / aircraftDataFromID.maxSpeed * 0.9f;
+				this.Reward += license.GetFlightTimeReward(estimatedFlightTime);
 			}
 			this.RewardVCP += license.ContRewVCP;
 		}
@@ -121,8 +121,8 @@ public class RW_Contract
 		{
 			this.RewardAD = global::UnityEngine.Mathf.CeilToInt((float)this.RewardVCP * ApplicationContext.current.serverPlayFab.datasets.configData.AdsRewardBonusContract / 100f);
 		}
-		int num3 = license.RReward + global::UnityEngine.Mathf.CeilToInt((float)license.RReward * random.Next(-license.RRewardVariation, license.RRewardVariation));
-		this.RouteReward = global::UnityEngine.Mathf.RoundToInt((float)contractDetail.RouteMult * (float)num3);
+		int variedRouteReward = license.RReward + global::UnityEngine.Mathf.CeilToInt((float)license.RReward * random.Next(-license.RRewardVariation, license.RRewardVariation));
+		this.RouteReward = global::UnityEngine.Mathf.RoundToInt((float)contractDetail.RouteMult * (float)variedRouteReward);
 		this.Cost = global::UnityEngine.Mathf.CeilToInt((float)license.PPReward * contractDetail.Activities * contractDetail.PPMult);
 	}
 
@@ -132,7 +132,7 @@ public class RW_Contract
 	/// </summary>
 	public int GetSkipCost()
 	{
-		int num = 1;
+		int skipCost = 1;
 		ServerPlayFab serverPlayFab = ApplicationContext.current.serverPlayFab;
 		if (ApplicationContext.current.isServerPlayfabInitialized)
 		{
@@ -141,17 +141,17 @@ public class RW_Contract
 			{
 				if (this.Reward > 0)
 				{
-					num = PurchasingUtils.ConvertVcsToVcp(global::UnityEngine.Mathf.CeilToInt((float)this.Reward * hubData.ContrVCPConv));
-					num = global::UnityEngine.Mathf.Max(1, num);
+					skipCost = PurchasingUtils.ConvertVcsToVcp(global::UnityEngine.Mathf.CeilToInt((float)this.Reward * hubData.ContrVCPConv));
+					skipCost = global::UnityEngine.Mathf.Max(1, skipCost);
 				}
 				else
 				{
-					num = global::UnityEngine.Mathf.CeilToInt((float)this.RewardVCP * hubData.ContrVCPConv);
-					num = global::UnityEngine.Mathf.Max(1, num);
+					skipCost = global::UnityEngine.Mathf.CeilToInt((float)this.RewardVCP * hubData.ContrVCPConv);
+					skipCost = global::UnityEngine.Mathf.Max(1, skipCost);
 				}
 			}
 		}
-		return num;
+		return skipCost;
 	}
 
 	/// <summary>

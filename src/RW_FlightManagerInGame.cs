@@ -97,13 +97,13 @@ public class RW_FlightManagerInGame : MonoBehaviour
 			visibleFlight.RefreshFlightStatus();
 			visibleFlight.updatedStatus = visibleFlight.status;
 			string aircraftID = visibleFlight.AircraftID;
-			Vector3 vector = RW_WorldManager.instance.WorldPositionFromCoords(visibleFlight.Latitude, visibleFlight.Longitude);
-			vector.y = visibleFlight.altitude;
-			bool flag = Level.ActiveLevel.ActiveAircraft == null;
+			Vector3 flightPosition = RW_WorldManager.instance.WorldPositionFromCoords(visibleFlight.Latitude, visibleFlight.Longitude);
+			flightPosition.y = visibleFlight.altitude;
+			bool noActiveAircraft = Level.ActiveLevel.ActiveAircraft == null;
 			// With an active aircraft, flights at or beyond the quality limit from it are skipped.
 			// Without one, the limit applies only in HD terrain and is measured from the world
 			// origin.
-			if ((!flag && Vector3.Distance(vector, StateManager.ActiveStateManager.AircraftPosition) >= QualityController.Instance.Quality.CurrentQualityLevel.OtherAircraftDistanceFromAirportLimit) || (flag && (RW_WorldManager.instance.TerrainMode == RW_TerrainMode.HD && vector.magnitude >= QualityController.Instance.Quality.CurrentQualityLevel.OtherAircraftDistanceFromAirportLimit)))
+			if ((!noActiveAircraft && Vector3.Distance(flightPosition, StateManager.ActiveStateManager.AircraftPosition) >= QualityController.Instance.Quality.CurrentQualityLevel.OtherAircraftDistanceFromAirportLimit) || (noActiveAircraft && (RW_WorldManager.instance.TerrainMode == RW_TerrainMode.HD && flightPosition.magnitude >= QualityController.Instance.Quality.CurrentQualityLevel.OtherAircraftDistanceFromAirportLimit)))
 			{
 				continue;
 			}

@@ -130,16 +130,16 @@ public class RW_TerrainManager : MonoBehaviour
 	{
 		// Only a single ±360 correction is applied. Pixel 20480 gives 270°, which wraps to -90°,
 		// but a pixel more than one map width outside the range stays out of range.
-		float num = -180f + y / 16384f * 360f;
-		if (num > 180f)
+		float longitude = -180f + y / 16384f * 360f;
+		if (longitude > 180f)
 		{
-			num -= 360f;
+			longitude -= 360f;
 		}
-		else if (num < -180f)
+		else if (longitude < -180f)
 		{
-			num += 360f;
+			longitude += 360f;
 		}
-		return num;
+		return longitude;
 	}
 
 	/// <summary>
@@ -736,10 +736,10 @@ public class RW_TerrainManager : MonoBehaviour
 	/// </summary>
 	public Vector3 WorldPositionFromCoords(float Latitude, float Longitude)
 	{
-		float num = (CalculatePixelFromLongitude(Longitude) - terrainPart[1, 1].lx1) / (terrainPart[1, 1].lx2 - terrainPart[1, 1].lx1) * TerrainWidth;
-		float num2 = (CalculatePixelFromLatitude(Latitude) - terrainPart[1, 1].ly1) / (terrainPart[1, 1].ly2 - terrainPart[1, 1].ly1) * TerrainHeight;
+		float localX = (CalculatePixelFromLongitude(Longitude) - terrainPart[1, 1].lx1) / (terrainPart[1, 1].lx2 - terrainPart[1, 1].lx1) * TerrainWidth;
+		float localZ = (CalculatePixelFromLatitude(Latitude) - terrainPart[1, 1].ly1) / (terrainPart[1, 1].ly2 - terrainPart[1, 1].ly1) * TerrainHeight;
 		float y = 0f;
-		return new Vector3(num + terrainPart[1, 1].transform.position.x, y, num2 + terrainPart[1, 1].transform.position.z);
+		return new Vector3(localX + terrainPart[1, 1].transform.position.x, y, localZ + terrainPart[1, 1].transform.position.z);
 	}
 
 	public RW_Coordinate CoordsFromWorldPosition(Vector3 position)
@@ -752,8 +752,8 @@ public class RW_TerrainManager : MonoBehaviour
 
 	public Vector3 WorldPositionFromCoords(float Latitude, float Longitude, float Altitude)
 	{
-		Vector3 vector = WorldPositionFromCoords(Latitude, Longitude);
-		return new Vector3(vector.x, Altitude, vector.z);
+		Vector3 groundPosition = WorldPositionFromCoords(Latitude, Longitude);
+		return new Vector3(groundPosition.x, Altitude, groundPosition.z);
 	}
 
 	public void Unload()

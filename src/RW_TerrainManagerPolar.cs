@@ -351,10 +351,10 @@ public class RW_TerrainManagerPolar : MonoBehaviour {
 		if (Mathf.Abs(RW_WorldManager.instance.MapCenterLatitude - RW_WorldManager.instance.CurrentCoord.Latitude) > 16f)
 		{
 			float PoleHeading = RW_WorldManager.instance.PoleHeading;
-			float num = PoleHeading - Level.ActiveLevel.ActiveAircraft.transform.eulerAngles.y;
-			Level.ActiveLevel.ActiveAircraft.transform.eulerAngles = new Vector3(Level.ActiveLevel.ActiveAircraft.transform.eulerAngles.x, -num, Level.ActiveLevel.ActiveAircraft.transform.eulerAngles.z);
+			float relativePoleBearing = PoleHeading - Level.ActiveLevel.ActiveAircraft.transform.eulerAngles.y;
+			Level.ActiveLevel.ActiveAircraft.transform.eulerAngles = new Vector3(Level.ActiveLevel.ActiveAircraft.transform.eulerAngles.x, -relativePoleBearing, Level.ActiveLevel.ActiveAircraft.transform.eulerAngles.z);
 			Level.ActiveLevel.CameraGroup.transform.position = new Vector3(Level.ActiveLevel.ActiveAircraft.transform.position.x - Level.ActiveLevel.CameraGroup.transform.position.x, Level.ActiveLevel.CameraGroup.transform.position.y, Level.ActiveLevel.ActiveAircraft.transform.position.z - Level.ActiveLevel.CameraGroup.transform.position.z);
-			Level.ActiveLevel.CameraGroup.transform.RotateAround(Vector3.zero, Vector3.up, -num);
+			Level.ActiveLevel.CameraGroup.transform.RotateAround(Vector3.zero, Vector3.up, -relativePoleBearing);
 			RW_WorldManager.instance.LoadWorld();
 		}
 		else
@@ -381,9 +381,9 @@ public class RW_TerrainManagerPolar : MonoBehaviour {
         // Positions are read before any reference moves, then each part takes the next row's
         // position and is re-slotted one row south. Tiles keep their world place relative to the
         // content, which moves south by one row height.
-        Vector3 vector = this.terrainPart[0, 0].transform.position;
-        Vector3 vector2 = this.terrainPart[1, 0].transform.position;
-        Vector3 vector3 = this.terrainPart[2, 0].transform.position;
+        Vector3 northWestPosition = this.terrainPart[0, 0].transform.position;
+        Vector3 northPosition = this.terrainPart[1, 0].transform.position;
+        Vector3 northEastPosition = this.terrainPart[2, 0].transform.position;
         RW_TerrainPartPolar rW_TerrainPartPolar = this.terrainPart[0, 2];
         RW_TerrainPartPolar rW_TerrainPartPolar2 = this.terrainPart[1, 2];
         RW_TerrainPartPolar rW_TerrainPartPolar3 = this.terrainPart[2, 2];
@@ -393,9 +393,9 @@ public class RW_TerrainManagerPolar : MonoBehaviour {
         this.terrainPart[0, 1].transform.position = this.terrainPart[0, 2].transform.position;
         this.terrainPart[1, 1].transform.position = this.terrainPart[1, 2].transform.position;
         this.terrainPart[2, 1].transform.position = this.terrainPart[2, 2].transform.position;
-        this.terrainPart[0, 2].transform.position = vector;
-        this.terrainPart[1, 2].transform.position = vector2;
-        this.terrainPart[2, 2].transform.position = vector3;
+        this.terrainPart[0, 2].transform.position = northWestPosition;
+        this.terrainPart[1, 2].transform.position = northPosition;
+        this.terrainPart[2, 2].transform.position = northEastPosition;
         this.terrainPart[0, 2] = this.terrainPart[0, 1];
         this.terrainPart[1, 2] = this.terrainPart[1, 1];
         this.terrainPart[2, 2] = this.terrainPart[2, 1];
@@ -423,10 +423,10 @@ public class RW_TerrainManagerPolar : MonoBehaviour {
 		if (Mathf.Abs(RW_WorldManager.instance.MapCenterLatitude - RW_WorldManager.instance.CurrentCoord.Latitude) > 16f)
 		{
 			float PoleHeading = RW_WorldManager.instance.PoleHeading;
-			float num = PoleHeading - Level.ActiveLevel.ActiveAircraft.transform.eulerAngles.y;
-			Level.ActiveLevel.ActiveAircraft.transform.eulerAngles = new Vector3(Level.ActiveLevel.ActiveAircraft.transform.eulerAngles.x, -num, Level.ActiveLevel.ActiveAircraft.transform.eulerAngles.z);
+			float relativePoleBearing = PoleHeading - Level.ActiveLevel.ActiveAircraft.transform.eulerAngles.y;
+			Level.ActiveLevel.ActiveAircraft.transform.eulerAngles = new Vector3(Level.ActiveLevel.ActiveAircraft.transform.eulerAngles.x, -relativePoleBearing, Level.ActiveLevel.ActiveAircraft.transform.eulerAngles.z);
 			Level.ActiveLevel.CameraGroup.transform.position = new Vector3(Level.ActiveLevel.ActiveAircraft.transform.position.x - Level.ActiveLevel.CameraGroup.transform.position.x, Level.ActiveLevel.CameraGroup.transform.position.y, Level.ActiveLevel.ActiveAircraft.transform.position.z - Level.ActiveLevel.CameraGroup.transform.position.z);
-			Level.ActiveLevel.CameraGroup.transform.RotateAround(Vector3.zero, Vector3.up, -num);
+			Level.ActiveLevel.CameraGroup.transform.RotateAround(Vector3.zero, Vector3.up, -relativePoleBearing);
 			RW_WorldManager.instance.LoadWorld();
 		}
 		else
@@ -447,9 +447,9 @@ public class RW_TerrainManagerPolar : MonoBehaviour {
         Debug.Log("DOWN");
         // This is the mirror of up(): the north row is recycled as the new south row, and the
         // content moves north by one row height.
-        Vector3 vector = this.terrainPart[0, 2].transform.position;
-        Vector3 vector2 = this.terrainPart[1, 2].transform.position;
-        Vector3 vector3 = this.terrainPart[2, 2].transform.position;
+        Vector3 southWestPosition = this.terrainPart[0, 2].transform.position;
+        Vector3 southPosition = this.terrainPart[1, 2].transform.position;
+        Vector3 southEastPosition = this.terrainPart[2, 2].transform.position;
         RW_TerrainPartPolar rW_TerrainPartPolar = this.terrainPart[0, 0];
         RW_TerrainPartPolar rW_TerrainPartPolar2 = this.terrainPart[1, 0];
         RW_TerrainPartPolar rW_TerrainPartPolar3 = this.terrainPart[2, 0];
@@ -459,9 +459,9 @@ public class RW_TerrainManagerPolar : MonoBehaviour {
         this.terrainPart[0, 1].transform.position = this.terrainPart[0, 0].transform.position;
         this.terrainPart[1, 1].transform.position = this.terrainPart[1, 0].transform.position;
         this.terrainPart[2, 1].transform.position = this.terrainPart[2, 0].transform.position;
-        this.terrainPart[0, 0].transform.position = vector;
-        this.terrainPart[1, 0].transform.position = vector2;
-        this.terrainPart[2, 0].transform.position = vector3;
+        this.terrainPart[0, 0].transform.position = southWestPosition;
+        this.terrainPart[1, 0].transform.position = southPosition;
+        this.terrainPart[2, 0].transform.position = southEastPosition;
         this.terrainPart[0, 0] = this.terrainPart[0, 1];
         this.terrainPart[1, 0] = this.terrainPart[1, 1];
         this.terrainPart[2, 0] = this.terrainPart[2, 1];
@@ -484,10 +484,10 @@ public class RW_TerrainManagerPolar : MonoBehaviour {
 		if (Mathf.Abs(RW_WorldManager.instance.MapCenterLatitude - RW_WorldManager.instance.CurrentCoord.Latitude) > 15f)
 		{
 			float PoleHeading = RW_WorldManager.instance.PoleHeading;
-			float num = PoleHeading - Level.ActiveLevel.ActiveAircraft.transform.eulerAngles.y;
-			Level.ActiveLevel.ActiveAircraft.transform.eulerAngles = new Vector3(Level.ActiveLevel.ActiveAircraft.transform.eulerAngles.x, -num, Level.ActiveLevel.ActiveAircraft.transform.eulerAngles.z);
+			float relativePoleBearing = PoleHeading - Level.ActiveLevel.ActiveAircraft.transform.eulerAngles.y;
+			Level.ActiveLevel.ActiveAircraft.transform.eulerAngles = new Vector3(Level.ActiveLevel.ActiveAircraft.transform.eulerAngles.x, -relativePoleBearing, Level.ActiveLevel.ActiveAircraft.transform.eulerAngles.z);
 			Level.ActiveLevel.CameraGroup.transform.position = new Vector3(Level.ActiveLevel.ActiveAircraft.transform.position.x - Level.ActiveLevel.CameraGroup.transform.position.x, Level.ActiveLevel.CameraGroup.transform.position.y, Level.ActiveLevel.ActiveAircraft.transform.position.z - Level.ActiveLevel.CameraGroup.transform.position.z);
-			Level.ActiveLevel.CameraGroup.transform.RotateAround(Vector3.zero, Vector3.up, -num);
+			Level.ActiveLevel.CameraGroup.transform.RotateAround(Vector3.zero, Vector3.up, -relativePoleBearing);
 			RW_WorldManager.instance.LoadWorld();
 		}
 		else
@@ -508,9 +508,9 @@ public class RW_TerrainManagerPolar : MonoBehaviour {
         Debug.Log("LEFT");
         // The aircraft crossed the west edge. The east column becomes the new west column, and the
         // pole and content both move east by LongitudeWidth.
-        Vector3 vector = this.terrainPart[0, 0].transform.position;
-        Vector3 vector2 = this.terrainPart[0, 1].transform.position;
-        Vector3 vector3 = this.terrainPart[0, 2].transform.position;
+        Vector3 northWestPosition = this.terrainPart[0, 0].transform.position;
+        Vector3 westPosition = this.terrainPart[0, 1].transform.position;
+        Vector3 southWestPosition = this.terrainPart[0, 2].transform.position;
         RW_TerrainPartPolar rW_TerrainPartPolar = this.terrainPart[2, 0];
         RW_TerrainPartPolar rW_TerrainPartPolar2 = this.terrainPart[2, 1];
         RW_TerrainPartPolar rW_TerrainPartPolar3 = this.terrainPart[2, 2];
@@ -520,9 +520,9 @@ public class RW_TerrainManagerPolar : MonoBehaviour {
         this.terrainPart[1, 0].transform.position = this.terrainPart[2, 0].transform.position;
         this.terrainPart[1, 1].transform.position = this.terrainPart[2, 1].transform.position;
         this.terrainPart[1, 2].transform.position = this.terrainPart[2, 2].transform.position;
-        this.terrainPart[2, 0].transform.position = vector;
-        this.terrainPart[2, 1].transform.position = vector2;
-        this.terrainPart[2, 2].transform.position = vector3;
+        this.terrainPart[2, 0].transform.position = northWestPosition;
+        this.terrainPart[2, 1].transform.position = westPosition;
+        this.terrainPart[2, 2].transform.position = southWestPosition;
         this.terrainPart[2, 0] = this.terrainPart[1, 0];
         this.terrainPart[2, 1] = this.terrainPart[1, 1];
         this.terrainPart[2, 2] = this.terrainPart[1, 2];
@@ -545,10 +545,10 @@ public class RW_TerrainManagerPolar : MonoBehaviour {
 		if (Mathf.Abs(RW_WorldManager.instance.MapCenterLatitude - RW_WorldManager.instance.CurrentCoord.Latitude) > 15f)
 		{
 			float PoleHeading = RW_WorldManager.instance.PoleHeading;
-			float num = PoleHeading - Level.ActiveLevel.ActiveAircraft.transform.eulerAngles.y;
-			Level.ActiveLevel.ActiveAircraft.transform.eulerAngles = new Vector3(Level.ActiveLevel.ActiveAircraft.transform.eulerAngles.x, -num, Level.ActiveLevel.ActiveAircraft.transform.eulerAngles.z);
+			float relativePoleBearing = PoleHeading - Level.ActiveLevel.ActiveAircraft.transform.eulerAngles.y;
+			Level.ActiveLevel.ActiveAircraft.transform.eulerAngles = new Vector3(Level.ActiveLevel.ActiveAircraft.transform.eulerAngles.x, -relativePoleBearing, Level.ActiveLevel.ActiveAircraft.transform.eulerAngles.z);
 			Level.ActiveLevel.CameraGroup.transform.position = new Vector3(Level.ActiveLevel.ActiveAircraft.transform.position.x - Level.ActiveLevel.CameraGroup.transform.position.x, Level.ActiveLevel.CameraGroup.transform.position.y, Level.ActiveLevel.ActiveAircraft.transform.position.z - Level.ActiveLevel.CameraGroup.transform.position.z);
-			Level.ActiveLevel.CameraGroup.transform.RotateAround(Vector3.zero, Vector3.up, -num);
+			Level.ActiveLevel.CameraGroup.transform.RotateAround(Vector3.zero, Vector3.up, -relativePoleBearing);
 			RW_WorldManager.instance.LoadWorld();
 		}
 		else
@@ -569,9 +569,9 @@ public class RW_TerrainManagerPolar : MonoBehaviour {
         Debug.Log("RIGHT");
         // The aircraft crossed the east edge. The west column becomes the new east column, and the
         // pole and content both move west by LongitudeWidth.
-        Vector3 vector = this.terrainPart[2, 0].transform.position;
-        Vector3 vector2 = this.terrainPart[2, 1].transform.position;
-        Vector3 vector3 = this.terrainPart[2, 2].transform.position;
+        Vector3 northEastPosition = this.terrainPart[2, 0].transform.position;
+        Vector3 eastPosition = this.terrainPart[2, 1].transform.position;
+        Vector3 southEastPosition = this.terrainPart[2, 2].transform.position;
         RW_TerrainPartPolar rW_TerrainPartPolar = this.terrainPart[0, 0];
         RW_TerrainPartPolar rW_TerrainPartPolar2 = this.terrainPart[0, 1];
         RW_TerrainPartPolar rW_TerrainPartPolar3 = this.terrainPart[0, 2];
@@ -581,9 +581,9 @@ public class RW_TerrainManagerPolar : MonoBehaviour {
         this.terrainPart[1, 0].transform.position = this.terrainPart[0, 0].transform.position;
         this.terrainPart[1, 1].transform.position = this.terrainPart[0, 1].transform.position;
         this.terrainPart[1, 2].transform.position = this.terrainPart[0, 2].transform.position;
-        this.terrainPart[0, 0].transform.position = vector;
-        this.terrainPart[0, 1].transform.position = vector2;
-        this.terrainPart[0, 2].transform.position = vector3;
+        this.terrainPart[0, 0].transform.position = northEastPosition;
+        this.terrainPart[0, 1].transform.position = eastPosition;
+        this.terrainPart[0, 2].transform.position = southEastPosition;
         this.terrainPart[0, 0] = this.terrainPart[1, 0];
         this.terrainPart[0, 1] = this.terrainPart[1, 1];
         this.terrainPart[0, 2] = this.terrainPart[1, 2];
@@ -677,9 +677,9 @@ public class RW_TerrainManagerPolar : MonoBehaviour {
 	
 	public Vector3 WorldPositionFromCoords(float Latitude, float Longitude, float Altitude)
 	{
-		var vector = WorldPositionFromCoords(Latitude, Longitude);
+		var groundPosition = WorldPositionFromCoords(Latitude, Longitude);
 		// The height is replaced by Altitude rather than added to it.
-		return new Vector3(vector.x, Altitude, vector.z);
+		return new Vector3(groundPosition.x, Altitude, groundPosition.z);
 	}
 	
 	/// <summary>
