@@ -403,7 +403,8 @@ public partial class RW_Main
         {
             return null;
         }
-        RW_Airport airport = AirportStaticData.AirportsIataDictionary.ContainsKey(iataCode) ? AirportStaticData.AirportsIataDictionary[iataCode] : null;
+        RW_Airport airport;
+        AirportStaticData.AirportsIataDictionary.TryGetValue(iataCode, out airport);
         if (airport == null)
         {
             Debug.LogError("Airport {0} not found.".Format(iataCode));

@@ -25,11 +25,6 @@ public class RadialClusterizedFadeAnimator : UIMonoAnimator
 
 
 
-   /// <summary>
-   /// Cell count and cells per frame are fixed in Awake, from the duration and frame time at
-   /// Awake. For example, 100 cells over 1 s at 0.02 s per frame gives 50 frames, so 2 cells
-   /// per frame.
-   /// </summary>
    private RadialClusterizedFadeAnimator()
    {
    }
@@ -37,6 +32,11 @@ public class RadialClusterizedFadeAnimator : UIMonoAnimator
 
 
 
+   /// <summary>
+   /// Cell count and cells per frame are fixed here, from the duration and frame time at
+   /// Awake. For example, 100 cells over 1 s at 0.02 s per frame gives 50 frames, so 2 cells
+   /// per frame.
+   /// </summary>
    private void Awake()
    {
       m_animProgressShaderNameID = Shader.PropertyToID("_AnimationProgress");
