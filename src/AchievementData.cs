@@ -203,9 +203,10 @@ public class AchievementInfo
         title = tupleInfo.value1;
         desc = tupleInfo.value2;
         
-        AchievementsFunctions.UpdateProgressFromData(achievementData, this);
-                    
+        // Cleared first, so the progress update below is not skipped and sets it for the next tier.
         hasToCollect = false;
+
+        AchievementsFunctions.UpdateProgressFromData(achievementData, this);
 
         // Listeners are told only after all fields are updated.
         AchievementUpdated.InvokeSafe(this);

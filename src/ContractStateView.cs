@@ -89,6 +89,7 @@ public class ContractStateView : MonoBehaviour
 	{
 		InitContractInfo(contract);
 		m_titleText.SetKey("flightlist_contract_in_progress_title");
+		m_actionButton.SetLabelKey("flightlist_cancel_contract");
 		m_actionButton.Init(onContractCancel);
 		// Seconds until the contract's end timestamp. At zero or below no countdown starts, and
 		// the time text keeps whatever it showed before.

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// This class describes a step, in which the player must
 /// use the speed-brake and the inverse-trust and, in less then
-/// 13 seconds, slow down while staying above the starting altitude.
+/// 13 seconds, slow down without sinking 3000 ft below the starting altitude.
 /// </summary>
 public class LevelStep_FastBreak : LevelStep
 {
@@ -13,8 +13,8 @@ public class LevelStep_FastBreak : LevelStep
     /// </summary>
     private const float TARGET_SPEED = 154.33319f;
     /// <summary>
-    /// In the log's units (divided by 0.3048) this is 3000. The aircraft must climb more than this
-    /// above startAlt.
+    /// In the log's units (divided by 0.3048) this is 3000. The aircraft must not sink this far
+    /// below startAlt.
     /// </summary>
     private const float TARGET_ALT = 914.4f;
 
@@ -64,7 +64,7 @@ public class LevelStep_FastBreak : LevelStep
             Debug.Log(string.Format("CHECK! {0:0} {1:0} {2:0}", Time.time - startBreak, StateManager.ActiveStateManager.Speed / 0.514444f, (StateManager.ActiveStateManager.AircraftPosition.y - startAlt) / 0.3048f));
             // All three conditions must hold at once. After TARGET_TIME has passed this can no
             // longer succeed until Init clears startBreak.
-            if (Time.time - startBreak < TARGET_TIME && StateManager.ActiveStateManager.Speed < TARGET_SPEED && StateManager.ActiveStateManager.AircraftPosition.y - startAlt > TARGET_ALT)
+            if (Time.time - startBreak < TARGET_TIME && StateManager.ActiveStateManager.Speed < TARGET_SPEED && startAlt - StateManager.ActiveStateManager.AircraftPosition.y < TARGET_ALT)
             {
                 return true;
             }

@@ -197,7 +197,7 @@ public class RW_Aircraft
         if (!failureBrake)
         {
             res.RemoveAll(delegate (SkillData a) {
-                return a.SkillID == "airbrake";
+                return a.SkillID == "brake";
             });
         }
 

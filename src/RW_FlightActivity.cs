@@ -393,7 +393,9 @@ public class RW_FlightActivity : IComparable<RW_FlightActivity>
             int overallWarnigLevel = Mathf.CeilToInt(scaleToEnum1);
             float distanceToCeiled = scaleToEnum1 - Mathf.FloorToInt(scaleToEnum1);
 
-            if (distanceToCeiled < 1)
+            // Up to LOW one skill gets the level. Above it a second skill gets a lower one, and from
+            // .95 of the way to the next level all three get it.
+            if (scaleToEnum1 < 1)
             {
                 // Skills are tried in random order, and the first whose max difficulty reaches the
                 // overall level gets it. If none qualifies, every warning stays NONE. This shuffle

@@ -226,18 +226,18 @@ public class ToolTipContent : UIContent {
 		switch (m_arrowSide) {
 		case ArrowSide.UP:
 			for(int i = 0; i < m_toReverse.Length; i++){
+				m_toReverse[i].localScale = yReverse;
+			}
+			m_toolTip.localScale = yReverse;
+			m_toolTip.localPosition = new Vector2(m_toolTip.localPosition.x, m_toolTip.localPosition.y - toolTipHeightDiff);
+			break;
+		case ArrowSide.DOWN:
+			for(int i = 0; i < m_toReverse.Length; i++){
 				// Scales are reset here so a bubble reused after a below-target layout is not left
 				// flipped.
 				m_toReverse[i].localScale = Vector3.one;
 			}
 			m_toolTip.localScale = Vector3.one;
-			m_toolTip.localPosition = new Vector2(m_toolTip.localPosition.x, m_toolTip.localPosition.y - toolTipHeightDiff);
-			break;
-		case ArrowSide.DOWN:
-			for(int i = 0; i < m_toReverse.Length; i++){
-				m_toReverse[i].localScale = yReverse;
-			}
-			m_toolTip.localScale = yReverse;
 			m_toolTip.localPosition = new Vector2(m_toolTip.localPosition.x, m_toolTip.localPosition.y + toolTipHeightDiff);
 			break;
 		}

@@ -16,7 +16,7 @@ namespace Game.Tests
 	public class DataTests
 	{
 		/// <summary>What a page shows in one of its serialized fields.</summary>
-		private static T Field<T>(object owner, string name)
+		internal static T Field<T>(object owner, string name)
 		{
 			return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
 		}

@@ -289,6 +289,21 @@ namespace Game.Tests
 			return FlyLive(RW_FlightActivityType.TAKEOFF, "LFPG", Patents);
 		}
 
+		/// <summary>A flight's detail near the top of its difficulty's level warns of all three skills at that level.</summary>
+		[Fact]
+		public void AFlightNearTheTopOfItsDifficultyWarnsOfAllThreeSkills()
+		{
+			// The A340's tank, the B787's cabin fire and severe ice licences: a failure, a call and a weather of level 3.
+			Start(patents: Patents.TrimEnd(']') + ",{\"LicenseID\":\"L21_3\",\"AirplaneID\":\"A340\",\"ExamStatus\":2},"
+				+ "{\"LicenseID\":\"L22_3\",\"AirplaneID\":\"B787\",\"ExamStatus\":2},{\"LicenseID\":\"L22_4\",\"AirplaneID\":\"B787\",\"ExamStatus\":2}]");
+			RW_FlightActivity activity = ApplicationContext.current.serverPlayFab.playerData.userSlots[0].Activity;
+			activity.NormalizedDifficulty = 0.99f;
+			((FlightsContent)ApplicationContext.current.ui.GetContentByName("FlightsContent")).HandleSingleFlightClick(activity.Flight);
+			EngineHost.Step(5);
+
+			Assert.All(activity.Warnings.Values, level => Assert.Equal(RW_FlightActivity.WarningLevel.HIGH, level));
+		}
+
 		static Level FlyLive(RW_FlightActivityType type, string otherAirport, string patents)
 		{
 			Start(type, otherAirport, patents);

@@ -50,6 +50,11 @@ namespace Game.Tests
 
 			Assert.NotEqual(UIContent.TargetState.VISIBLE, UI.fullscreenActivityIndicator.currentTargetState);
 			Assert.Single(ApplicationContext.current.serverPlayFab.playerData.userContracts);
+
+			// The airport's header shows the contract in progress, with its button to cancel it.
+			ContractStateView inProgress = DataTests.Field<ContractStateView>(flights.GetComponentInChildren<AirportHeaderView>(), "m_contractInProgress");
+			Assert.True(inProgress.gameObject.activeSelf);
+			Assert.Equal("Cancel contract", DataTests.Field<TextLocalized>(DataTests.Field<UIBaseButton>(inProgress, "m_actionButton"), "m_labelText").text);
 		}
 
 		[Fact]
